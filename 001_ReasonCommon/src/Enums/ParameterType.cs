@@ -1,0 +1,18 @@
+using Reason.Common.Attributes;
+using Reason.Common.BaseClasses;
+using Reason.Common.Services;
+
+namespace Reason.Common.Enums
+{
+    /// <summary>
+    /// Values start at 1, so a default of zero matches no kind.
+    /// </summary>
+    public enum ParameterType
+    {
+        Alphanumeric = 1,
+
+        Number = 2,
+
+        Date = 3
+    }
+}

@@ -1,0 +1,15 @@
+using Reason.Common.Attributes;
+using Reason.Common.BaseClasses;
+using Reason.Common.Services;
+
+namespace Reason.Common.Enums
+{
+    /// <summary>
+    /// Explicit values keep stored or bound numbers stable if members are reordered.
+    /// </summary>
+    public enum SelectionType
+    {
+        Manual = 0,
+        Auto = 1,
+    }
+}

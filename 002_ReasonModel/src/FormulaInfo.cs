@@ -1,0 +1,31 @@
+using Reason.Common.Enums;
+using Reason.Model.Attributes;
+
+namespace Reason.Model
+{
+    /// <summary>
+    /// A formula offered for conditions on a given parameter type.
+    /// </summary>
+    public class FormulaInfo : BaseEntity
+    {
+        [IncludeInCreateQuery(FieldType = FieldType.AutoIncrement, FieldLength = "(1, 1)")]
+        public long FORMULA_ID { get; set; }
+
+        [IncludeInQuery(IsInclude = true)]
+        [IncludeInCreateQuery(FieldType = FieldType.VarChar, FieldLength = "(255)")]
+        public string Name { get; set; }
+
+        [IncludeInQuery(IsInclude = true)]
+        [IncludeInCreateQuery(FieldType = FieldType.Integer)]
+        public long ParameterType_ID { get; set; }
+
+        /// <summary>
+        /// Name of the database function applied, held in at most 50 characters.
+        /// </summary>
+        [IncludeInQuery(IsInclude = true)]
+        [IncludeInCreateQuery(FieldType = FieldType.VarChar, FieldLength = "(50)")]
+        public string SQLFunction { get; set; }
+
+        public override string TableName => "Formula";
+    }
+}

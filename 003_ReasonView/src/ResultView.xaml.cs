@@ -1,0 +1,82 @@
+using GalaSoft.MvvmLight.Messaging;
+using Reason.Common.Enums;
+using Reason.ViewModel;
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Reason.View
+{
+    public partial class ResultView : UserControl
+    {
+        ResultViewModel _dataContext;
+
+        public ResultView()
+        {
+            InitializeComponent();
+
+            this.Loaded += new RoutedEventHandler(ResultView_Loaded);
+            Messenger.Default.Register<NotificationMessage>(this, NotificationMessageReceived);
+        }
+
+        void ResultView_Loaded(object sender, RoutedEventArgs e)
+        {
+            _dataContext = this.DataContext as ResultViewModel;
+
+            // When any columns exist, both index 0 and index 1 are accessed, so the grid must have
+            // at least two.
+            if (dgResult.Columns.Count > 0)
+            {
+                dgResult.Columns[0].MinWidth = 0.0;
+                dgResult.Columns[1].MinWidth = 0.0;
+            }
+        }
+
+        private void NotificationMessageReceived(NotificationMessage msg)
+        {
+            if (msg.Notification.Equals(NotificationMessages.ChartView.ToString(), StringComparison.OrdinalIgnoreCase))
+            {
+                // This branch, unlike the RefreshGridColumn branch, does not check _dataContext
+                // for null, so the message must not arrive before Loaded.
+                ViewTypeCombobox.SelectedValue = _dataContext.SelectedViewTypes;
+                ViewTypeCombobox.Text = ViewType.ChartView.ToString();
+            }
+            else if (msg.Notification.Equals(NotificationMessages.SingleView.ToString(), StringComparison.OrdinalIgnoreCase))
+            {
+                if (dgResult.Columns.Count >= 2)
+                {
+                    foreach (var c in dgResult.Columns)
+                        c.MinWidth = 0.0;  // we need to cancel any pre-existing MinWidth values first
+                    // Single view caps column 1 at 50 wide. Tabular view caps it at 0, which hides
+                    // it.
+                    dgResult.Columns[1].MaxWidth = 50;
+                }
+            }
+            else if (msg.Notification.Equals(NotificationMessages.TabularView.ToString(), StringComparison.OrdinalIgnoreCase))
+            {
+                if (dgResult.Columns.Count >= 2)
+                {
+                    foreach (var c in dgResult.Columns)
+                        c.MinWidth = 0.0;
+                    dgResult.Columns[1].MaxWidth = 0.0;
+                }
+            }
+            else if (msg.Notification.Equals(NotificationMessages.RefreshGridColumn.ToString(), StringComparison.OrdinalIgnoreCase))
+            {
+                if (_dataContext != null && _dataContext.DisplayDataView.Count > 0)
+                {
+                    // A column is read-only exactly when its header text appears in FreezeColumns;
+                    // every other column is made editable again. Nothing changes while
+                    // DisplayDataView has no rows, and a column with a null Header would throw
+                    // here.
+                    for (var _gridColumn = 0; _gridColumn < dgResult.Columns.Count; _gridColumn++)
+                    {
+                        dgResult.Columns[_gridColumn].IsReadOnly = _dataContext.FreezeColumns
+                                                                    .Any(x => x == dgResult.Columns[_gridColumn].Header.ToString());
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,256 @@
+using Reason.Common;
+using Reason.Model;
+using Reason.Model.Extension;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.OleDb;
+
+namespace Reason.Task
+{
+    /// <summary>
+    /// Base for every table task: each query opens a fresh connection and stores it in _connection,
+    /// so one instance is not meant for overlapping calls.
+    /// </summary>
+    public abstract class BaseTask<EntityType> where EntityType : BaseEntity, new()
+    {
+        #region Private Declaration
+        internal OleDbConnection _connection = null;
+        #endregion
+
+        #region Abstract Methods
+        protected abstract EntityType FillEntityDetails(OleDbDataReader dr);
+        #endregion
+
+        #region Public Property
+
+        /// <summary>
+        /// Read once when the task is built; later changes to the configured path do not reach an
+        /// existing task unless DatasetName is set again.
+        /// </summary>
+        internal string DatasetName = ApplicationConfiguration.LastDatasetPath;
+        #endregion
+        public BaseTask()
+        {
+            // The factory builds an entity of the same type only to get its TableName for
+            // SelectQuery and Delete.
+            _taskEntity = (EntityType)ModelFactory.CreateObject(typeof(EntityType).FullName);
+        }
+
+        #region Private Method
+        private string ConnectionString
+        {
+            get
+            {
+                // Share Deny None lets other connections and processes open the same file while
+                // this one is open.
+                return string.Format("Provider=Microsoft.JET.OLEDB.4.0;data source={0};Mode=Share Deny None;", this.DatasetName);
+            }
+        }
+
+        BaseEntity _taskEntity { get; set; }
+        #endregion
+
+        #region Virtual Property
+        /// <summary>
+        /// Empty by default; only tasks that take part in migration override it with a query
+        /// against the older dataset.
+        /// </summary>
+        internal virtual string DataMigrationQuery
+        {
+            get
+            {
+                return "";
+            }
+        }
+
+        internal virtual string SelectQuery
+        {
+            get
+            {
+                return string.Format("SELECT * FROM {0}", _taskEntity.TableName);
+            }
+        }
+        #endregion
+
+        #region Common Method
+        public object _dataAccessQueryManager(string sqlQuery)
+        {
+            try
+            {
+                OleDbCommand _dbCommand = GetDatabaseConnection(sqlQuery);
+                _dbCommand.CommandTimeout = 30;
+                // The connection is closed in the finally block, so the identity must be read
+                // before leaving.
+                _dbCommand.ExecuteNonQuery();
+
+                _dbCommand.CommandText = "SELECT @@IDENTITY";
+                // After an UPDATE or DELETE this returns whatever @@IDENTITY holds on this new
+                // connection, not a row key.
+                return _dbCommand.ExecuteScalar();
+            }
+            finally
+            {
+                if (_connection.State != ConnectionState.Closed)
+                {
+                    _connection.Close();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The reader keeps its connection open; the caller must close the reader and then
+        /// _connection.
+        /// </summary>
+        internal OleDbDataReader _dataAccessManager(string sqlQuery)
+        {
+            OleDbCommand _dbCommand = GetDatabaseConnection(sqlQuery);
+            return _dbCommand.ExecuteReader();
+        }
+
+        internal DataTable GetExistingTableList()
+        {
+            try
+            {
+                using (OleDbConnection con = DBConnection())
+                {
+                    var schema = con.GetSchema("tables");
+                    return schema;
+                }
+            }
+            finally
+            {
+                // The using block has already disposed the connection, so this check normally
+                // finds it closed.
+                if (_connection.State == ConnectionState.Open)
+                {
+                    _connection.Close();
+                }
+            }
+        }
+
+        OleDbCommand GetDatabaseConnection(string sqlQuery)
+        {
+            OleDbConnection con = DBConnection();
+            OleDbCommand _dbCommand = (new OleDbCommand(sqlQuery, con) { CommandTimeout = 30 });
+
+            return _dbCommand;
+        }
+        internal OleDbConnection DBConnection()
+        {
+            // Overwrites _connection, so only the most recently opened connection can be closed
+            // through it.
+            _connection = new OleDbConnection(ConnectionString);
+            _connection.Open();
+            return _connection;
+        }
+        #endregion
+
+        #region Common CRUD
+        public List<EntityType> SelectAll()
+        {
+            List<EntityType> _entities = new List<EntityType>();
+
+            using (OleDbDataReader _dr = _dataAccessManager(SelectQuery))
+            {
+                while (_dr.Read())
+                {
+                    _entities.Add(FillEntityDetails(_dr));
+                }
+                _dr.Close();
+            }
+
+            // Closing the reader does not close its connection, so it is closed here.
+            _connection.Close();
+
+            return _entities;
+        }
+
+        public long InsertData(EntityType entity)
+        {
+            try
+            {
+                string _insertQuery = entity.Insert();
+
+                if (!string.IsNullOrWhiteSpace(_insertQuery))
+                {
+                    // Returns the identity from the insert; an empty insert query returns 0
+                    // without touching the database.
+                    return (long)System.Convert.ToInt64(_dataAccessQueryManager(_insertQuery));
+                }
+                return 0;
+            }
+            finally
+            {
+                if (_connection.State == ConnectionState.Open)
+                {
+                    _connection.Close();
+                }
+            }
+        }
+
+        public void UpdateData(EntityType entity, string whereCondition)
+        {
+            try
+            {
+                string _updateQuery = entity.Update(whereCondition);
+
+                if (!string.IsNullOrWhiteSpace(_updateQuery))
+                {
+                    _dataAccessQueryManager(_updateQuery);
+                }
+            }
+            finally
+            {
+                if (_connection.State == ConnectionState.Open)
+                {
+                    _connection.Close();
+                }
+            }
+        }
+
+        public void DeleteData(string whereCondition)
+        {
+            try
+            {
+                string _DeleteQuery = _taskEntity.Delete(whereCondition);
+
+                if (!string.IsNullOrWhiteSpace(_DeleteQuery))
+                {
+                    _dataAccessQueryManager(_DeleteQuery);
+                }
+            }
+            finally
+            {
+                if (_connection.State == ConnectionState.Open)
+                {
+                    _connection.Close();
+                }
+            }
+        }
+        #endregion
+
+        /// <summary>
+        /// Points this task at the migration source for good; callers must set DatasetName back
+        /// before inserting.
+        /// </summary>
+        internal List<EntityType> DataMigrationData()
+        {
+            this.DatasetName = ApplicationConfiguration.MigrationDatasetPath;
+
+            List<EntityType> _entities = new List<EntityType>();
+
+            using (OleDbDataReader _dr = _dataAccessManager(this.DataMigrationQuery))
+            {
+                while (_dr.Read())
+                {
+                    _entities.Add(FillEntityDetails(_dr));
+                }
+                _dr.Close();
+            }
+
+            _connection.Close();
+
+            return _entities;
+        }
+    }
+}

@@ -1,0 +1,99 @@
+using Reason.Common;
+using Reason.Common.Enums;
+using Reason.Model;
+using System.Collections.Generic;
+using System.Data.OleDb;
+using System.Linq;
+
+namespace Reason.Task
+{
+    /// <summary>
+    /// Reads comparison operations and seeds the fixed set, one per operation type, keyed by the
+    /// OperationType value.
+    /// </summary>
+    public class OperationTask : BaseTask<OperationInfo>
+    {
+        public long ParameterType_ID { get; set; }
+
+        internal override string SelectQuery
+        {
+            get
+            {
+                string basicQry = base.SelectQuery;
+                if (ParameterType_ID > 0)
+                {
+                    basicQry = string.Format($"{basicQry} WHERE ParameterType_ID={ParameterType_ID}");
+                }
+
+                return basicQry;
+            }
+        }
+
+        protected override OperationInfo FillEntityDetails(OleDbDataReader dr)
+        {
+            return new OperationInfo()
+            {
+                OPERATION_ID = int.Parse(dr["OPERATION_ID"].ToString()),
+                Name = dr["Name"].ToString(),
+                ParameterType_ID = int.Parse(dr["ParameterType_ID"].ToString()),
+                Opration = dr["Opration"].ToString()
+            };
+        }
+
+        /// <summary>
+        /// Only missing OPERATION_IDs are inserted; existing rows are not updated.
+        /// </summary>
+        internal void CheckPrepopulateData()
+        {
+            //Prepopulate static data in table
+            List<OperationInfo> currentData = SelectAll();
+
+            List<OperationInfo> dataCollection = new List<OperationInfo>();
+
+            dataCollection.Add(GetOperationInfo(OperationType.Alphanumeric_None, ParameterType.Alphanumeric, ""));
+            dataCollection.Add(GetOperationInfo(OperationType.Number_None, ParameterType.Number, ""));
+            dataCollection.Add(GetOperationInfo(OperationType.Date_None, ParameterType.Date, ""));
+
+            // The Alphanumeric_ comparison members are stored with the Number parameter type.
+            dataCollection.Add(GetOperationInfo(OperationType.Alphanumeric_Greater_Than, ParameterType.Number, ">"));
+            dataCollection.Add(GetOperationInfo(OperationType.Alphanumeric_Less_Than, ParameterType.Number, "<"));
+            dataCollection.Add(GetOperationInfo(OperationType.Alphanumeric_Equal_To, ParameterType.Number, "="));
+            dataCollection.Add(GetOperationInfo(OperationType.Alphanumeric_Greater_And_Equal_To, ParameterType.Number, ">="));
+            dataCollection.Add(GetOperationInfo(OperationType.Alphanumeric_Less_And_Equal_To, ParameterType.Number, "<="));
+
+            dataCollection.Add(GetOperationInfo(OperationType.Date_Equal_To, ParameterType.Date, "="));
+            dataCollection.Add(GetOperationInfo(OperationType.Date_Less_Than, ParameterType.Date, "<"));
+            dataCollection.Add(GetOperationInfo(OperationType.Date_Greater_Than, ParameterType.Date, ">"));
+            dataCollection.Add(GetOperationInfo(OperationType.Date_Less_And_Equal_To, ParameterType.Date, "<="));
+            dataCollection.Add(GetOperationInfo(OperationType.Date_Greater_And_Equal_To, ParameterType.Date, ">="));
+
+            // BETWEEN is stored as the operator text for both numbers and dates.
+            dataCollection.Add(GetOperationInfo(OperationType.Number_Between, ParameterType.Number, "BETWEEN"));
+            dataCollection.Add(GetOperationInfo(OperationType.Date_Between, ParameterType.Date, "BETWEEN"));
+
+            var newData = dataCollection.Where(_expacted => !currentData.Any(x => x.OPERATION_ID == _expacted.OPERATION_ID));
+
+            if (newData.Count() > 0)
+            {
+                foreach (var data in newData)
+                {
+                    this.InsertData(data);
+                }
+            }
+        }
+
+        private OperationInfo GetOperationInfo(OperationType conditionType, ParameterType parameterType, string opration)
+        {
+            // The display name drops the type prefix and turns underscores into spaces, for
+            // example Date_Less_And_Equal_To becomes "Less And Equal To".
+            string name = conditionType.ToString()
+                .Replace("Alphanumeric_", "")
+                .Replace("Number_", "")
+                .Replace("Date_", "")
+                .Replace("_", " ");
+            // The enum value becomes the row id, so renumbering OperationType members changes
+            // which rows count as already present.
+            return new OperationInfo { OPERATION_ID = (int)conditionType, Name = name, ParameterType_ID = (int)parameterType, Opration = opration };
+        }
+    }
+}

@@ -1,0 +1,160 @@
+using Reason.Common;
+using Reason.Common.Enums;
+using Reason.Model;
+using Reason.Model.Extension;
+using System;
+using System.Collections.Generic;
+using System.Data.OleDb;
+using System.Linq;
+
+namespace Reason.Task
+{
+    /// <summary>
+    /// Loads, saves and migrates parameters. Setting Name narrows SelectQuery to that single
+    /// parameter.
+    /// </summary>
+    public class ParameterTask : BaseTask<ParameterInfo>
+    {
+        public string Name { get; set; }
+        private bool IsDataMigration { get; set; }
+
+        #region Variables      
+        #region QUERIES   
+        /// <summary>
+        /// Old-layout query. Colors rows with Object_Type 0 belong to properties, and a missing
+        /// color comes back as an empty string so the mapping never sees NULL.
+        /// </summary>
+        internal override string DataMigrationQuery { get { return "" +
+             "SELECT "+      
+			 "   Property.PROPERTY_ID AS Parameter_ID "+      
+             "  , Property.PROPERTY_NAME AS Name "+     
+			 "  , Property.TYPE_ID AS ParameterType_ID "+   
+			 "  , Property.PRESCISION AS PRESCISION "+      
+			 "  , Property.SORT_ORDER AS SORTORDER "+       
+			 "  , IIF( ISNULL( Colors.Color_FG ), '' , Colors.Color_FG ) as ForeColor "+   
+             "  , IIF( ISNULL( Colors.Color_BG ), '' , Colors.Color_BG ) as BackColor "+
+             "FROM Property "+   
+             "  LEFT OUTER JOIN Colors ON ( Colors.OBJECT_ID = Property.PROPERTY_ID "+       
+			 "      AND Object_Type=0)"; } } 
+        /// <summary>
+        /// Doubling single quotes keeps a name such as O'Brien inside the string literal.
+        /// </summary>
+        internal override string SelectQuery { get { return string.IsNullOrWhiteSpace( Name ) ? base.SelectQuery : string.Format( "{0} WHERE Name ='{1}'" , base.SelectQuery , Name.Replace( "'" , "''" ) ); } }
+        #endregion QUERIES       
+        #endregion Variables 
+
+        protected override ParameterInfo FillEntityDetails( OleDbDataReader dr )
+        {
+            ParameterInfo obj = new ParameterInfo();
+            Byte defaultValue = 0;
+            obj.Parameter_ID = Int64.Parse( dr[ "Parameter_ID" ].ToString() );
+            obj.Name = dr[ "Name" ].ToString(); ;
+            obj.ParameterType_ID = ( ParameterType )Int64.Parse( dr[ "ParameterType_ID" ].ToString() );
+            // A NULL precision becomes 0.
+            obj.PRESCISION = dr[ "PRESCISION" ] != DBNull.Value ? Byte.Parse( dr[ "PRESCISION" ].ToString() ) : defaultValue;
+            obj.SORTORDER = Int32.Parse( dr[ "SORTORDER" ].ToString() );
+            string foreColor = "";
+            string backColor = "";
+            // Migrated colors are raw values and go through ToHexConvertor. Current rows already
+            // hold strings.
+            if (IsDataMigration)
+            {
+                foreColor = dr["ForeColor"].ToHexConvertor();
+                backColor = dr["BackColor"].ToHexConvertor();
+            }
+            else
+            {
+                foreColor = dr["ForeColor"].ToObjectString("");
+                backColor = dr["BackColor"].ToObjectString("");
+            }
+            // Empty colors fall back to black text on a white background.
+            obj.ForeColor = foreColor.ToObjectString("#000000");
+            obj.BackColor = backColor.ToObjectString("#FFFFFF");
+            return obj;
+        }
+        /// <summary>
+        /// Returns the first name that appears more than once, or "" when every name is unique.
+        /// Names are compared case-sensitively here.
+        /// </summary>
+        public string ValidateDuplicate( List<ParameterInfo> parametersValues )
+        {
+            var result = parametersValues.GroupBy( db => db.Name ).Select( g => new
+            {
+                Name = g.Key ,
+                TotalCount = parametersValues.Where( infoResult2 => infoResult2.Name == g.Key ).Count()
+            } ).Where( x => x.TotalCount > 1 );
+
+            return result.Count() > 0 ? result.FirstOrDefault().Name : "";
+        }
+        /// <summary>
+        /// Full sync against the list: stored rows with a matching ID are updated, stored rows with
+        /// no match are deleted, and rows with ID 0 are inserted.
+        /// </summary>
+        public void SaveParameters( List<ParameterInfo> parameters )
+        {
+            var resultSet = SelectAll();
+            var updateData = parameters.Where( x => x.Parameter_ID > 0 ).ToList();
+            var insertData = parameters.Where( x => x.Parameter_ID == 0 ).ToList();
+
+            foreach ( var _updatevalue in resultSet )
+            {
+                // ID 0 never matches a stored row, so new items cannot be taken for updates.
+                var result = updateData.Where( x => x.Parameter_ID == _updatevalue.Parameter_ID ).ToList();
+                if ( result.Count > 0 )
+                {
+                    UpdateData( result.SingleOrDefault() , string.Format( " Where [Parameter_ID] = {0}" , _updatevalue.Parameter_ID ) );
+                }
+                else
+                {
+                    // Deleting a parameter also removes its values, item values, conditions, sort
+                    // orders and query colors, so none of them are left pointing at it.
+                    string sqlDelete = _updatevalue.Delete( string.Format( " Where [Parameter_ID] = {0}" , _updatevalue.Parameter_ID ) );
+                    _dataAccessQueryManager( sqlDelete );
+
+                    string sqlParameterValueUpdate = string.Format( "DELETE FROM ParameterValue WHERE [Parameter_ID] = {0}" , _updatevalue.Parameter_ID );
+                    _dataAccessQueryManager( sqlParameterValueUpdate );
+
+                    string sqlItemValueUpdate = string.Format( "DELETE FROM ItemValue WHERE [Parameter_ID] = {0}" , _updatevalue.Parameter_ID );
+                    _dataAccessQueryManager( sqlItemValueUpdate );
+
+                    string sqlConditionUpdate = string.Format( "DELETE FROM Condition WHERE [Parameter_ID] = {0}" , _updatevalue.Parameter_ID );
+                    _dataAccessQueryManager( sqlConditionUpdate );
+
+                    string sqlConditionParameterValueUpdate = string.Format( "DELETE FROM ConditionParameterValue WHERE [Parameter_ID] = {0}" , _updatevalue.Parameter_ID );
+                    _dataAccessQueryManager( sqlConditionParameterValueUpdate );
+
+                    string sqlSortOrderUpdate = string.Format( "DELETE FROM SortOrder WHERE [Parameter_ID] = {0}" , _updatevalue.Parameter_ID );
+                    _dataAccessQueryManager( sqlSortOrderUpdate );
+
+                    string sqlSaveQueryColorUpdate = string.Format( "DELETE FROM SaveQueryColor WHERE [Parameter_ID] = {0}" , _updatevalue.Parameter_ID );
+                    _dataAccessQueryManager( sqlSaveQueryColorUpdate );
+                }
+            }
+            //Inserting Data 
+            foreach ( var _data in insertData )
+            {
+                InsertData( _data );
+            }
+        }
+
+        /// <summary>
+        /// Copies parameters from the old layout into the current dataset. The flag switches
+        /// FillEntityDetails to the migration color conversion.
+        /// </summary>
+        internal void MigrateData()
+        {
+            IsDataMigration = true;
+            var resultData = DataMigrationData();
+            if (resultData != null && resultData.Count>0)
+            {
+                // DatasetName is switched only after the old data has been read, so the inserts go
+                // to the current dataset.
+                DatasetName = ApplicationConfiguration.LastDatasetPath;
+                foreach ( var result in resultData )
+                {
+                    InsertData( result );
+                }
+            }
+        }
+    }
+}
