@@ -2,7 +2,7 @@ namespace Reason.Common
 {
     using System.Windows;
     using System.Windows.Controls.Primitives;
-    using Microsoft.Xaml.Behaviors;
+    using System.Windows.Interactivity;
 
     /// <summary>
     /// The behaviour that sets StretchMaxWidth on attached control.

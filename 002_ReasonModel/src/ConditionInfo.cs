@@ -18,11 +18,11 @@ namespace Reason.Model
         /// <summary>
         /// Identity column seeded at 1 and stepped by 1, so it is left out of insert fields.
         /// </summary>
-        [IncludeInCreateQuery(FieldType = FieldType.AutoIncrement, FieldLength = "(1, 1)")]
+        [IncludeInCreateQuery(FieldType = FieldType.AUTOINCREMENT, FieldLength = "(1, 1)")]
         public long CONDITION_ID { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.Integer)]
+        [IncludeInCreateQuery(FieldType = FieldType.Long)]
         public long PARAMETER_ID { get; set; }
 
         public string PARAMETER_Name { get; set; }
@@ -30,13 +30,13 @@ namespace Reason.Model
         public ParameterType ParameterType { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.Integer)]
+        [IncludeInCreateQuery(FieldType = FieldType.Long)]
         public long QUERY_ID { get; set; }
 
         public string QUERY_NAME { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.Integer)]
+        [IncludeInCreateQuery(FieldType = FieldType.Long)]
         public long OPERATION_ID { get; set; }
 
         /// <summary>
@@ -50,11 +50,11 @@ namespace Reason.Model
         public string OPERATION_Name { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.VarChar, FieldLength = "(50)")]
+        [IncludeInCreateQuery(FieldType = FieldType.Text, FieldLength = "(50)")]
         public string Argument_AlphaNumeric { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.Float)]
+        [IncludeInCreateQuery(FieldType = FieldType.Double)]
         public float Argument_Number1 { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
@@ -66,7 +66,7 @@ namespace Reason.Model
         /// Second numeric argument, used alongside the first where an operation takes two bounds.
         /// </summary>
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.Float)]
+        [IncludeInCreateQuery(FieldType = FieldType.Double)]
         public float Argument_Number2 { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
@@ -78,7 +78,7 @@ namespace Reason.Model
         /// ConditionParameterValues.
         /// </summary>
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.Bit)]
+        [IncludeInCreateQuery(FieldType = FieldType.YesNo)]
         public bool IS_MULTY { get; set; }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace Reason.Model
         /// setter.
         /// </summary>
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.Integer)]
+        [IncludeInCreateQuery(FieldType = FieldType.Long)]
         public long FORMULA_ID => SelectedFormula != null ? SelectedFormula.FORMULA_ID : 0;
 
         /// <summary>

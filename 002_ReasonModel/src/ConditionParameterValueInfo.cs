@@ -7,23 +7,23 @@ namespace Reason.Model
     /// </summary>
     public class ConditionParameterValueInfo : BaseEntity
     {
-        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.AutoIncrement, FieldLength = "(1, 1)")]
+        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.AUTOINCREMENT, FieldLength = "(1, 1)")]
         public long ConditionParameterValue_ID { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.Integer)]
+        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.Long)]
         public long Parameter_ID { get; set; }
 
         public string Parameter_Name { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.Integer)]
+        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.Long)]
         public long ParameterValue_ID { get; set; }
 
         public string ParameterValue_Name { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.Integer)]
+        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.Long)]
         public long Condition_ID { get; set; }
 
         /// <summary>

@@ -8,11 +8,11 @@ namespace Reason.Model
     /// </summary>
     public class LinkItemInfo : BaseEntity
     {
-        [IncludeInCreateQuery(FieldType = FieldType.AutoIncrement, FieldLength = "(1, 1)")]
+        [IncludeInCreateQuery(FieldType = FieldType.AUTOINCREMENT, FieldLength = "(1, 1)")]
         public long LINK_ID { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.Integer)]
+        [IncludeInCreateQuery(FieldType = FieldType.Long)]
         public long ITEM_ID { get; set; }
 
         public string Item_Name { get; set; }
@@ -21,7 +21,7 @@ namespace Reason.Model
         /// Target item of the link; ITEM_ID is the source.
         /// </summary>
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.Integer)]
+        [IncludeInCreateQuery(FieldType = FieldType.Long)]
         public long ITEM_LINK_ID { get; set; }
 
         public string Item_Link_Name { get; set; }

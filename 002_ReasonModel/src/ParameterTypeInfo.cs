@@ -13,11 +13,11 @@ namespace Reason.Model
         /// Derived from the enum; e.g. an enum value of 2 is written as id 2.
         /// </summary>
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.AutoIncrement, FieldLength = "(1, 1)")]
+        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.AUTOINCREMENT, FieldLength = "(1, 1)")]
         public int ParameterType_ID => (int)ParameterType;
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.VarChar, FieldLength = "(50)")]
+        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.Text, FieldLength = "(50)")]
         public string Name { get; set; }
 
         public override string TableName => "ParameterType";

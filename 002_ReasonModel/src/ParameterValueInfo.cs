@@ -10,17 +10,17 @@ namespace Reason.Model
     {
         private string parameterValue;
 
-        [IncludeInCreateQuery(FieldType = FieldType.AutoIncrement, FieldLength = "(1, 1)")]
+        [IncludeInCreateQuery(FieldType = FieldType.AUTOINCREMENT, FieldLength = "(1, 1)")]
         public long VALUE_ID { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.Integer)]
+        [IncludeInCreateQuery(FieldType = FieldType.Long)]
         public long Parameter_ID { get; set; }
 
         public string Parameter_Name { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.VarChar, FieldLength = "(50)")]
+        [IncludeInCreateQuery(FieldType = FieldType.Text, FieldLength = "(50)")]
         public string Value
         {
             get => parameterValue;
@@ -33,7 +33,7 @@ namespace Reason.Model
         }
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.Integer)]
+        [IncludeInCreateQuery(FieldType = FieldType.Long)]
         public long SortOrder { get; set; }
 
         /// <summary>

@@ -9,18 +9,18 @@ namespace Reason.Model
     /// </summary>
     public class QueryInfo : BaseEntity
     {
-        [IncludeInCreateQuery(FieldType = FieldType.AutoIncrement, FieldLength = "(1, 1)")]
+        [IncludeInCreateQuery(FieldType = FieldType.AUTOINCREMENT, FieldLength = "(1, 1)")]
         public long QUERY_ID { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.VarChar, FieldLength = "(255)")]
+        [IncludeInCreateQuery(FieldType = FieldType.Text, FieldLength = "(255)")]
         public string Name { get; set; }
 
         /// <summary>
         /// Position of the query in the user's own ordering.
         /// </summary>
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.Integer)]
+        [IncludeInCreateQuery(FieldType = FieldType.Long)]
         public long USER_ORDER { get; set; }
 
         public ObservableCollection<ConditionInfo> Conditions { get; set; }

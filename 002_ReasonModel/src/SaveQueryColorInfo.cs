@@ -7,26 +7,26 @@ namespace Reason.Model
     /// </summary>
     public class SaveQueryColorInfo : BaseEntity
     {
-        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.AutoIncrement, FieldLength = "(1, 1)")]
+        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.AUTOINCREMENT, FieldLength = "(1, 1)")]
         public long ID { get; set; }
 
         /// <summary>
         /// The row is keyed by query, item and parameter together.
         /// </summary>
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.Integer)]
+        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.Long)]
         public long QUERY_ID { get; set; }
 
         public string QUERY_NAME { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.Integer)]
+        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.Long)]
         public  long Item_Id { get; set; }
 
         public string Item_Name { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.Integer)]
+        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.Long)]
         public long Parameter_Id { get; set; }
 
         public string Parameter_Name { get; set; }
@@ -35,11 +35,11 @@ namespace Reason.Model
         /// Colours are stored as text up to 50 characters each.
         /// </summary>
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.VarChar, FieldLength = "(50)")]
+        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.Text, FieldLength = "(50)")]
         public string ForeColor { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.VarChar, FieldLength = "(50)")]
+        [IncludeInCreateQuery(FieldType = Reason.Common.Enums.FieldType.Text, FieldLength = "(50)")]
         public string BackColor { get; set; }
 
         public override string TableName => "SaveQueryColor";

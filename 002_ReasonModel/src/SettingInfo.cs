@@ -9,30 +9,30 @@ namespace Reason.Model
     public class SettingInfo : BaseEntity
     {
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.Bit)]
+        [IncludeInCreateQuery(FieldType = FieldType.YesNo)]
         public bool ManualSaving { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.Bit)]
+        [IncludeInCreateQuery(FieldType = FieldType.YesNo)]
         public bool LoadLastDataset { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.Bit)]
+        [IncludeInCreateQuery(FieldType = FieldType.YesNo)]
         public bool IsPlaySound { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.Bit)]
+        [IncludeInCreateQuery(FieldType = FieldType.YesNo)]
         public bool ShowSplashScreen { get; set; }
 
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.Bit)]
+        [IncludeInCreateQuery(FieldType = FieldType.YesNo)]
         public bool ShowLinksColumn { get; set; }
 
         /// <summary>
         /// Path used when LoadLastDataset is on, up to 255 characters.
         /// </summary>
         [IncludeInQuery(IsInclude = true)]
-        [IncludeInCreateQuery(FieldType = FieldType.VarChar, FieldLength = "(255)")]
+        [IncludeInCreateQuery(FieldType = FieldType.Text, FieldLength = "(255)")]
         public string LastDatasetPath { get; set; }
 
         /// <summary>

@@ -1,6 +1,4 @@
 using Reason.Common.Attributes;
-using Reason.Common.BaseClasses;
-using Reason.Common.Services;
 
 namespace Reason.Common.Enums
 {

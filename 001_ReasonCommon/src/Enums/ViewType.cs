@@ -1,5 +1,3 @@
-using Reason.Common.BaseClasses;
-using Reason.Common.Services;
 
 namespace Reason.Common.Enums
 {
