@@ -19,50 +19,50 @@ namespace Reason.Task
 
             _AssociateMenus.Add(new Model.AssociateMenu
             {
-                MenuName = MenuName.OpenRecent,
+                MenuName = MenuName.File_Open,
                 ToolbarName = ToolbarName.Open
             });
 
             _AssociateMenus.Add(new Model.AssociateMenu
             {
-                MenuName = MenuName.SaveAs,
+                MenuName = MenuName.Parameters_Save,
                 ToolbarName = ToolbarName.Save
             });
 
             _AssociateMenus.Add(new Model.AssociateMenu
             {
-                MenuName = MenuName.ExistingDataset,
-                ToolbarName = ToolbarName.Search
+                MenuName = MenuName.File_New,
+                ToolbarName = ToolbarName.New
             });
 
             _AssociateMenus.Add(new Model.AssociateMenu
             {
-                MenuName = MenuName.NewQuery,
-                ToolbarName = ToolbarName.NewQuery
+                MenuName = MenuName.Modeling_Query,
+                ToolbarName = ToolbarName.BuildQuery
             });
 
             _AssociateMenus.Add(new Model.AssociateMenu
             {
-                MenuName = MenuName.EditQuery,
-                ToolbarName = ToolbarName.EditQuery
+                MenuName = MenuName.Data_Parameters,
+                ToolbarName = ToolbarName.ConfigureParameter
             });
 
             _AssociateMenus.Add(new Model.AssociateMenu
             {
-                MenuName = MenuName.DeleteQuery,
-                ToolbarName = ToolbarName.DeleteQuery
+                MenuName = MenuName.Data_Values,
+                ToolbarName = ToolbarName.ConfigureValue
             });
 
             _AssociateMenus.Add(new Model.AssociateMenu
             {
-                MenuName = MenuName.ChooseColumn,
-                ToolbarName = ToolbarName.SelectFields
+                MenuName = MenuName.Data_Items,
+                ToolbarName = ToolbarName.ConfigureItem
             });
 
             _AssociateMenus.Add(new Model.AssociateMenu
             {
-                MenuName = MenuName.ColumnOrder,
-                ToolbarName = ToolbarName.ResortColumns
+                MenuName = MenuName.Tools_Calendar,
+                ToolbarName = ToolbarName.Calendar
             });
 
             return _AssociateMenus;

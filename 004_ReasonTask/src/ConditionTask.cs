@@ -158,7 +158,7 @@ FROM (((
 
                 // Display text for a value list: no values means "All", one shows "EQUAL" and the
                 // value, more than one shows "Multi".
-                if (_entityDetail.ParameterType == ParameterType.ParameterValue)
+                if (_entityDetail.ParameterType == ParameterType.Alphanumeric)
                 {
                     if (_entityDetail.ConditionParameterValues.Count == 0)
                     {
@@ -177,7 +177,7 @@ FROM (((
                     }
                 }
 
-                if (_entityDetail.ParameterType == ParameterType.AlphaNumericValue)
+                if (_entityDetail.ParameterType == ParameterType.Number)
                 {
                     if (_entityDetail.OPERATION_Name.ToLower() == "none")
                     {
@@ -202,7 +202,7 @@ FROM (((
                     }
                 }
 
-                if (_entityDetail.ParameterType == ParameterType.DateValue)
+                if (_entityDetail.ParameterType == ParameterType.Date)
                 {
                     if (_entityDetail.OPERATION_Name.ToLower() == "none")
                     {

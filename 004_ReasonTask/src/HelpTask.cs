@@ -43,11 +43,11 @@ namespace Reason.Task
 
             List<HelpInfo> dataCollection = new List<HelpInfo>
             {
-                new HelpInfo { ID = 1, MenuItem = MenuName.HelpAbout, HelpURL = "http://help.example/Reason/help.html?Topic=202" },
-                new HelpInfo { ID = 2, MenuItem = MenuName.FileOpen, HelpURL = "http://help.example/Reason/help.html?Topic=203" },
-                new HelpInfo { ID = 3, MenuItem = MenuName.ImportData, HelpURL = "http://help.example/Reason/help.html?Topic=204" },
-                new HelpInfo { ID = 4, MenuItem = MenuName.PropertiesItem, HelpURL = "http://help.example/Reason/help.html?Topic=205" },
-                new HelpInfo { ID = 5, MenuItem = MenuName.GlobalFind, HelpURL = "http://help.example/Reason/help.html?Topic=206" }
+                new HelpInfo { ID = 1, MenuItem = MenuName.Help_AboutReason, HelpURL = "http://help.example/Reason/help.html?Topic=202" },
+                new HelpInfo { ID = 2, MenuItem = MenuName.File_Open, HelpURL = "http://help.example/Reason/help.html?Topic=203" },
+                new HelpInfo { ID = 3, MenuItem = MenuName.Data_Items, HelpURL = "http://help.example/Reason/help.html?Topic=204" },
+                new HelpInfo { ID = 4, MenuItem = MenuName.Data_Parameters, HelpURL = "http://help.example/Reason/help.html?Topic=205" },
+                new HelpInfo { ID = 5, MenuItem = MenuName.Modeling_Query, HelpURL = "http://help.example/Reason/help.html?Topic=206" }
             };
 
             var Insert_newData = dataCollection.Where(_expacted => !currentData.Any(x => x.ID == _expacted.ID));

@@ -1,4 +1,5 @@
 using Reason.Common;
+using Enums = Reason.Common.Enums;
 using Reason.Model;
 using Reason.Model.Extension;
 using System.Collections.Generic;

@@ -50,26 +50,25 @@ namespace Reason.Task
 
             List<OperationInfo> dataCollection = new List<OperationInfo>();
 
-            dataCollection.Add(GetOperationInfo(OperationType.Alphanumeric_None, ParameterType.Alphanumeric, ""));
-            dataCollection.Add(GetOperationInfo(OperationType.Number_None, ParameterType.Number, ""));
-            dataCollection.Add(GetOperationInfo(OperationType.Date_None, ParameterType.Date, ""));
+            dataCollection.Add(GetOperationInfo(OperationType.Alphanumeric_NONE, ParameterType.Alphanumeric, ""));
+            dataCollection.Add(GetOperationInfo(OperationType.Number_NONE, ParameterType.Number, ""));
+            dataCollection.Add(GetOperationInfo(OperationType.Date_NONE, ParameterType.Date, ""));
 
-            // The Alphanumeric_ comparison members are stored with the Number parameter type.
-            dataCollection.Add(GetOperationInfo(OperationType.Alphanumeric_Greater_Than, ParameterType.Number, ">"));
-            dataCollection.Add(GetOperationInfo(OperationType.Alphanumeric_Less_Than, ParameterType.Number, "<"));
-            dataCollection.Add(GetOperationInfo(OperationType.Alphanumeric_Equal_To, ParameterType.Number, "="));
-            dataCollection.Add(GetOperationInfo(OperationType.Alphanumeric_Greater_And_Equal_To, ParameterType.Number, ">="));
-            dataCollection.Add(GetOperationInfo(OperationType.Alphanumeric_Less_And_Equal_To, ParameterType.Number, "<="));
+            dataCollection.Add(GetOperationInfo(OperationType.Number_GREATER, ParameterType.Number, ">"));
+            dataCollection.Add(GetOperationInfo(OperationType.Number_LOWER, ParameterType.Number, "<"));
+            dataCollection.Add(GetOperationInfo(OperationType.Number_EQUAL, ParameterType.Number, "="));
+            dataCollection.Add(GetOperationInfo(OperationType.Number_GREATER_OR_EQUAL, ParameterType.Number, ">="));
+            dataCollection.Add(GetOperationInfo(OperationType.Number_LOWER_OR_EQUAL, ParameterType.Number, "<="));
 
-            dataCollection.Add(GetOperationInfo(OperationType.Date_Equal_To, ParameterType.Date, "="));
-            dataCollection.Add(GetOperationInfo(OperationType.Date_Less_Than, ParameterType.Date, "<"));
-            dataCollection.Add(GetOperationInfo(OperationType.Date_Greater_Than, ParameterType.Date, ">"));
-            dataCollection.Add(GetOperationInfo(OperationType.Date_Less_And_Equal_To, ParameterType.Date, "<="));
-            dataCollection.Add(GetOperationInfo(OperationType.Date_Greater_And_Equal_To, ParameterType.Date, ">="));
+            dataCollection.Add(GetOperationInfo(OperationType.Date_ON, ParameterType.Date, "="));
+            dataCollection.Add(GetOperationInfo(OperationType.Date_BEFORE, ParameterType.Date, "<"));
+            dataCollection.Add(GetOperationInfo(OperationType.Date_AFTER, ParameterType.Date, ">"));
+            dataCollection.Add(GetOperationInfo(OperationType.Date_ON_AND_BEFORE, ParameterType.Date, "<="));
+            dataCollection.Add(GetOperationInfo(OperationType.Date_ON_AND_AFTER, ParameterType.Date, ">="));
 
             // BETWEEN is stored as the operator text for both numbers and dates.
-            dataCollection.Add(GetOperationInfo(OperationType.Number_Between, ParameterType.Number, "BETWEEN"));
-            dataCollection.Add(GetOperationInfo(OperationType.Date_Between, ParameterType.Date, "BETWEEN"));
+            dataCollection.Add(GetOperationInfo(OperationType.Number_BETWEEN, ParameterType.Number, "BETWEEN"));
+            dataCollection.Add(GetOperationInfo(OperationType.Date_BETWEEN, ParameterType.Date, "BETWEEN"));
 
             var newData = dataCollection.Where(_expacted => !currentData.Any(x => x.OPERATION_ID == _expacted.OPERATION_ID));
 
@@ -85,7 +84,7 @@ namespace Reason.Task
         private OperationInfo GetOperationInfo(OperationType conditionType, ParameterType parameterType, string opration)
         {
             // The display name drops the type prefix and turns underscores into spaces, for
-            // example Date_Less_And_Equal_To becomes "Less And Equal To".
+            // example Date_ON_AND_BEFORE becomes "ON AND BEFORE".
             string name = conditionType.ToString()
                 .Replace("Alphanumeric_", "")
                 .Replace("Number_", "")

@@ -21,6 +21,17 @@ namespace Reason.Task
     {
         public long Query_ID { get; set; }
 
+        #region Data Fill Method
+
+        protected override ParameterValueInfo FillEntityDetails( OleDbDataReader dr )
+        {
+            // This task builds its rows in GetQueryResult, so the generic per-row fill is not
+            // supported.
+            throw new NotSupportedException();
+        }
+
+        #endregion
+
         #region Public Method
 
         /// <summary>
@@ -154,7 +165,7 @@ namespace Reason.Task
                         Item_Id = itemId,
                         Query_Id = Query_ID,
                         Value = "",
-                        ViewFieldType = ViewFieldType.Select,
+                        ViewFieldType = ViewFieldType.Checkbox,
                         IsChecked = true
                     };
 
@@ -163,7 +174,7 @@ namespace Reason.Task
                         Item_Id = itemId,
                         Query_Id = Query_ID,
                         Value = linkCount > 0 ? "Yes" : "No",
-                        ViewFieldType = ViewFieldType.Link
+                        ViewFieldType = ViewFieldType.LinkItem
                     };
 
                     row["Item_Id"] = new ParameterValueInfo()
@@ -171,7 +182,7 @@ namespace Reason.Task
                         Item_Id = itemId,
                         Query_Id = Query_ID,
                         Value = itemName,
-                        ViewFieldType = ViewFieldType.Item_Name
+                        ViewFieldType = ViewFieldType.Item_ID
                     };
 
                     // Each parameter cell carries its own item, parameter and colours, so the grid
@@ -207,7 +218,7 @@ namespace Reason.Task
                     Item_Id = 0,
                     Query_Id = Query_ID,
                     Value = "",
-                    ViewFieldType = ViewFieldType.Select,
+                    ViewFieldType = ViewFieldType.Checkbox,
                     IsChecked = true
                 };
 
@@ -216,7 +227,7 @@ namespace Reason.Task
                     Item_Id = 0,
                     Query_Id = Query_ID,
                     Value = "",
-                    ViewFieldType = ViewFieldType.Link
+                    ViewFieldType = ViewFieldType.LinkItem
                 };
 
                 _dataRow["Item_Id"] = new ParameterValueInfo()
@@ -224,7 +235,7 @@ namespace Reason.Task
                     Item_Id = 0,
                     Query_Id = Query_ID,
                     Value = "",
-                    ViewFieldType = ViewFieldType.Item_Name
+                    ViewFieldType = ViewFieldType.Item_ID
                 };
 
                 foreach (DataColumn _column in _resultView.Columns)
@@ -365,8 +376,8 @@ namespace Reason.Task
                 {
                     switch ((ParameterType)condition.ParameterType)
                     {
-                        case ParameterType.Text:
-                            if ((OperationType)condition.OperationType == OperationType.Like
+                        case ParameterType.Alphanumeric:
+                            if ((OperationType)condition.OperationType == OperationType.Alphanumeric_NONE
                                 && condition.ConditionParameterValues.Any())
                             {
                                 // The Like operation is run as an exact IN match; single quotes
@@ -378,16 +389,16 @@ namespace Reason.Task
                         case ParameterType.Number:
                             switch ((OperationType)condition.OperationType)
                             {
-                                case OperationType.Greater_Than:
-                                case OperationType.Greater_Than_Equal_To:
-                                case OperationType.Less_Than:
-                                case OperationType.Less_Than_Equal_To:
-                                case OperationType.Equals:
+                                case OperationType.Number_GREATER:
+                                case OperationType.Number_GREATER_OR_EQUAL:
+                                case OperationType.Number_LOWER:
+                                case OperationType.Number_LOWER_OR_EQUAL:
+                                case OperationType.Number_EQUAL:
                                     // Opration supplies the SQL comparison symbol; the number is
                                     // inserted into the SQL as written.
                                     conditionQueries.Add(string.Format("CDbl(Parameter{0}) {1} {2}", condition.PARAMETER_ID, condition.Opration, condition.Argument_Number1));
                                     break;
-                                case OperationType.Between:
+                                case OperationType.Number_BETWEEN:
                                     conditionQueries.Add(string.Format("CDbl(Parameter{0}) BETWEEN {1} AND {2}", condition.PARAMETER_ID, condition.Argument_Number1, condition.Argument_Number2));
                                     break;
                             }
@@ -395,15 +406,15 @@ namespace Reason.Task
                         case ParameterType.Date:
                             switch ((OperationType)condition.OperationType)
                             {
-                                case OperationType.Date_Greater_Than:
-                                case OperationType.Date_Greater_Than_Equal_To:
-                                case OperationType.Date_Less_Than:
-                                case OperationType.Date_Less_Than_Equal_To:
-                                case OperationType.Date_Equals:
+                                case OperationType.Date_AFTER:
+                                case OperationType.Date_ON_AND_AFTER:
+                                case OperationType.Date_BEFORE:
+                                case OperationType.Date_ON_AND_BEFORE:
+                                case OperationType.Date_ON:
                                     if (condition.Argument_Date1.HasValue)
                                         conditionQueries.Add(string.Format("CDate(Parameter{0}) {1} CDate('{2}')", condition.PARAMETER_ID, condition.Opration, condition.Argument_Date1.Value));
                                     break;
-                                case OperationType.Date_Between:
+                                case OperationType.Date_BETWEEN:
                                     if (condition.Argument_Date1.HasValue && condition.Argument_Date2.HasValue)
                                         conditionQueries.Add(string.Format("CDate(Parameter{0}) BETWEEN CDate('{1}') AND CDate('{2}')", condition.PARAMETER_ID, condition.Argument_Date1.Value.ToShortDateString(), condition.Argument_Date2.Value.ToShortDateString()));
                                     break;

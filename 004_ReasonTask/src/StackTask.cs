@@ -111,7 +111,7 @@ namespace Reason.Task
                         Item_Id = itemId,
                         Query_Id = 0,
                         Value = itemName,
-                        ViewFieldType = ViewFieldType.ItemName
+                        ViewFieldType = ViewFieldType.Item_ID
                     };
 
                     foreach( ParameterInfo item in parameterList )
@@ -126,7 +126,7 @@ namespace Reason.Task
                         parameterValueObject.Value = dr[ "Parameter" + item.Parameter_ID.ToString() ].ToString();
                         parameterValueObject.ForeColor = dr[ "ForeColor" + item.Parameter_ID.ToString() ].ToString();
                         parameterValueObject.BackColor = dr[ "BackColor" + item.Parameter_ID.ToString() ].ToString();
-                        parameterValueObject.ViewFieldType = ViewFieldType.ItemParameter;
+                        parameterValueObject.ViewFieldType = ViewFieldType.Parameter;
 
                         // Cells are keyed by parameter name, so two parameters with the same name
                         // would collide on the same DataTable column.

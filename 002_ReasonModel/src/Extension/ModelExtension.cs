@@ -15,6 +15,10 @@ namespace Reason.Model.Extension
 
             return defaultValue.ToString();
         }
+        public static string ToObjectString(this object obj)
+        {
+            return obj.ToObjectString("");
+        }
         public static string ToHexConvertor(this object obj)
         {
             int argb = 0;
