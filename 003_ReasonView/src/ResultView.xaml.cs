@@ -33,6 +33,20 @@ namespace Reason.View
             }
         }
 
+        /// <summary>
+        /// The generated column would show the cell object's type name; it is replaced by a column
+        /// that shows the cell through the CheckCell (Select column) or ValueCell template, under
+        /// the same header and binding.
+        /// </summary>
+        private void dgResult_AutoGeneratingColumn(object sender, DataGridAutoGeneratingColumnEventArgs e)
+        {
+            FrameworkElementFactory cell = new FrameworkElementFactory(typeof(ContentPresenter));
+            cell.SetBinding(ContentPresenter.ContentProperty, ((DataGridBoundColumn)e.Column).Binding);
+            cell.SetValue(ContentPresenter.ContentTemplateProperty, this.Resources[e.PropertyName == "Select" ? "CheckCell" : "ValueCell"]);
+
+            e.Column = new DataGridTemplateColumn { Header = e.Column.Header, CellTemplate = new DataTemplate { VisualTree = cell } };
+        }
+
         private void NotificationMessageReceived(NotificationMessage msg)
         {
             if (msg.Notification.Equals(NotificationMessages.ChartView.ToString(), StringComparison.OrdinalIgnoreCase))
