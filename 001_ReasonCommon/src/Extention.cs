@@ -77,6 +77,20 @@ namespace Reason.Common
         }
 
         /// <summary>
+        /// Removes every element that matches the predicate.
+        /// </summary>
+        /// <typeparam name="TSource">Element type.</typeparam>
+        /// <param name="source">Source collection.</param>
+        /// <param name="predicate">Condition of the elements to remove.</param>
+        /// <returns>Number of elements removed.</returns>
+        public static int Remove<TSource>(this ICollection<TSource> source, System.Func<TSource, bool> predicate)
+        {
+            var matches = source.Where(predicate).ToList();
+            matches.ForEach(element => source.Remove(element));
+            return matches.Count;
+        }
+
+        /// <summary>
         /// Converts string data to date.
         /// </summary>
         /// <param name="_date">String date value.</param>

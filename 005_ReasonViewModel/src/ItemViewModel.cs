@@ -1,6 +1,5 @@
 using Reason.Common;
 using Reason.Common.Enums;
-using Reason.Common.Message;
 using Reason.Model;
 using Reason.Task;
 using Reason.ViewModel.BaseModel;
@@ -18,6 +17,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Application = System.Windows.Application;
+using ParameterInfo = Reason.Model.ParameterInfo;
 using System.ServiceModel;
 using System.Data;
 
@@ -561,8 +561,8 @@ namespace Reason.ViewModel
                     // Enables the font colour toolbar button only while a marker binding is
                     // captured; raising the toolbar event only on a real change avoids repeated
                     // toolbar updates for the same binding.
-                    fontcolor.Add(new ToolbarItemViewModel(ToolbarName.FontColor, (value != null) ? true : false));
-                    ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.SetToolbar, MenuItems = null, ToolbarItems = fontcolor });
+                    fontcolor.Add(new ToolbarItemViewModel(ToolbarName.TextColor, (value != null) ? true : false));
+                    ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.UpdateMenuAndToolbarItem, MenuItems = null, ToolbarItems = fontcolor });
                 }
             }
         }
@@ -580,8 +580,8 @@ namespace Reason.ViewModel
                 {
                     _backColorBinding = value;
                     List<ToolbarItemViewModel> bkcolor = new List<ToolbarItemViewModel>();
-                    bkcolor.Add(new ToolbarItemViewModel(ToolbarName.BackgroundColor, (value != null) ? true : false));
-                    ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.SetToolbar, MenuItems = null, ToolbarItems = bkcolor });
+                    bkcolor.Add(new ToolbarItemViewModel(ToolbarName.BackColor, (value != null) ? true : false));
+                    ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.UpdateMenuAndToolbarItem, MenuItems = null, ToolbarItems = bkcolor });
                 }
             }
         }
@@ -691,13 +691,9 @@ namespace Reason.ViewModel
         {
             _toolbarItems = new List<ToolbarItemViewModel>();
 
-            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.OpenClose));
-            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.Add));
-            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.Delete));
-            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.FontColor, false));
-            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.BackgroundColor, false));
-            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.Auto) { IsVisible = false });
-            ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.SetToolbar, MenuItems = null, ToolbarItems = this._toolbarItems });
+            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.TextColor, false));
+            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.BackColor, false));
+            ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.UpdateMenuAndToolbarItem, MenuItems = null, ToolbarItems = this._toolbarItems });
 
 
         }
@@ -990,7 +986,7 @@ namespace Reason.ViewModel
         private void CheckExaminItems()
         {
 
-            if (SelectedItemExamin != ItemExamin.None)
+            if (SelectedItemExamin != ItemExamin.All_items_in_dataset)
             {
 
                 // Joins the full list against the review records of the item passed in as Entity,
@@ -1050,7 +1046,7 @@ namespace Reason.ViewModel
 
                 if (parameters.ItemValues.Count > 0)
                 {
-                    if (parameters.ParameterType_ID == ParameterType.Numeric)
+                    if (parameters.ParameterType_ID == ParameterType.Number)
                     {
                         // Accepts only digits and dots, so a stored numeric text such as "12.5" is
                         // shown while "-3" or "1e5" is left blank; an empty string also matches.
@@ -1202,10 +1198,10 @@ namespace Reason.ViewModel
         private void LoadItemExamins()
         {
             ItemExamins = new List<ItemExamin>();
-            ItemExamins.Add(ItemExamin.None);
-            ItemExamins.Add(ItemExamin.Examination);
-            ItemExamins.Add(ItemExamin.Bibliography);
-            ItemExamins.Add(ItemExamin.Analysis);
+            ItemExamins.Add(ItemExamin.All_items_in_dataset);
+            ItemExamins.Add(ItemExamin.All_items_in_current_query);
+            ItemExamins.Add(ItemExamin.All_items_in_current_permutation);
+            ItemExamins.Add(ItemExamin.Checked_item_in_permutation);
 
         }
 
@@ -1310,12 +1306,12 @@ namespace Reason.ViewModel
                 if (this.ItemPopupModeActive)
                 {
                     System.Console.WriteLine("ItemViewModel.CloseCommand_Executed: popup mode active, close the window");
-                    ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.ClosePopup });
+                    ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.CloseItemSpecPopup });
                 }
                 else
                 {
                     System.Console.WriteLine("ItemViewModel.CloseCommand_Executed: calling ExecuteChildViewModelEvent");
-                    ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.LoadView, Entity = Entity, MenuItem = MenuName.View, });
+                    ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.OpenMenuControl, Entity = Entity, MenuItem = MenuName.Items_Close, });
                 }
             }
         }
@@ -1535,7 +1531,7 @@ namespace Reason.ViewModel
         {
             if (SelectedItem != null)
             {
-                ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.ConfirmPopup, Entity = SelectedItem.ItemInfo, PopupItem = PopupViewName.ItemNotePopupView });
+                ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.OpenPopupWindow, Entity = SelectedItem.ItemInfo, PopupItem = PopupViewName.ItemNoteView });
             }
         }
 
@@ -1543,7 +1539,7 @@ namespace Reason.ViewModel
         {
             if (SelectedItem != null)
             {
-                ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.ConfirmPopup, Entity = SelectedItem.ItemInfo, PopupItem = PopupViewName.ItemLinkView });
+                ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.OpenPopupWindow, Entity = SelectedItem.ItemInfo, PopupItem = PopupViewName.ItemLinkView });
             }
         }
 
@@ -1597,7 +1593,7 @@ namespace Reason.ViewModel
                     return;
             }
 
-            ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.LoadView, Entity = Entity, MenuItem = MenuName.Items });
+            ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.OpenMenuControl, Entity = Entity, MenuItem = MenuName.Modeling_Query });
         }
 
         private void ValuesCommand_Executed(object sender, DelegateCommandExecutedEventArgs e)
@@ -1610,12 +1606,12 @@ namespace Reason.ViewModel
                     return;
             }
 
-            ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.LoadView, Entity = Entity, MenuItem = MenuName.Parameters });
+            ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.OpenMenuControl, Entity = Entity, MenuItem = MenuName.Data_Values });
         }
 
         private void HelpCommand_Executed(object sender, DelegateCommandExecutedEventArgs e)
         {
-            ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.Help });
+            ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.ShowHelpURL });
         }
 
         private void AutoCommand_Executed(object sender, DelegateCommandExecutedEventArgs e)

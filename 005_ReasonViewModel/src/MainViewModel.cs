@@ -173,60 +173,64 @@ namespace Reason.ViewModel
                 MenuName name = menuItem.MenuName;
 
                 // Relies on MenuName declaration order. Every menu declared before
-                // Result_View_Edit_Item first closes an open query popup.
-                if (name >= MenuName.None && name < MenuName.Result_View_Edit_Item)
+                // QueryResult_EditItem first closes an open query popup.
+                if (name >= MenuName.None && name < MenuName.QueryResult_EditItem)
                 {
                     CloseQueryPopup();
                 }
 
                 switch (name)
                 {
-                    case MenuName.New_Query:
-                    case MenuName.Delete_Query:
-                    case MenuName.Save_Query:
+                    case MenuName.Queries_NewQuery:
+                    case MenuName.Queries_DeleteQuery:
+                    case MenuName.Queries_SaveQuery:
                         if (ChildViewControl is QueryViewModel)
                         {
                             QueryViewModel queryViewModel = ChildViewControl as QueryViewModel;
-                            if (name == MenuName.New_Query)
+                            if (name == MenuName.Queries_NewQuery)
                             {
                                 queryViewModel.NewQuery();
                             }
-                            else if (name == MenuName.Delete_Query)
+                            else if (name == MenuName.Queries_DeleteQuery)
                             {
                                 queryViewModel.DeleteQuery();
                             }
-                            else if (name == MenuName.Save_Query)
+                            else if (name == MenuName.Queries_SaveQuery)
                             {
                                 queryViewModel.SaveData();
                             }
                         }
                         else if (ChildViewControl is ResultViewModel)
                         {
-                            if (name == MenuName.New_Query)
+                            if (name == MenuName.Queries_NewQuery)
                             {
-                                ChildViewControl.ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.SaveData, MenuItem = MenuName.New_Query });
+                                ChildViewControl.ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.OpenMenuControl, MenuItem = MenuName.Queries_NewQuery });
                             }
                             if (ChildViewControl is QueryViewModel)
                             {
                                 (ChildViewControl as QueryViewModel).NewQuery();
                             }
                         }
+                        else if (name == MenuName.Queries_NewQuery)
+                        {
+                            DisplayMenuControl(name);
+                        }
                         break;
 
                     default:
-                        // Range checks on MenuName depend on enum order. Result_Mark marks items,
+                        // Range checks on MenuName depend on enum order. Mark_MarkAll marks items,
                         // and any other value in this range unmarks them.
-                        if (name >= MenuName.Result_Mark && name <= MenuName.Result_UnMark)
+                        if (name >= MenuName.Mark_MarkAll && name <= MenuName.Mark_UnmarkAll)
                         {
-                            MarkUnMarkItems(name == MenuName.Result_Mark ? true : false);
+                            MarkUnMarkItems(name == MenuName.Mark_MarkAll ? true : false);
                         }
-                        else if (name >= MenuName.Result_View_Edit_Item && name <= MenuName.Result_View_Remove_Item)
+                        else if (name >= MenuName.QueryResult_EditItem && name <= MenuName.QueryResult_DeleteCheckedItems)
                         {
-                            if (name == MenuName.Result_View_Edit_Item)
+                            if (name == MenuName.QueryResult_EditItem)
                             {
                                 EditViewItem();
                             }
-                            else if (name == MenuName.Result_View_Remove_Item)
+                            else if (name == MenuName.QueryResult_DeleteCheckedItems)
                             {
                                 RemoveViewItem();
                             }
@@ -235,13 +239,13 @@ namespace Reason.ViewModel
                         {
                             switch (name)
                             {
-                                case MenuName.Existing_Dataset:
-                                    OpenFile(menuItem.MenuHeadingFullPath);
+                                case MenuName.File_ExistingDataset:
+                                    OpenFile(menuItem.MenuHeadingFullPath.Replace("__", "_"));
                                     DisplayMenuControl(MenuName.None);
                                     break;
 
-                                case MenuName.Result_View_Query:
-                                case MenuName.Result_Back_To_Main:
+                                case MenuName.Queries_EditQuery:
+                                case MenuName.Queries_Close:
                                     if (ChildViewControl is ResultViewModel)
                                     {
                                         DisplayMenuControl(name);
@@ -269,9 +273,9 @@ namespace Reason.ViewModel
             // The command parameter must be a ToolbarItemViewModel; anything else makes this line
             // throw.
             CurrentToolbar = (e.Parameter as ToolbarItemViewModel).ToolbarName;
-            // Depends on ToolbarName order. Toolbar buttons from New through Query_New close the
+            // Depends on ToolbarName order. Toolbar buttons from New through BuildQuery close the
             // query popup first.
-            if (CurrentToolbar >= ToolbarName.New && CurrentToolbar <= ToolbarName.Query_New)
+            if (CurrentToolbar >= ToolbarName.New && CurrentToolbar <= ToolbarName.BuildQuery)
             {
                 CloseQueryPopup();
             }
@@ -283,14 +287,14 @@ namespace Reason.ViewModel
                 AssociateMenu associateMenu = _associateMenus.FirstOrDefault(q => q.ToolbarName == CurrentToolbar);
                 if (associateMenu != null)
                 {
-                    if (CurrentToolbar == ToolbarName.Query_New)
+                    if (CurrentToolbar == ToolbarName.BuildQuery)
                     {
-                        // Query_New is ignored while the query edit view is already showing.
-                        if (CurrentMenu == MenuName.Query_Edit_View)
+                        // BuildQuery is ignored while the query edit view is already showing.
+                        if (CurrentMenu == MenuName.Modeling_Query)
                         {
                             return;
                         }
-                        else if (CurrentMenu == MenuName.Query_Items_View)
+                        else if (CurrentMenu == MenuName.Queries_RunQuery)
                         {
                             if (ChildViewControl is ResultViewModel && (ChildViewControl as ResultViewModel).SelectedQuery != null)
                             {
@@ -306,31 +310,23 @@ namespace Reason.ViewModel
                 {
                     switch (CurrentToolbar)
                     {
-                        case ToolbarName.Cycle_Mark:
-                        case ToolbarName.Cycle_UnMark:
-                            // Mark and unmark requests are broadcast with the toolbar name as the
-                            // message text, and listeners match on that text.
+                        case ToolbarName.TextColor:
+                        case ToolbarName.BackColor:
+                            // Colour requests are broadcast with the toolbar name as the message
+                            // text, and listeners match on that text.
                             Messenger.Default.Send(new NotificationMessage(null, this, CurrentToolbar.ToString()));
                             break;
 
-                        case ToolbarName.Edit_View_Remove:
+                        case ToolbarName.RemoveItem:
                             RemoveViewItem();
                             break;
 
-                        case ToolbarName.Edit_View_Edit:
-                            Messenger.Default.Send(new NotificationMessage(NotificationMessages.ShowEditOrViewItem.ToString()));
+                        case ToolbarName.MarkAll:
+                        case ToolbarName.UnmarkAll:
+                            MarkUnMarkItems(CurrentToolbar == ToolbarName.MarkAll ? true : false);
                             break;
 
-                        case ToolbarName.Edit_Query:
-                            Messenger.Default.Send(new NotificationMessage(NotificationMessages.EditQuery.ToString()));
-                            break;
-
-                        case ToolbarName.Query_All:
-                        case ToolbarName.Query_Selected_Items:
-                            MarkUnMarkItems(CurrentToolbar == ToolbarName.Query_All ? true : false);
-                            break;
-
-                        case ToolbarName.Query_Toggle_Hide:
+                        case ToolbarName.CycleToolbar:
                             ShowCycleToolbar();
                             break;
                     }
@@ -347,9 +343,9 @@ namespace Reason.ViewModel
         /// </summary>
         private void CloseQueryPopup()
         {
-            if (this.CurrentMenu == MenuName.Query_Items_View || this.CurrentMenu == MenuName.Query_Items_Edit_View)
+            if (this.CurrentMenu == MenuName.Queries_RunQuery || this.CurrentMenu == MenuName.QueryResult_EditItem)
             {
-                this.ChildViewControl.ExecuteChildViewModelEvent(new ChildViewModelAction { ActionType = ActionType.CloseData });
+                this.ChildViewControl.ExecuteChildViewModelEvent(new ChildViewModelAction { ActionType = ActionType.ClosePopupWindow });
             }
         }
 
@@ -405,25 +401,16 @@ namespace Reason.ViewModel
             List<MenuItemViewModel> subMenus = new List<MenuItemViewModel>();
             foreach (var menu in submenus)
             {
-                // The Existing_Dataset enum entry does not become a single item. It is replaced by
+                // The File_ExistingDataset enum entry does not become a single item. It is replaced by
                 // one entry per known dataset file.
-                if (menu.Key == (int)MenuName.Existing_Dataset)
+                if (menu.Key == (int)MenuName.File_ExistingDataset)
                 {
                     AddExistingDatasetList(subMenus);
                 }
                 else
                 {
-                    if (menu.Key == (int)MenuName.Existing_Dataset_Has_Items
-                        && subMenus.Any(q => q.MenuName == MenuName.Existing_Dataset && q.SubMenuItems.Count > 0))
-                    {
-                        // Both branches build the same item. Its children come from recursing with
-                        // this item's name plus "_".
-                        subMenus.Add(new MenuItemViewModel((MenuName)menu.Key, GetMenuItems(menus, menu.Value + "_")));
-                    }
-                    else
-                    {
-                        subMenus.Add(new MenuItemViewModel((MenuName)menu.Key, GetMenuItems(menus, menu.Value + "_")));
-                    }
+                    // Its children come from recursing with this item's name plus "_".
+                    subMenus.Add(new MenuItemViewModel((MenuName)menu.Key, GetMenuItems(menus, menu.Value + "_")));
                 }
             }
             return subMenus;
@@ -445,9 +432,9 @@ namespace Reason.ViewModel
             foreach (var existingDataset in existingDatasets)
             {
                 // WPF menu headers treat a single underscore as an access-key marker. Doubling it
-                // makes the underscore show as a literal character, and OpenFile undoes the
-                // doubling.
-                fileSubMenu.Add(new MenuItemViewModel(MenuName.Existing_Dataset, existingDataset.FilePath.Replace("_", "__")));
+                // makes the underscore show as a literal character, and the menu command undoes
+                // the doubling.
+                fileSubMenu.Add(new MenuItemViewModel(MenuName.File_ExistingDataset, existingDataset.FilePath.Replace("_", "__")));
             }
         }
 
@@ -470,13 +457,13 @@ namespace Reason.ViewModel
         {
             try
             {
-                NotificationMessages notification = NotificationMessages.DisplayDataview;
+                NotificationMessages notification = NotificationMessages.DisplayMenuControl;
 
-                // Depends on MenuName order. Any menu from Edit through Window resets the current
-                // view and popup, and hides the data menus and toolbars before the specific
-                // setting below applies.
-                if (menuName >= MenuName.Edit
-                    && menuName <= MenuName.Window)
+                // Depends on MenuName order. Any menu from Data through QueryResult_EditItem resets
+                // the current view and popup, and hides the data menus and toolbars before the
+                // specific setting below applies.
+                if (menuName >= MenuName.Data
+                    && menuName <= MenuName.QueryResult_EditItem)
                 {
                     CurrentMenu = menuName;
                     ViewName = ViewName.None;
@@ -497,51 +484,42 @@ namespace Reason.ViewModel
                         FileSetting(menuName);
                         break;
 
-                    case MenuName.File_Clear_MRU:
+                    case MenuName.File_ClearMRU:
                         ClearMRU();
                         break;
 
-                    case MenuName.File_Open_Demo:
+                    case MenuName.File_SampleOpen:
                         OpenSampleFile();
                         NoneSetting();
                         break;
 
-                    case MenuName.Fields:
-                        notification = NotificationMessages.DisplayFieldList;
+                    case MenuName.File_Exit:
+                        notification = NotificationMessages.File_Exit;
                         break;
 
-                    case MenuName.Edit:
-                    case MenuName.Edit_Query:
-                    case MenuName.Edit_Query_Items:
-                    case MenuName.Edit_View:
+                    case MenuName.Data:
+                    case MenuName.Data_Parameters:
+                    case MenuName.Data_Values:
+                    case MenuName.Data_Items:
                         DataMenuSetting(menuName);
                         break;
 
-                    case MenuName.Query_Editor_Edit:
-                    case MenuName.Item_Edit:
-                    case MenuName.View_Edit:
-                        // Pending changes in the current child view are saved before switching to
-                        // another edit tab.
-                        ChildViewControl.SaveData();
-                        DataMenuSetting(menuName);
-                        break;
-
-                    case MenuName.Query_Editor_Save:
-                    case MenuName.Item_Save:
-                    case MenuName.View_Save:
+                    case MenuName.Parameters_Save:
+                    case MenuName.Values_Save:
+                    case MenuName.Items_Save:
                         // Saving happens only if the child view agrees to close. A false result
-                        // leaves everything as it is.
+                        // leaves everything as it is; otherwise the main screen is shown.
                         if (ChildViewControl.CloseControl())
-                            ChildViewControl.ExecuteChildViewModelEvent(new ChildViewModelAction { ActionType = ActionType.SaveData, Entity = Entity, MenuItem = MenuName.None });
+                            ChildViewControl.ExecuteChildViewModelEvent(new ChildViewModelAction { ActionType = ActionType.OpenMenuControl, Entity = Entity, MenuItem = MenuName.None });
                         break;
 
-                    case MenuName.Query_Edit_View:
+                    case MenuName.Modeling_Query:
                         QuerySetting();
                         break;
 
-                    case MenuName.New_Query:
-                    case MenuName.Result_View_Query:
-                        if (menuName == MenuName.Result_View_Query
+                    case MenuName.Queries_NewQuery:
+                    case MenuName.Queries_EditQuery:
+                        if (menuName == MenuName.Queries_EditQuery
                             && ChildViewControl is ResultViewModel && (ChildViewControl as ResultViewModel).SelectedQuery != null)
                         {
                             /* For: Result View:Goto "New" query:The View Query screen will default to the selected query record */
@@ -554,15 +532,29 @@ namespace Reason.ViewModel
                         QuerySetting();
                         break;
 
-                    case MenuName.Query_Items_View:
+                    case MenuName.Queries_RunQuery:
                         ViewSetting();
                         break;
 
-                    case MenuName.Query_Items_Edit_View:
+                    case MenuName.Queries_Stack:
+                        ViewName = ViewName.StackView;
+                        break;
+
+                    case MenuName.QueryResult_EditItem:
                         ItemsSetting();
                         break;
 
-                    case MenuName.Result_Back_To_Main:
+                    case MenuName.QueryResult_SetTextColor:
+                    case MenuName.QueryResult_SetBackgroundColor:
+                        // The colour menus open the colour picker as their toolbar buttons do.
+                        CurrentToolbar = menuName == MenuName.QueryResult_SetTextColor ? ToolbarName.TextColor : ToolbarName.BackColor;
+                        Messenger.Default.Send(new NotificationMessage(null, this, CurrentToolbar.ToString()));
+                        return;
+
+                    case MenuName.Parameters_Close:
+                    case MenuName.Values_Close:
+                    case MenuName.Items_Close:
+                    case MenuName.Queries_Close:
                         // Returning to main needs the child view's consent. If it refuses, the
                         // result screen stays open.
                         if (ChildViewControl.CloseControl())
@@ -572,28 +564,28 @@ namespace Reason.ViewModel
                         }
                         break;
 
-                    case MenuName.Dataset_Settings:
-                        PopupViewName = PopupViewName.DatasetSettings;
-                        notification = NotificationMessages.DisplayPopupWindow;
+                    case MenuName.Tools_Options:
+                        PopupViewName = PopupViewName.OptionView;
+                        notification = NotificationMessages.PopupWindow;
                         break;
 
-                    case MenuName.New_Item_Associated_List:
-                        PopupViewName = PopupViewName.AssociateListForm;
-                        notification = NotificationMessages.DisplayPopupWindow;
+                    case MenuName.Tools_Calendar:
+                        PopupViewName = PopupViewName.CalenderView;
+                        notification = NotificationMessages.PopupWindow;
                         break;
 
-                    case MenuName.Advanced_Find_Items:
-                        PopupViewName = PopupViewName.AdvanceFind;
-                        notification = NotificationMessages.DisplayPopupWindow;
+                    case MenuName.Help_GettingStarted:
+                        PopupViewName = PopupViewName.GetStartedView;
+                        notification = NotificationMessages.PopupWindow;
                         break;
 
-                    case MenuName.About_Reason:
-                        PopupViewName = PopupViewName.AboutApplication;
-                        notification = NotificationMessages.DisplayPopupWindow;
+                    case MenuName.Help_AboutReason:
+                        PopupViewName = PopupViewName.AboutReasonView;
+                        notification = NotificationMessages.PopupWindow;
                         break;
                 }
                 // Listeners receive "<notification>:<ViewName>", for example
-                // "DisplayDataview:TabContent4". ViewName is whatever the setting methods above
+                // "DisplayMenuControl:QueryView". ViewName is whatever the setting methods above
                 // left in place.
                 Messenger.Default.Send(new NotificationMessage(notification.ToString() + ":" + ViewName.ToString()));
             }
@@ -618,10 +610,10 @@ namespace Reason.ViewModel
                 .Select(q => new ExistingDatasetInfo { Id = 0, FilePath = q.FullName }).ToList();
 
             // Clearing the MRU keeps only dataset entries whose path matches a .cdm file still
-            // present in the application data folder. All other Existing_Dataset entries are
+            // present in the application data folder. All other File_ExistingDataset entries are
             // removed from the File menu.
             MenuItems.First(q => q.MenuName.Equals(MenuName.File)).SubMenuItems.Remove(
-                item => item.MenuName == MenuName.Existing_Dataset && !files.Any(q => q.FilePath == item.MenuHeadingFullPath));
+                item => item.MenuName == MenuName.File_ExistingDataset && !files.Any(q => q.FilePath == item.MenuHeadingFullPath.Replace("__", "_")));
             ExistingDatasetTask task = new ExistingDatasetTask();
             // The stored dataset list is then cleared through the task layer, separately from the
             // menu update above.
@@ -632,15 +624,15 @@ namespace Reason.ViewModel
 
         private void BasicSetting()
         {
-            // Depends on MenuName order. All top-level menus before Window except File are hidden
-            // and enabled, ready to be switched on per screen.
-            var dataItems = this.MenuItems.Where(q => q.MenuName != MenuName.File && (int)q.MenuName < (int)MenuName.Window);
+            // Depends on MenuName order. All top-level menus before QueryResult_EditItem except
+            // File are hidden and enabled, ready to be switched on per screen.
+            var dataItems = this.MenuItems.Where(q => q.MenuName != MenuName.File && (int)q.MenuName < (int)MenuName.QueryResult_EditItem);
             dataItems.Update(q => q.IsVisible = false);
             dataItems.Update(q => q.IsEnabled = true);
 
             // Depends on ToolbarName order. Only toolbar buttons strictly between Open and
-            // Edit_View_Save are reset.
-            var toolbars = this.ToolbarItems.Where(q => q.ToolbarName > ToolbarName.Open && q.ToolbarName < ToolbarName.Edit_View_Save);
+            // Print are reset.
+            var toolbars = this.ToolbarItems.Where(q => q.ToolbarName > ToolbarName.Open && q.ToolbarName < ToolbarName.Print);
             toolbars.Update(q => q.IsVisible = false);
             toolbars.Update(q => q.IsEnabled = true);
 
@@ -650,22 +642,20 @@ namespace Reason.ViewModel
         private void NoneSetting()
         {
             MenuItemSetting(MenuName.File, true, true);
-            MenuItemSetting(MenuName.Edit, true, true);
-            MenuItemSetting(MenuName.Query_Editor, false, false);
-            MenuItemSetting(MenuName.Item, false, false);
-            MenuItemSetting(MenuName.View, false, false);
-            ToolBarItemSetting(ToolbarName.Cycle_Mark, false, false);
-            ToolBarItemSetting(ToolbarName.Cycle_UnMark, false, false);
-            ToolBarItemSetting(ToolbarName.Edit_View_Remove, false, false);
-            ToolBarItemSetting(ToolbarName.Edit_View_Edit, false, false);
-            ToolBarItemSetting(ToolbarName.Edit_Item, false, false);
-            ToolBarItemSetting(ToolbarName.Edit_New, false, false);
-            ToolBarItemSetting(ToolbarName.Query_All, false, false);
-            ToolBarItemSetting(ToolbarName.Query_Selected_Items, false, false);
-            ToolBarItemSetting(ToolbarName.Query_Toggle_Hide, false, false);
-            ToolBarItemSetting(ToolbarName.Edit_Query, false, false);
-            MenuItemSetting(MenuName.Query, false, false);
-            MenuItemSetting(MenuName.Result, false, false);
+            MenuItemSetting(MenuName.Data, true, true);
+            MenuItemSetting(MenuName.Modeling, true, true);
+            MenuItemSetting(MenuName.Parameters, false, false);
+            MenuItemSetting(MenuName.Values, false, false);
+            MenuItemSetting(MenuName.Items, false, false);
+            ToolBarItemSetting(ToolbarName.TextColor, false, false);
+            ToolBarItemSetting(ToolbarName.BackColor, false, false);
+            ToolBarItemSetting(ToolbarName.RemoveItem, false, false);
+            ToolBarItemSetting(ToolbarName.MarkAll, false, false);
+            ToolBarItemSetting(ToolbarName.UnmarkAll, false, false);
+            ToolBarItemSetting(ToolbarName.CycleToolbar, false, false);
+            MenuItemSetting(MenuName.Queries, false, false);
+            MenuItemSetting(MenuName.QueryResult, false, false);
+            MenuItemSetting(MenuName.Mark, false, false);
             DataToolbarItemSetting();
             ToolBarSplitterSetting();
 
@@ -673,13 +663,14 @@ namespace Reason.ViewModel
             // dataset path is known.
             bool isEnabled = (!string.IsNullOrWhiteSpace(ApplicationConfiguration.LastDatasetPath)) ? true : false;
 
-            LastDatasetPathSetting(MenuName.Edit, isEnabled);
-            LastDatasetPathSetting(MenuName.Query, isEnabled);
+            LastDatasetPathSetting(MenuName.Data, isEnabled);
+            LastDatasetPathSetting(MenuName.Modeling, isEnabled);
 
             ToolBarItemSetting(ToolbarName.Save, true, isEnabled);
-            ToolBarItemSetting(ToolbarName.Save_As, true, isEnabled);
-            ToolBarItemSetting(ToolbarName.Close, true, isEnabled);
-            ToolBarItemSetting(ToolbarName.Query_New, true, isEnabled);
+            ToolBarItemSetting(ToolbarName.ConfigureParameter, true, isEnabled);
+            ToolBarItemSetting(ToolbarName.ConfigureValue, true, isEnabled);
+            ToolBarItemSetting(ToolbarName.ConfigureItem, true, isEnabled);
+            ToolBarItemSetting(ToolbarName.BuildQuery, true, isEnabled);
         }
 
         private void LastDatasetPathSetting(MenuName menuName, bool isEnabled)
@@ -708,7 +699,7 @@ namespace Reason.ViewModel
                     MenuFileCopy();
                     break;
 
-                case MenuName.File_Clear_MRU:
+                case MenuName.File_ClearMRU:
                     ClearMRU();
                     break;
 
@@ -722,10 +713,10 @@ namespace Reason.ViewModel
 
         private void ToolBarSplitterSetting()
         {
-            HideShowToolbarSplitter(ToolbarName.Open_Separator, new List<ToolbarName> { ToolbarName.New, ToolbarName.Open, ToolbarName.Edit });
-            HideShowToolbarSplitter(ToolbarName.Close_Separator, new List<ToolbarName> { ToolbarName.Save, ToolbarName.Save_As, ToolbarName.Close });
-            HideShowToolbarSplitter(ToolbarName.Query_Separator, new List<ToolbarName> { ToolbarName.Query_New });
-            HideShowToolbarSplitter(ToolbarName.Edit_Separator, new List<ToolbarName> { ToolbarName.Edit_View_Remove, ToolbarName.Edit_View_Edit, ToolbarName.Edit_Item, ToolbarName.Edit_New, ToolbarName.Query_All, ToolbarName.Query_Selected_Items, ToolbarName.Query_Toggle_Hide });
+            HideShowToolbarSplitter(ToolbarName.GridSplitterFile, new List<ToolbarName> { ToolbarName.New, ToolbarName.Open, ToolbarName.Save });
+            HideShowToolbarSplitter(ToolbarName.GridSplitterData, new List<ToolbarName> { ToolbarName.ConfigureParameter, ToolbarName.ConfigureValue, ToolbarName.ConfigureItem });
+            HideShowToolbarSplitter(ToolbarName.GridSplitterQuery, new List<ToolbarName> { ToolbarName.BuildQuery });
+            HideShowToolbarSplitter(ToolbarName.GridSplitterResult, new List<ToolbarName> { ToolbarName.RemoveItem, ToolbarName.Print, ToolbarName.Preview, ToolbarName.EmailPDF, ToolbarName.MarkAll, ToolbarName.UnmarkAll, ToolbarName.CycleToolbar });
         }
 
         private void HideShowToolbarSplitter(ToolbarName toolbarName, List<ToolbarName> _dependentToolbars)
@@ -738,77 +729,73 @@ namespace Reason.ViewModel
         private void DataToolbarItemSetting()
         {
             ToolBarItemSetting(ToolbarName.Save, true, true);
-            ToolBarItemSetting(ToolbarName.Save_As, true, true);
-            ToolBarItemSetting(ToolbarName.Close, true, true);
-            ToolBarItemSetting(ToolbarName.Query_New, true, true);
+            ToolBarItemSetting(ToolbarName.ConfigureParameter, true, true);
+            ToolBarItemSetting(ToolbarName.ConfigureValue, true, true);
+            ToolBarItemSetting(ToolbarName.ConfigureItem, true, true);
+            ToolBarItemSetting(ToolbarName.BuildQuery, true, true);
             ToolBarSplitterSetting();
         }
 
         private void DataMenuSetting(MenuName menuName)
         {
-            MenuItemSetting(MenuName.Edit, false, true);
+            MenuItemSetting(MenuName.Data, false, true);
 
             switch (menuName)
             {
-                case MenuName.Edit_Query:
-                case MenuName.Query_Editor_Edit:
-                    MenuItemSetting(MenuName.Query_Editor, true, true);
-                    ToolBarItemSetting(ToolbarName.Cycle_Mark, true, true);
-                    ToolBarItemSetting(ToolbarName.Cycle_UnMark, true, true);
-                    ViewName = ViewName.TabContent3;
+                case MenuName.Data_Parameters:
+                    MenuItemSetting(MenuName.Parameters, true, true);
+                    ToolBarItemSetting(ToolbarName.TextColor, true, true);
+                    ToolBarItemSetting(ToolbarName.BackColor, true, true);
+                    ViewName = ViewName.ParameterView;
                     break;
 
-                case MenuName.Edit_Query_Items:
-                case MenuName.Item_Edit:
-                    MenuItemSetting(MenuName.Item, true, true);
-                    ViewName = ViewName.TabContent2;
+                case MenuName.Data_Values:
+                    MenuItemSetting(MenuName.Values, true, true);
+                    ViewName = ViewName.ParameterValueView;
                     break;
 
-                case MenuName.Edit_View:
-                case MenuName.View_Edit:
-                    MenuItemSetting(MenuName.View, true, true);
-                    ViewName = ViewName.TabContent1;
+                case MenuName.Data_Items:
+                    MenuItemSetting(MenuName.Items, true, true);
+                    ViewName = ViewName.ItemView;
                     break;
             }
             DataToolbarItemSetting();
-            ToolBarItemSetting(ToolbarName.Edit, true, true);
             ToolBarSplitterSetting();
         }
 
         private void QuerySetting()
         {
-            ViewName = ViewName.TabContent4;
-            MenuItemSetting(MenuName.Result, true, true);
-            MenuItemSetting(MenuName.Result_View_Query, false, true);
-            // Depends on ToolbarName order. Buttons up to Query_New and from Edit_View_Save on are
+            ViewName = ViewName.QueryView;
+            MenuItemSetting(MenuName.Queries, true, true);
+            MenuItemSetting(MenuName.Queries_EditQuery, false, true);
+            // Depends on ToolbarName order. Buttons up to BuildQuery and from Print on are
             // shown and enabled, and the range in between keeps its state.
-            this.ToolbarItems.Where(q => q.ToolbarName <= ToolbarName.Query_New || q.ToolbarName >= ToolbarName.Edit_View_Save).Update(q => q.IsEnabled = true);
-            this.ToolbarItems.Where(q => q.ToolbarName <= ToolbarName.Query_New || q.ToolbarName >= ToolbarName.Edit_View_Save).Update(q => q.IsVisible = true);
+            this.ToolbarItems.Where(q => q.ToolbarName <= ToolbarName.BuildQuery || q.ToolbarName >= ToolbarName.Print).Update(q => q.IsEnabled = true);
+            this.ToolbarItems.Where(q => q.ToolbarName <= ToolbarName.BuildQuery || q.ToolbarName >= ToolbarName.Print).Update(q => q.IsVisible = true);
             ToolBarSplitterSetting();
-            ToolBarItemSetting(ToolbarName.Edit_Query, false, false);
         }
 
         private void ItemsSetting()
         {
-            ViewName = ViewName.TabContent1;
+            ViewName = ViewName.ItemView;
             NoneSetting();
         }
 
         private void ViewSetting()
         {
-            ViewName = ViewName.TabContent5;
-            MenuItemSetting(MenuName.Result, true, true);
-            MenuItemSetting(MenuName.Query_Items, true, true);
-            MenuItemSetting(MenuName.Advanced_Find, true, true);
-            MenuItemSetting(MenuName.Result_View_Query, true, true);
-            MenuItemSetting(MenuName.Delete_Query, false, true);
-            MenuItemSetting(MenuName.Save_Query, false, true);
-            MenuItemSetting(MenuName.Query_Items_View, false, true);
+            ViewName = ViewName.ResultView;
+            MenuItemSetting(MenuName.Queries, true, true);
+            MenuItemSetting(MenuName.QueryResult, true, true);
+            MenuItemSetting(MenuName.Mark, true, true);
+            MenuItemSetting(MenuName.Queries_EditQuery, true, true);
+            MenuItemSetting(MenuName.Queries_DeleteQuery, false, true);
+            MenuItemSetting(MenuName.Queries_SaveQuery, false, true);
+            MenuItemSetting(MenuName.Queries_RunQuery, false, true);
             // These result actions stay visible but disabled until the result view enables them.
-            MenuItemSetting(MenuName.Result_View_Edit_Item, true, false);
-            MenuItemSetting(MenuName.Result_View_Remove_Item, true, false);
-            MenuItemSetting(MenuName.Result_View_Save, true, false);
-            MenuItemSetting(MenuName.New_Item, true, false);
+            MenuItemSetting(MenuName.QueryResult_EditItem, true, false);
+            MenuItemSetting(MenuName.QueryResult_DeleteCheckedItems, true, false);
+            MenuItemSetting(MenuName.QueryResult_SetTextColor, true, false);
+            MenuItemSetting(MenuName.QueryResult_SetBackgroundColor, true, false);
             this.ToolbarItems.Update(q => q.IsEnabled = true);
             this.ToolbarItems.Update(q => q.IsVisible = true);
             ToolBarSplitterSetting();

@@ -2,7 +2,6 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Reason.Common;
 using Reason.Common.Attributes;
-using Reason.Common.Constants;
 using Reason.Common.Enums;
 using Reason.ViewModel.BaseModel;
 using Reason.ViewModel.Command;

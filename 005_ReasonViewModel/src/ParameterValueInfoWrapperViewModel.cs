@@ -1,4 +1,3 @@
-using Reason.ViewModel.DataAccess;
 using System.Collections.ObjectModel;
 using System.Windows;
 using Reason.Model;

@@ -1,7 +1,6 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Reason.Common;
-using Reason.Common.Constants;
 using Reason.Common.Enums;
 using Reason.Model;
 using Reason.Task;
@@ -270,7 +269,7 @@ namespace Reason.ViewModel
                 }
 
                 // After closing, the screen navigates to parameter creation.
-                ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.Close, Entity = Entity, MenuItem = MenuName.ConnectionsCreateParameters });
+                ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.OpenMenuControl, Entity = Entity, MenuItem = MenuName.Data_Parameters });
             }
             catch (Exception _exception)
             {
@@ -305,7 +304,7 @@ namespace Reason.ViewModel
                 }
 
                 // Closes without navigating anywhere else.
-                ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.Close, Entity = Entity, MenuItem = MenuName.None });
+                ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.OpenMenuControl, Entity = Entity, MenuItem = MenuName.None });
             }
             catch (Exception _exception)
             {
@@ -334,7 +333,7 @@ namespace Reason.ViewModel
                 }
 
                 // After closing, the screen navigates to parameter items.
-                ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.Close, Entity = Entity, MenuItem = MenuName.ConnectionsCreateParameterItems });
+                ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.OpenMenuControl, Entity = Entity, MenuItem = MenuName.Data_Items });
             }
             catch (Exception _exception)
             {
@@ -352,7 +351,7 @@ namespace Reason.ViewModel
             // This first result is thrown away, and the query runs again on the next line.
             ptask.SelectAll();
             // Only parameters of the Fixed type are listed.
-            Parameters = new ObservableCollection<ParameterInfo>(ptask.SelectAll().Where(x => x.ParameterType_ID == ParameterType.Fixed).ToList()); ;
+            Parameters = new ObservableCollection<ParameterInfo>(ptask.SelectAll().Where(x => x.ParameterType_ID == ParameterType.Alphanumeric).ToList()); ;
             // Selecting a parameter fills the filtered value list, which must happen before the
             // sorting check below.
             selectedParameter = Parameters.FirstOrDefault();

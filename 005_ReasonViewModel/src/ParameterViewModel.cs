@@ -323,7 +323,7 @@ namespace Reason.ViewModel
                 ParameterInfoWrapperViewModel newP = new ParameterInfoWrapperViewModel(new ParameterInfo()
                 {
                     Name = "New Value" + newValueNumber(newValueCount).ToString(),
-                    ParameterType_ID = Reason.Common.Enums.ParameterType.Numeric,
+                    ParameterType_ID = Reason.Common.Enums.ParameterType.Number,
                     PRESCISION = 0,
                     SORTORDER = 0
                 });
@@ -461,8 +461,8 @@ namespace Reason.ViewModel
                 // Reached when nothing changed, or once changes were saved or declined.
                 ExecuteChildViewModelEvent(new ChildViewModelAction
                 {
-                    MenuItem = MenuName.ValueDetails,
-                    ActionType = ActionType.OpenTab,
+                    MenuItem = MenuName.Data_Values,
+                    ActionType = ActionType.OpenMenuControl,
                     Entity = this.Entity
                 });
             }
@@ -495,8 +495,8 @@ namespace Reason.ViewModel
 
                 ExecuteChildViewModelEvent(new ChildViewModelAction
                 {
-                    MenuItem = MenuName.Close,
-                    ActionType = ActionType.OpenTab,
+                    MenuItem = MenuName.Parameters_Close,
+                    ActionType = ActionType.OpenMenuControl,
                     Entity = this.Entity
                 });
             }

@@ -485,9 +485,9 @@ namespace Reason.ViewModel
                     return;
                 ExecuteChildViewModelEvent(new ChildViewModelAction()
                 {
-                    ActionType = Common.Enums.ActionType.None,
+                    ActionType = Common.Enums.ActionType.OpenMenuControl,
                     Entity = Entity,
-                    MenuItem = Common.Enums.MenuName.Items
+                    MenuItem = Common.Enums.MenuName.Data_Items
                 });
             }
             catch (Exception ex)
@@ -507,9 +507,9 @@ namespace Reason.ViewModel
                 // the entity this window was opened with.
                 ExecuteChildViewModelEvent(new ChildViewModelAction()
                 {
-                    ActionType = Common.Enums.ActionType.None,
+                    ActionType = Common.Enums.ActionType.OpenMenuControl,
                     Entity = SelectedQuery,
-                    MenuItem = Common.Enums.MenuName.TableView
+                    MenuItem = Common.Enums.MenuName.Queries_RunQuery
                 });
             }
             catch (Exception ex)
@@ -527,9 +527,9 @@ namespace Reason.ViewModel
                     return;
                 ExecuteChildViewModelEvent(new ChildViewModelAction()
                 {
-                    ActionType = Common.Enums.ActionType.None,
+                    ActionType = Common.Enums.ActionType.OpenMenuControl,
                     Entity = Entity,
-                    MenuItem = Common.Enums.MenuName.StackView
+                    MenuItem = Common.Enums.MenuName.Queries_Stack
                 });
             }
             catch (Exception ex)
@@ -549,10 +549,10 @@ namespace Reason.ViewModel
                     return;
                 ExecuteChildViewModelEvent(new ChildViewModelAction()
                 {
-                    ActionType = Common.Enums.ActionType.None,
+                    ActionType = Common.Enums.ActionType.OpenMenuControl,
                     Entity = SelectedQuery,
-                    MenuItem = Common.Enums.MenuName.TableView,
-                    PopupItem=Common.Enums.PopupViewName.TableStack
+                    MenuItem = Common.Enums.MenuName.Queries_RunQuery,
+                    PopupItem=Common.Enums.PopupViewName.StackView
                 });
             }
             catch (Exception ex)
@@ -569,9 +569,9 @@ namespace Reason.ViewModel
                 if (IsChange && CloseControl() == false) return;
                 ExecuteChildViewModelEvent(new ChildViewModelAction()
                 {
-                    ActionType = Common.Enums.ActionType.None,
+                    ActionType = Common.Enums.ActionType.OpenMenuControl,
                     Entity = Entity,
-                    MenuItem = Common.Enums.MenuName.SylavioToppingOption
+                    MenuItem = Common.Enums.MenuName.Queries_Close
                 });
             }
             catch (Exception ex)
@@ -588,32 +588,32 @@ namespace Reason.ViewModel
                 // The parameter is the condition row the user clicked. Each parameter type opens
                 // its own multi-select popup, and other types open none.
                 SelectedCondition = e.Parameter as ConditionInfo;
-                if (SelectedCondition.ParameterType == ParameterType.Item)
+                if (SelectedCondition.ParameterType == ParameterType.Alphanumeric)
                 {
                     ExecuteChildViewModelEvent(new ChildViewModelAction()
                     {
-                        ActionType = Common.Enums.ActionType.Popup,
+                        ActionType = Common.Enums.ActionType.OpenPopupWindow,
                         Entity = SelectedCondition,
-                        PopupItem = PopupViewName.MultipleItemSelection
+                        PopupItem = PopupViewName.ParameterValueView
                     });
                 }
-                else if (SelectedCondition.ParameterType == ParameterType.Cycle)
+                else if (SelectedCondition.ParameterType == ParameterType.Number)
                 {
                     ExecuteChildViewModelEvent(new ChildViewModelAction()
                     {
-                        ActionType = Common.Enums.ActionType.Popup,
+                        ActionType = Common.Enums.ActionType.OpenPopupWindow,
                         Entity = SelectedCondition,
-                        PopupItem = PopupViewName.MultipleCycleSelection
+                        PopupItem = PopupViewName.NumbersValuesForQueryView
                     });
 
                 }
-                else if (SelectedCondition.ParameterType == ParameterType.Sample)
+                else if (SelectedCondition.ParameterType == ParameterType.Date)
                 {
                     ExecuteChildViewModelEvent(new ChildViewModelAction()
                     {
-                        ActionType = Common.Enums.ActionType.Popup,
+                        ActionType = Common.Enums.ActionType.OpenPopupWindow,
                         Entity = SelectedCondition,
-                        PopupItem = PopupViewName.MultipleSampleSelection
+                        PopupItem = PopupViewName.DateValuesForQueryView
                     });
                 }
                 // Refreshes the condition list so any values changed in the popup show up.
@@ -635,9 +635,9 @@ namespace Reason.ViewModel
                 ObservableCollection<BaseEntity> fields = new ObservableCollection<BaseEntity>(SortOrder.OfType<BaseEntity>());
                 ExecuteChildViewModelEvent(new ChildViewModelAction()
                 {
-                    ActionType = Common.Enums.ActionType.Popup,
+                    ActionType = Common.Enums.ActionType.OpenPopupWindow,
                     Entities=fields,
-                    PopupItem = PopupViewName.QueryParameter
+                    PopupItem = PopupViewName.ChooseParameterForQueryView
                 });
             }
             catch (Exception ex)
@@ -1072,7 +1072,7 @@ namespace Reason.ViewModel
 
             ExecuteChildViewModelEvent(new ChildViewModelAction()
             {
-                ActionType = Common.Enums.ActionType.RedrawToolbar,
+                ActionType = Common.Enums.ActionType.UpdateMenuAndToolbarItem,
                 MenuItems = null,
                 ToolbarItems = lstToolbarItemViewModel
             });

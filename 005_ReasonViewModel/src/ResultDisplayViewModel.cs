@@ -42,7 +42,7 @@ namespace Reason.ViewModel
                     ResultParameterViewModel displayValue = new ResultParameterViewModel(row[column.Caption] as ParameterValueInfo);
                     // Only checkbox cells are subscribed, so their ticks bubble up through
                     // IsCheckedEvent.
-                    if (displayValue.ViewFieldType == Common.Enums.ViewFieldType.CheckBox)
+                    if (displayValue.ViewFieldType == Common.Enums.ViewFieldType.Checkbox)
                     {
                         displayValue.IsCheckedEvent += _displayValue_IsCheckedEvent;
                     }

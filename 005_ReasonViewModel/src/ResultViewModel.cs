@@ -180,7 +180,7 @@ namespace Reason.ViewModel
             }
         }
 
-        ViewType _selectedViewTypes = ViewType.Detail;
+        ViewType _selectedViewTypes = ViewType.All;
         public ViewType SelectedViewTypes
         {
             get { return _selectedViewTypes; }
@@ -193,7 +193,7 @@ namespace Reason.ViewModel
             }
         }
 
-        SelectionType _selectedSelectionTypes = SelectionType.Dataset;
+        SelectionType _selectedSelectionTypes = SelectionType.Manual;
         public SelectionType SelectedSelectionTypes
         {
             get { return _selectedSelectionTypes; }
@@ -219,7 +219,7 @@ namespace Reason.ViewModel
 
         SaveQueryResultInfo _selectedSavedQueryResult = new SaveQueryResultInfo();
         /// <summary>
-        /// The inequality guard also ends re-entry. SetSelectedPermutation, called from the Dataset
+        /// The inequality guard also ends re-entry. SetSelectedPermutation, called from the Saved
         /// branch, assigns the same item back here, and the guard stops that assignment from
         /// recursing.
         /// </summary>
@@ -233,10 +233,10 @@ namespace Reason.ViewModel
                     _selectedSavedQueryResult = value;
                     if (_selectedSavedQueryResult != null)
                     {
-                        // In Dataset view, CurrentNumber is the ordering number stored with the
+                        // In Saved view, CurrentNumber is the ordering number stored with the
                         // save. TempCNumber is its 1-based place in the saved list. The display
                         // shows place/count, e.g. "2/5" for the second of five saves.
-                        if (SelectedViewTypes == ViewType.Dataset)
+                        if (SelectedViewTypes == ViewType.Saved)
                         {
                             CurrentNumber = Convert.ToInt32(_selectedSavedQueryResult.PermutationNumber);
                             TempCNumber = SavedQueryResult.IndexOf(_selectedSavedQueryResult) + 1;
@@ -513,10 +513,9 @@ namespace Reason.ViewModel
                 LoadQuery();
 
                 List<ToolbarItemViewModel> _tins = new List<ToolbarItemViewModel>();
-                _tins.Add(new ToolbarItemViewModel(ToolbarName.LoadFromDatabase) { IsVisible = false });
                 ExecuteChildViewModelEvent(new ChildViewModelAction()
                 {
-                    ActionType = ActionType.PrepareToToolbarAndMenuItem,
+                    ActionType = ActionType.UpdateMenuAndToolbarItem,
                     MenuItems = null,
                     ToolbarItems = _tins
                 });
@@ -534,23 +533,19 @@ namespace Reason.ViewModel
         private void LoadQueryResult()
         {
             _menuItems = new List<MenuItemViewModel>();
-            _menuItems.Add(new MenuItemViewModel(MenuName.AddSelectedItemToSearch, false));
-            _menuItems.Add(new MenuItemViewModel(MenuName.AddSelectedLabelsToSearch, false));
-            _menuItems.Add(new MenuItemViewModel(MenuName.AddColorToSelectedLabels, false));
-            _menuItems.Add(new MenuItemViewModel(MenuName.AddBackgroundColorToSelectedLabels, false));
+            _menuItems.Add(new MenuItemViewModel(MenuName.QueryResult_EditItem, false));
+            _menuItems.Add(new MenuItemViewModel(MenuName.QueryResult_DeleteCheckedItems, false));
+            _menuItems.Add(new MenuItemViewModel(MenuName.QueryResult_SetTextColor, false));
+            _menuItems.Add(new MenuItemViewModel(MenuName.QueryResult_SetBackgroundColor, false));
         }
         private void LoadToolbarItems()
         {
             _toolbarItems = new List<ToolbarItemViewModel>();
-            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.UnMarkAll));
-            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.RemoveMarked));
-            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.ChangeDeletedStatus));
-            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.AddToNewSearch));
-            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.AddToCurrentSearch));
-            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.AddToNewSearchSelectedLabel));
-            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.AddToCurrentSearchSelectedLabel));
-            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.AddColoRtoSelectedLabel));
-            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.AddBackgroundColoRtoSelectedLabel));
+            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.UnmarkAll));
+            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.RemoveItem));
+            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.RemoveItem));
+            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.TextColor));
+            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.BackColor));
         }
 
         /// <summary>
@@ -617,14 +612,14 @@ namespace Reason.ViewModel
         private void LoadViewTypes()
         {
             ViewTypes = new ObservableCollection<ViewType>();
-            ViewTypes.Add(ViewType.Detail);
-            ViewTypes.Add(ViewType.Dataset);
+            ViewTypes.Add(ViewType.All);
+            ViewTypes.Add(ViewType.Saved);
         }
         private void LoadSelectionTypes()
         {
             SelectionTypes = new ObservableCollection<SelectionType>();
-            SelectionTypes.Add(SelectionType.Dataset);
-            SelectionTypes.Add(SelectionType.Detail);
+            SelectionTypes.Add(SelectionType.Manual);
+            SelectionTypes.Add(SelectionType.Auto);
         }
 
         private void LoadQueries()
@@ -646,10 +641,10 @@ namespace Reason.ViewModel
 
             ExecuteChildViewModelEvent(new ChildViewModelAction()
             {
-                ActionType = ActionType.SaveChanges,
+                ActionType = ActionType.OpenPopupWindow,
                 Entities = new ObservableCollection<BaseEntity>(Queries.OfType<BaseEntity>().ToArray()),
                 Entity = SelectedQuery,
-                PopupItem = PopupViewName.QueryWindow
+                PopupItem = PopupViewName.QueryListView
             });
         }
         private void GetQueryData()
@@ -701,12 +696,12 @@ namespace Reason.ViewModel
         }
 
         /// <summary>
-        /// Switching to Dataset view steps only through saved orderings, starting at the first
-        /// saved one. Detail view steps through every ordering from 1.
+        /// Switching to Saved view steps only through saved orderings, starting at the first
+        /// saved one. All view steps through every ordering from 1.
         /// </summary>
         private void BindWithSavedQueryResult()
         {
-            if (SelectedViewTypes == ViewType.Dataset)
+            if (SelectedViewTypes == ViewType.Saved)
             {
                 SaveQueryResultTask objSaveQueryResultTask = new SaveQueryResultTask();
                 objSaveQueryResultTask.Query_ID = SelectedQuery.QUERY_ID;
@@ -723,11 +718,11 @@ namespace Reason.ViewModel
                 }
                 else
                 {
-                    // With no saves, the view falls back to Detail through the field, so the
+                    // With no saves, the view falls back to All through the field, so the
                     // setter and this method do not run again. The message lets the view update
                     // itself.
-                    _selectedViewTypes = ViewType.Detail;
-                    Messenger.Default.Send(new NotificationMessage(NotificationMessages.ColumnNames.ToString()));
+                    _selectedViewTypes = ViewType.All;
+                    Messenger.Default.Send(new NotificationMessage(NotificationMessages.SetViewType.ToString()));
                 }
             }
             else
@@ -888,13 +883,13 @@ namespace Reason.ViewModel
         }
 
         /// <summary>
-        /// Dataset selection allows only manual stepping (no slider or timer). Detail allows only
+        /// Manual selection allows only manual stepping (no slider or timer). Auto allows only
         /// the timer (slider and Start). In both, Reset and Next-to-end are disabled at the first
         /// and last step.
         /// </summary>
         private void CheckButtonNavigation()
         {
-            if (SelectedSelectionTypes == SelectionType.Dataset)
+            if (SelectedSelectionTypes == SelectionType.Manual)
             {
                 IsEnableSlider = false;
                 IsEnableStartButton = false;
@@ -959,7 +954,7 @@ namespace Reason.ViewModel
                     }
                 }
             }
-            else if (SelectedSelectionTypes == SelectionType.Detail)
+            else if (SelectedSelectionTypes == SelectionType.Auto)
             {
                 IsEnableSlider = true;
                 IsEnableStartButton = true;
@@ -1047,21 +1042,21 @@ namespace Reason.ViewModel
                 ResultParameterViewModel _resultModel = _dataRow["Select"] as ResultParameterViewModel;
                 if (_resultModel != null && _resultModel.Item_Id > 0)
                 {
-                    ItemExamins.Add(new ItemExaminInfo() { ItemExamin = ItemExamin.Item, Item_Id = _resultModel.Item_Id });
+                    ItemExamins.Add(new ItemExaminInfo() { ItemExamin = ItemExamin.All_items_in_current_query, Item_Id = _resultModel.Item_Id });
 
-                    ItemExamins.Add(new ItemExaminInfo() { ItemExamin = ItemExamin.Link, Item_Id = _resultModel.Item_Id });
+                    ItemExamins.Add(new ItemExaminInfo() { ItemExamin = ItemExamin.All_items_in_current_permutation, Item_Id = _resultModel.Item_Id });
 
                     if (_resultModel.IsChecked)
                     {
-                        ItemExamins.Add(new ItemExaminInfo() { ItemExamin = ItemExamin.MarkItem, Item_Id = _resultModel.Item_Id });
+                        ItemExamins.Add(new ItemExaminInfo() { ItemExamin = ItemExamin.Checked_item_in_permutation, Item_Id = _resultModel.Item_Id });
                     }
                 }
             }
             ExecuteChildViewModelEvent(new ChildViewModelAction
             {
-                ActionType = ActionType.Edit,
+                ActionType = ActionType.OpenMenuControl,
                 Entity = new ItemInfo { ITEM_ID = SelectedResult.Item_Id, ItemExamins = ItemExamins },
-                MenuItem = MenuName.EditItemCommand,
+                MenuItem = MenuName.QueryResult_EditItem,
                 IsRefreshItemWindow = true
             });
         }
@@ -1092,9 +1087,9 @@ namespace Reason.ViewModel
                 var entities = new ObservableCollection<BaseEntity>(DeletedItemsInfoAll.OfType<BaseEntity>().ToArray());
                 ExecuteChildViewModelEvent(new ChildViewModelAction()
                 {
-                    ActionType = ActionType.SaveChanges,
+                    ActionType = ActionType.OpenPopupWindow,
                     Entities = entities,
-                    PopupItem = PopupViewName.ResultViewModel
+                    PopupItem = PopupViewName.SaveChangestoDeletedItems
                 });
             }
         }
@@ -1113,7 +1108,7 @@ namespace Reason.ViewModel
         {
             IsChangeDeltedItem = false;
               _SelectedQuery = Queries.FirstOrDefault(q => q.QUERY_ID == _previouseQuery_Id);
-            Messenger.Default.Send(new NotificationMessage(NotificationMessages.LastQuery.ToString()));
+            Messenger.Default.Send(new NotificationMessage(NotificationMessages.SetPreviousQuery.ToString()));
         }
 
         /// <summary>
@@ -1141,11 +1136,11 @@ namespace Reason.ViewModel
         {
             if (ApplicationConfiguration.ShowLinksColumn)
             {
-                Messenger.Default.Send(new NotificationMessage(NotificationMessages.ShowLinksColumn.ToString().ToString()));
+                Messenger.Default.Send(new NotificationMessage(NotificationMessages.ShowLink.ToString().ToString()));
             }
             else
             {
-                Messenger.Default.Send(new NotificationMessage(NotificationMessages.HideLinksColumn.ToString().ToString()));
+                Messenger.Default.Send(new NotificationMessage(NotificationMessages.HideLink.ToString().ToString()));
             }
         }
 
@@ -1177,7 +1172,7 @@ namespace Reason.ViewModel
 
         /// <summary>
         /// Starts the timed walk through orderings, unless the walk is already at its last step.
-        /// TempCNumber 0 means Detail stepping, where the end is CurrentNumber == NoOfPermutation.
+        /// TempCNumber 0 means All stepping, where the end is CurrentNumber == NoOfPermutation.
         /// A TempCNumber of 1 or more means stepping through the saved list, where the end is
         /// TempCNumber == NoOfPermutation.
         /// </summary>
@@ -1240,7 +1235,7 @@ namespace Reason.ViewModel
         /// </summary>
         void _timer_Tick(object sender, EventArgs e)
         {
-            if (SelectedViewTypes == ViewType.Dataset)
+            if (SelectedViewTypes == ViewType.Saved)
             {
                 if (SavedQueryResult.Count > TempCNumber)
                 {
@@ -1305,13 +1300,13 @@ namespace Reason.ViewModel
         }
 
         /// <summary>
-        /// In Dataset view the step back needs TempCNumber &gt; 1, so the saved list index stays at
-        /// 0 or above. In Detail view there is no lower bound here; it relies on the Previous
+        /// In Saved view the step back needs TempCNumber &gt; 1, so the saved list index stays at
+        /// 0 or above. In All view there is no lower bound here; it relies on the Previous
         /// button being disabled at 1.
         /// </summary>
         void PreviousCommand_Executed(object sender, DelegateCommandExecutedEventArgs e)
         {
-            if (SelectedViewTypes == ViewType.Dataset)
+            if (SelectedViewTypes == ViewType.Saved)
             {
                 if (SavedQueryResult.Count >= TempCNumber && TempCNumber > 1)
                 {
@@ -1330,7 +1325,7 @@ namespace Reason.ViewModel
 
         void NextCommand_Executed(object sender, DelegateCommandExecutedEventArgs e)
         {
-            if (SelectedViewTypes == ViewType.Dataset)
+            if (SelectedViewTypes == ViewType.Saved)
             {
                 if (SavedQueryResult.Count > TempCNumber)
                 {
@@ -1349,7 +1344,7 @@ namespace Reason.ViewModel
 
         void ResetCommand_Executed(object sender, DelegateCommandExecutedEventArgs e)
         {
-            if (SelectedViewTypes == ViewType.Dataset)
+            if (SelectedViewTypes == ViewType.Saved)
             {
                 if (SavedQueryResult.Count > 0)
                 {
@@ -1368,12 +1363,12 @@ namespace Reason.ViewModel
         }
 
         /// <summary>
-        /// In Dataset view NoOfPermutation equals the saved count set in BindWithSavedQueryResult,
+        /// In Saved view NoOfPermutation equals the saved count set in BindWithSavedQueryResult,
         /// so ElementAt(count - 1) is the last save.
         /// </summary>
         void NextEndCommand_Executed(object sender, DelegateCommandExecutedEventArgs e)
         {
-            if (SelectedViewTypes == ViewType.Dataset)
+            if (SelectedViewTypes == ViewType.Saved)
             {
                 if (SavedQueryResult.Count > 0)
                 {
@@ -1397,9 +1392,9 @@ namespace Reason.ViewModel
             _saveQueryResultInfo.PermutationNumber = CurrentNumber;
             ExecuteChildViewModelEvent(new ChildViewModelAction()
             {
-                ActionType = ActionType.SaveChanges,
+                ActionType = ActionType.OpenPopupWindow,
                 Entity = _saveQueryResultInfo,
-                PopupItem = PopupViewName.SaveQueryResult
+                PopupItem = PopupViewName.AddPermutation
             });
         }
 
@@ -1425,12 +1420,12 @@ namespace Reason.ViewModel
             {
                 SelectedResult = _resultParameterViewModel;
             }
-            if (_resultParameterViewModel != null && _resultParameterViewModel.ViewFieldType == ViewFieldType.Item)
+            if (_resultParameterViewModel != null && _resultParameterViewModel.ViewFieldType == ViewFieldType.Item_ID)
             {
                 EditItem();
                 ExecuteChildViewModelEvent(new ChildViewModelAction
                 {
-                    ActionType = ActionType.LoadItemForLabel,
+                    ActionType = ActionType.DisplayItemOnTop,
                     Entity = new ItemInfo() { ITEM_ID = _resultParameterViewModel.Item_Id }
                 });
             }
@@ -1443,9 +1438,9 @@ namespace Reason.ViewModel
             {
                 ExecuteChildViewModelEvent(new ChildViewModelAction
                 {
-                    ActionType = ActionType.Edit,
+                    ActionType = ActionType.OpenMenuControl,
                     Entity = Entity,
-                    MenuItem = MenuName.StackCommand,
+                    MenuItem = MenuName.Queries_Stack,
                     IsOpenInDiffrentWindow = true
                 });
                 IsStackEnable = false;
@@ -1545,7 +1540,7 @@ namespace Reason.ViewModel
                 }
             }
 
-            Messenger.Default.Send(new NotificationMessage(NotificationMessages.FreezeColumns.ToString().ToString()));
+            Messenger.Default.Send(new NotificationMessage(NotificationMessages.ColumnFreezeUnFreeze.ToString().ToString()));
         }
 
         /// <summary>
@@ -1556,32 +1551,32 @@ namespace Reason.ViewModel
         private void MenuItemAndToolbarSettings()
         {
             bool _isEnableItem = CheckedItemIDs != null && CheckedItemIDs.Count > 0;
-            bool _isEnableColor = SelectedResult != null && SelectedResult.ViewFieldType == ViewFieldType.Label;
-            if (_menuItems.Any(q => q.MenuName >= MenuName.AddSelectedItemToSearch && q.MenuName <= MenuName.AddSelectedLabelsToSearch))
+            bool _isEnableColor = SelectedResult != null && SelectedResult.ViewFieldType == ViewFieldType.Parameter;
+            if (_menuItems.Any(q => q.MenuName >= MenuName.QueryResult_EditItem && q.MenuName <= MenuName.QueryResult_DeleteCheckedItems))
             {
-                _menuItems.Where(q => q.MenuName >= MenuName.AddSelectedItemToSearch && q.MenuName <= MenuName.AddSelectedLabelsToSearch).Update(q => q.IsEnabled = _isEnableItem);
+                _menuItems.Where(q => q.MenuName >= MenuName.QueryResult_EditItem && q.MenuName <= MenuName.QueryResult_DeleteCheckedItems).Update(q => q.IsEnabled = _isEnableItem);
             }
-            // This range holds only UnMarkAll.
-            if (_toolbarItems.Any(q => q.ToolbarName >= ToolbarName.UnMarkAll && q.ToolbarName <= ToolbarName.UnMarkAll))
+            // This range holds only UnmarkAll.
+            if (_toolbarItems.Any(q => q.ToolbarName >= ToolbarName.UnmarkAll && q.ToolbarName <= ToolbarName.UnmarkAll))
             {
-                _toolbarItems.Where(q => q.ToolbarName >= ToolbarName.UnMarkAll && q.ToolbarName <= ToolbarName.UnMarkAll).Update(q => q.IsEnabled = _isEnableItem);
+                _toolbarItems.Where(q => q.ToolbarName >= ToolbarName.UnmarkAll && q.ToolbarName <= ToolbarName.UnmarkAll).Update(q => q.IsEnabled = _isEnableItem);
             }
 
-            if (_menuItems.Any(q => q.MenuName >= MenuName.AddColorToSelectedLabels && q.MenuName <= MenuName.AddBackgroundColorToSelectedLabels))
+            if (_menuItems.Any(q => q.MenuName >= MenuName.QueryResult_SetTextColor && q.MenuName <= MenuName.QueryResult_SetBackgroundColor))
             {
-                _menuItems.Where(q => q.MenuName >= MenuName.AddColorToSelectedLabels && q.MenuName <= MenuName.AddBackgroundColorToSelectedLabels).Update(q => q.IsEnabled = _isEnableColor);
+                _menuItems.Where(q => q.MenuName >= MenuName.QueryResult_SetTextColor && q.MenuName <= MenuName.QueryResult_SetBackgroundColor).Update(q => q.IsEnabled = _isEnableColor);
             }
-            if (_toolbarItems.Any(q => q.ToolbarName >= ToolbarName.AddColoRtoSelectedLabel && q.ToolbarName <= ToolbarName.AddBackgroundColoRtoSelectedLabel))
+            if (_toolbarItems.Any(q => q.ToolbarName >= ToolbarName.TextColor && q.ToolbarName <= ToolbarName.BackColor))
             {
-                _toolbarItems.Where(q => q.ToolbarName >= ToolbarName.AddColoRtoSelectedLabel && q.ToolbarName <= ToolbarName.AddBackgroundColoRtoSelectedLabel).Update(q => q.IsEnabled = _isEnableColor);
+                _toolbarItems.Where(q => q.ToolbarName >= ToolbarName.TextColor && q.ToolbarName <= ToolbarName.BackColor).Update(q => q.IsEnabled = _isEnableColor);
             }
-            if (_toolbarItems.Any(q => q.ToolbarName >= ToolbarName.RemoveMarked && q.ToolbarName <= ToolbarName.AddToCurrentSearchSelectedLabel))
+            if (_toolbarItems.Any(q => q.ToolbarName >= ToolbarName.RemoveItem && q.ToolbarName <= ToolbarName.RemoveItem))
             {
-                _toolbarItems.Where(q => q.ToolbarName >= ToolbarName.RemoveMarked && q.ToolbarName <= ToolbarName.AddToCurrentSearchSelectedLabel).Update(q => q.IsEnabled = DisplayDataView.Count > 0);
+                _toolbarItems.Where(q => q.ToolbarName >= ToolbarName.RemoveItem && q.ToolbarName <= ToolbarName.RemoveItem).Update(q => q.IsEnabled = DisplayDataView.Count > 0);
             }
             ExecuteChildViewModelEvent(new ChildViewModelAction()
             {
-                ActionType = ActionType.PrepareToToolbarAndMenuItem,
+                ActionType = ActionType.UpdateMenuAndToolbarItem,
 
                 MenuItems = _menuItems,
                 ToolbarItems = _toolbarItems

@@ -1,6 +1,5 @@
 using Reason.Common.Attributes;
 using Reason.Common.Enums;
-using Reason.Common.Settings;
 using Reason.ViewModel.BaseModel;
 using Reason.ViewModel.Command;
 using System;

@@ -1,7 +1,6 @@
 using Reason.Common;
 using Reason.Common.Attributes;
 using Reason.Common.Enums;
-using Reason.Common.Settings;
 using Reason.Model;
 using Reason.Task;
 using Reason.ViewModel.BaseModel;
@@ -118,7 +117,7 @@ namespace Reason.ViewModel
             {
                 // Asks the owner to open the comparison view for this entity; the table is
                 // disabled only after the request returns without throwing.
-                base.ExecuteChildViewModelEvent(new ChildViewModelAction { ActionType = ActionType.Open, Entity = this.Entity, MenuItem = MenuName.Comparison });
+                base.ExecuteChildViewModelEvent(new ChildViewModelAction { ActionType = ActionType.OpenMenuControl, Entity = this.Entity, MenuItem = MenuName.Queries_RunQuery });
                 IsTableEnable = false;
             }
             catch (Exception exception)

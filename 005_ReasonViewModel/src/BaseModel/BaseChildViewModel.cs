@@ -3,7 +3,6 @@ using Reason.Common;
 using Reason.Model;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using Reason.Common.Settings;
 using System;
 
 namespace Reason.ViewModel.BaseModel

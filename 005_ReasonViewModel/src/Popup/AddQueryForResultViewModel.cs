@@ -1,6 +1,5 @@
 using Reason.Common;
 using Reason.Model;
-using Reason.Model.Enum;
 using Reason.Task;
 using Reason.ViewModel.BaseModel;
 using Reason.ViewModel.Command;

@@ -99,7 +99,7 @@ namespace Reason.ViewModel.Popup
                 // A QUERY_ID of zero or less means there is no stored query, and no window opens.
                 if (qryInfo.QUERY_ID > 0)
                 {
-                    ShowPopupWindow(qryInfo, Common.Enums.PopupViewName.SaveInProExporerView);
+                    ShowPopupWindow(qryInfo, Common.Enums.PopupViewName.AddQueryForResultView);
                 }
             }
             catch (Exception exp)
