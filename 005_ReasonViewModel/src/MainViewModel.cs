@@ -904,10 +904,6 @@ namespace Reason.ViewModel
             var prevDataset = ApplicationConfiguration.LastDatasetPath;
             try
             {
-                // Menu headers store paths with each underscore doubled (see
-                // AddExistingDatasetList), so this turns them back into real paths before anything
-                // else uses them. For example, "C:\data\my__set.cdm" becomes "C:\data\my_set.cdm".
-                filePath = filePath.Replace("__", "_");
                 (new ExistingDatasetTask()).Save(ApplicationConfiguration.LastDatasetPath);
                 ApplicationConfiguration.LastDatasetPath = filePath;
 
