@@ -55,7 +55,7 @@ WHERE ParameterValue.Parameter_ID = ConditionParameterValue.Parameter_ID";
     ,Conditions.PROPERTY_ID as Parameter_ID
     , Property.Property_Name as Parameter_Name
     , Multiply.Value_ID as ParameterValue_ID
-    , Values.VALUE_ANUM as ParameterValue_Name
+    , [Values].VALUE_ANUM as ParameterValue_Name
 FROM ((((
 	Conditions
     INNER JOIN Multiply ON Multiply.Condition_ID = Conditions.Condition_ID
@@ -92,8 +92,8 @@ FROM ((((
 
 
         /// <summary>
-        /// Old ids do not exist in the new dataset, so the parameter and value are looked up by
-        /// name and the row is skipped when either is missing.
+        /// Old ids do not exist in the new dataset, so the parameter, value and query are looked up
+        /// by name and the row is skipped when one is missing.
         /// </summary>
         internal void MigrateData()
         {
@@ -116,12 +116,15 @@ FROM ((((
 
                     var _param = parameterTask.SelectAll();
                     var _paramValue = parameterValueTask.SelectAll();
+                    var _query = new QueryTask(true) { Name = conditionParameterValue.Query_Name }.SelectAll();
 
-                    if (_param.Any() && _paramValue.Any())
+                    if (_param.Any() && _paramValue.Any() && _query.Any())
                     {
                         // When names repeat, the first match wins.
                         conditionParameterValue.Parameter_ID = _param.FirstOrDefault().Parameter_ID;
                         conditionParameterValue.ParameterValue_ID = _paramValue.FirstOrDefault().VALUE_ID;
+                        // The migrated condition has a new key: the one of the same query and parameter.
+                        conditionParameterValue.Condition_ID = new ConditionTask(true) { QUERY_ID = _query.FirstOrDefault().QUERY_ID, Parameter_ID = conditionParameterValue.Parameter_ID }.SelectAll().Select(q => q.CONDITION_ID).FirstOrDefault();
 
                         this.InsertData(conditionParameterValue);
                     }

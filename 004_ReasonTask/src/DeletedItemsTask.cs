@@ -55,6 +55,7 @@ FROM ((
         {
             // Checked first because the older dataset may have no Deleted_Items table, and
             // selecting from it would throw.
+            this.DatasetName = Reason.Common.ApplicationConfiguration.MigrationDatasetPath;
             System.Data.DataTable _ExistingTables = GetExistingTableList();
 
             _ExistingTables.DefaultView.RowFilter = string.Format("Table_Name='Deleted_Items'");

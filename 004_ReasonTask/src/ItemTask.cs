@@ -153,13 +153,13 @@ namespace Reason.Task
             itemInfo.MARKER3_BackColor = marker3BackColor.ToObjectString("#FFFFFF");
 
             string desc = string.Empty;
-            // A description that cannot be read as bytes is logged and the item is kept with an
-            // empty description.
+            // The current dataset holds the description as text, an older one may hold bytes; a
+            // description that cannot be read is logged and the item is kept with an empty one.
             try
             {
                 if (dr["Description"] != DBNull.Value)
                 {
-                    byte[] descriptionData = (byte[])dr["Description"];
+                    byte[] descriptionData = dr["Description"] as byte[] ?? Encoding.UTF8.GetBytes(dr["Description"].ToString());
 
                     if (descriptionData.Length != 0)
                     {

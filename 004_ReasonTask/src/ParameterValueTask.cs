@@ -50,13 +50,13 @@ namespace Reason.Task
             {
                 return "" +
                    "SELECT  " +
-                   " Values.VALUE_ID          as VALUE_ID " +
-                   " , Values.PROPERTY_ID    as Parameter_ID " +
+                   " [Values].VALUE_ID          as VALUE_ID " +
+                   " , [Values].PROPERTY_ID    as Parameter_ID " +
                    " , Property.PROPERTY_NAME as Parameter_Name " +
-                   " , Values.VALUE_ANUM     as [Value] " +
+                   " , [Values].VALUE_ANUM     as [Value] " +
                    " , '0'                   as SortOrder " +
                    "FROM [Values] " +
-                   " INNER JOIN Property ON ( Property.PROPERTY_ID = Values.PROPERTY_ID " +
+                   " INNER JOIN Property ON ( Property.PROPERTY_ID = [Values].PROPERTY_ID " +
                    "     AND Property.TYPE_ID = 1 )";
             }
         }

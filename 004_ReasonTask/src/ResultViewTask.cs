@@ -91,7 +91,7 @@ namespace Reason.Task
             // The cross join gives every item a row for every parameter, so an item with no stored
             // value still gets a pivot column, filled with the default.
             query.Append(@"              FROM Item, Parameter ");
-            query.Append(@"              WHERE Item.Item_ID NOT IN ( SELECT Item_ID FROM DeletedItems WHERE DeletedItems.Query_ID = {0} AND DeletedItems.IS_TEMPORARY = 1 ) ");
+            query.Append(@"              WHERE Item.Item_ID NOT IN ( SELECT Item_ID FROM DeletedItems WHERE DeletedItems.Query_ID = {0} AND DeletedItems.IS_TEMPORARY <> 0 ) ");
             query.Append(@"          ) AS ItemParameter ");
             query.Append(@"              LEFT JOIN ItemValue ON ( ItemValue.Item_ID=ItemParameter.Item_ID AND ItemValue.Parameter_ID=ItemParameter.Parameter_ID ) ");
             query.Append(@"      ) AS ItemParameterValue ");

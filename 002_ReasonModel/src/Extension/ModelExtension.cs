@@ -161,7 +161,7 @@ namespace Reason.Model.Extension
                     break;
                 case "nullable`1":
                     columnName = string.Format("[{0}]", propertyInfo.Name);
-                    columnValue = string.Format("{0}", value);
+                    columnValue = value.ToString().Length > 0 ? string.Format("'{0}'", value) : "NULL";
                     break;
                 case "parametertype":
                     columnName = string.Format("[{0}]", propertyInfo.Name);
@@ -184,7 +184,8 @@ namespace Reason.Model.Extension
               .Where(prop => prop.GetCustomAttributes(typeof(IncludeInQueryAttribute), true).Count() > 0
               && (prop.GetCustomAttributes(typeof(IncludeInQueryAttribute), true).FirstOrDefault()
               as IncludeInQueryAttribute).IsInclude)
-              .Select(prop =>new  KeyValuePair<string,string>(prop.Name, prop.PropertyType.Name.Replace("32","").Replace("64","").ToLower()))
+              .Select(prop => new { prop.Name, Field = (prop.GetCustomAttributes(typeof(IncludeInCreateQueryAttribute), true) as IncludeInCreateQueryAttribute[])[0] })
+              .Select(column => new KeyValuePair<string, string>(column.Name, string.Format("{0} {1}", column.Field.FieldType, column.Field.FieldLength)))
               .ToList();
         }
         public static Type[] GetClassInNamespace()
