@@ -83,7 +83,7 @@ namespace Reason.View
             {
                 _dataContext.ChildViewControl.SetControlForeColor(color2String);
             }
-            else if (_dataContext.CurrentToolbar == ToolbarName.BackgroundColor)
+            else if (_dataContext.CurrentToolbar == ToolbarName.BackColor)
             {
                 _dataContext.ChildViewControl.SetControlBackColor(color2String);
             }
@@ -154,7 +154,7 @@ namespace Reason.View
         {
             switch (childViewModelAction.ActionType)
             { 
-                case ActionType.DisplayView:
+                case ActionType.OpenMenuControl:
                     if (childViewModelAction.IsOpenInDiffrentWindow)
                     {
                         MessageBox.Show("Unexpected error - OpenInDifferentWindow");
@@ -186,8 +186,8 @@ namespace Reason.View
                         _dataContext.CurrentMenu = childViewModelAction.MenuItem;
                         _dataContext.DisplayMenuControl(childViewModelAction.MenuItem);
 
-                        if (childViewModelAction.MenuItem == MenuName.ItemAction
-                            && childViewModelAction.PopupItem == PopupViewName.ItemInfoPopup)
+                        if (childViewModelAction.MenuItem == MenuName.QueryResult_EditItem
+                            && childViewModelAction.PopupItem == PopupViewName.ItemView)
                         {
                             // DisplayMenuControl closes every popup first, so the item spec window
                             // is created after it. Creating it before would close it again at
@@ -197,13 +197,13 @@ namespace Reason.View
                         }
                     }
                     break;
-                case ActionType.ShowPopup:
+                case ActionType.OpenPopupWindow:
                     ShowPopupWindow(childViewModelAction.Entities, childViewModelAction.Entity, childViewModelAction.PopupItem);
                     break;
-                case ActionType.HelpURLNavigate:
+                case ActionType.ShowHelpURL:
                     ShowHelpURL(_dataContext.CurrentMenu); 
                     break;
-                case ActionType.ChangeMenuAndToolbar:
+                case ActionType.UpdateMenuAndToolbarItem:
                     _dataContext.ChangeMenuAndToolbarItem(childViewModelAction.MenuItems, childViewModelAction.ToolbarItems);
                     break;
                 case ActionType.DisplayItemOnTop:
@@ -216,10 +216,10 @@ namespace Reason.View
                         }
                     }
                     break;
-                case ActionType.CloseAllPopupWindow:
+                case ActionType.ClosePopupWindow:
                     CloseAllPopupWindow();
                     break;
-                case ActionType.ShowParentWindow:
+                case ActionType.CloseItemSpecPopup:
                     // Hides the main window only while an item spec window is marked active.
                     if(GetItemSpecPopupWindowActive())
                     {
@@ -255,7 +255,7 @@ namespace Reason.View
 
         private void NotificationMessageReceived(GalaSoft.MvvmLight.Messaging.NotificationMessage msg)
         {
-            if (msg.Notification.Contains(NotificationMessages.RefreshView.ToString()))
+            if (msg.Notification.Contains(NotificationMessages.DisplayMenuControl.ToString()))
             {
                 string viewName = string.Empty;
 
@@ -270,7 +270,7 @@ namespace Reason.View
                 {                    
                     // A message with no view name refreshes whatever view is current. A named one
                     // refreshes only when it matches the current view.
-                    if(_dataContext.ViewName != ViewName.Empty && _dataContext.CurrentMenu != MenuName.Empty)
+                    if(_dataContext.ViewName != ViewName.None && _dataContext.CurrentMenu != MenuName.None)
                     {
                         if (viewName.Length == 0)
                         {                           
@@ -285,24 +285,24 @@ namespace Reason.View
                             }
                         }
                     }
-                    else if (_dataContext.CurrentMenu == MenuName.Empty)
+                    else if (_dataContext.CurrentMenu == MenuName.None)
                     {
                         //--> Clear Menu Container.
                         ClearMenuContainer(true);
                     }                    
                 }
             }
-            else if (msg.Notification.Contains(NotificationMessages.Escape.ToString()))
+            else if (msg.Notification.Contains(NotificationMessages.PopupWindow.ToString()))
             {
                 if (_dataContext != null)
                 {   
 
                     // Escape re-raises ShowPopup for the view model's current popup with no
-                    // entity. ShowPopupWindow ignores PopupViewName.Empty.
-                    _viewModel_ChildViewModelEvent(new ChildViewModelAction { ActionType = ActionType.ShowPopup, Entity = null, PopupItem = _dataContext.PopupViewName });
+                    // entity. ShowPopupWindow ignores PopupViewName.None.
+                    _viewModel_ChildViewModelEvent(new ChildViewModelAction { ActionType = ActionType.OpenPopupWindow, Entity = null, PopupItem = _dataContext.PopupViewName });
                 }
             }
-            else if (msg.Notification.Contains(NotificationMessages.TaskManagerClose.ToString()))
+            else if (msg.Notification.Contains(NotificationMessages.File_Exit.ToString()))
             {
                 System.Windows.Application.Current.Shutdown();
             }
@@ -330,7 +330,7 @@ namespace Reason.View
                         var _resultViewModel = (ResultViewModel)_dataContext.ChildViewControl;
                         // Result fields can be coloured only when they are item specific fields.
                         if (_resultViewModel.SelectedResult != null
-                            && _resultViewModel.SelectedResult.ViewFieldType == ViewFieldType.ItemSpecificField)
+                            && _resultViewModel.SelectedResult.ViewFieldType == ViewFieldType.Parameter)
                         {
                             this.colorPicker.Heading = "Set Text Color";
                             this.colorPicker.SetColor(_resultViewModel.SelectedResult.ForeColor);
@@ -351,7 +351,7 @@ namespace Reason.View
                     }
                 }
             }
-            else if (msg.Notification.Equals(ToolbarName.BackgroundColor.ToString(), StringComparison.OrdinalIgnoreCase))
+            else if (msg.Notification.Equals(ToolbarName.BackColor.ToString(), StringComparison.OrdinalIgnoreCase))
             {
                 //--> Display Color Picker Popup.
 
@@ -372,7 +372,7 @@ namespace Reason.View
                     {
                         var _resultViewModel = (ResultViewModel)_dataContext.ChildViewControl;
                         if (_resultViewModel != null && _resultViewModel.SelectedResult != null
-                            && _resultViewModel.SelectedResult.ViewFieldType == ViewFieldType.ItemSpecificField)
+                            && _resultViewModel.SelectedResult.ViewFieldType == ViewFieldType.Parameter)
                         {
                             this.colorPicker.Heading = "Set Background Color";
                             this.colorPicker.SetColor(_resultViewModel.SelectedResult.BackColor);
@@ -400,16 +400,6 @@ namespace Reason.View
 
                 this.ShowHelpURL(MenuName.Help);
             }            
-            else if (msg.Notification.Equals(NotificationMessages.RefreshItemQueryView.ToString(), StringComparison.OrdinalIgnoreCase))
-            {
-                if (_dataContext.ChildViewControl is ResultViewModel)
-                {
-                    var _resultViewModel = _dataContext.ChildViewControl as ResultViewModel;
-                    // Assumes the general popup is open. _popupWindow is null after
-                    // CloseAllPopupWindow.
-                    _popupWindow.RefreshData(_resultViewModel.SelectedQuery);
-                }
-            }
             else if (msg.Notification.Contains("RefreshItemView"))
             {
                 //--> Refresh Item View - When update item from  popup for all view.
@@ -436,7 +426,7 @@ namespace Reason.View
         //--> Dispaly Menu User Conrol in Center
         private void DisplayMenuControl()
         {
-            if (this._dataContext.ViewName != ViewName.Empty)
+            if (this._dataContext.ViewName != ViewName.None)
             {
                 // Any popup tied to the old view is closed before the view is replaced.
                 this.CloseAllPopupWindow();
@@ -453,28 +443,24 @@ namespace Reason.View
                         childViewModel.ChildViewModelEvent -= _viewModel_ChildViewModelEvent;
                         childViewModel.ChildViewModelEvent += _viewModel_ChildViewModelEvent;
                         childViewModel.Entity = this._dataContext.Entity;
+                        // The child is current before it loads, so requests it raises while
+                        // loading reach this screen.
+                        this._dataContext.ChildViewControl = childViewModel;
+                        if (childViewModel is ItemViewModel)
+                        {
+                            // In the item spec window the item screen closes its window.
+                            (childViewModel as ItemViewModel).ItemPopupModeActive = this._dataContext.IsSeprateWindow;
+                        }
                         // Entity is set before LoadControl so the load can use it.
                         childViewModel.LoadControl();
                         MenuControlContainer.Children.Add(view);
                         // Called after the view is added, so its MinWidth counts. ActualWidth is
                         // still the old layout width at this point.
                         EnsureMinimumWidth(view.MinWidth);                        
-                        this._dataContext.ChildViewControl = childViewModel;
-                        if(_dataContext.ViewName == ViewName.Item && _dataContext.CurrentMenu == MenuName.SavedQuery)
-                        {
-                            // For the saved query menu, the main window is pinned to the top left
-                            // at 10,10 with height 480, and the query list opens below it.
-                            Window _currentWindow = Configration.Singleton.ParentWindow;
-                            _currentWindow.WindowStartupLocation = WindowStartupLocation.Manual;
-                            _currentWindow.Top = 10;
-                            _currentWindow.Left = 10;
-                            _currentWindow.Height = 480;
-                            PopupSavedQuery(_currentWindow, null, null);
-                        }
                     }
                 }
             }
-            else if (this._dataContext.ViewName == ViewName.Empty)
+            else if (this._dataContext.ViewName == ViewName.None)
             {
                 //--> Clear Menu Container.
                 ClearMenuContainer(true);
@@ -532,7 +518,7 @@ namespace Reason.View
                 // main window is at x = 0.
                 double height = HambugerMenuControl.Height + 50;
 
-                this._popupWindowItemSpec = new MainWindow(MenuName.ItemSpec)
+                this._popupWindowItemSpec = new MainWindow(MenuName.QueryResult_EditItem)
                 {                   
                     Owner = Configration.Singleton.ParentWindow,
                     Width = width,
@@ -552,94 +538,71 @@ namespace Reason.View
         }
         private void ShowPopupWindow(ObservableCollection<BaseEntity> entityList, BaseEntity entity, PopupViewName popupViewName)
         {
-            if (popupViewName != PopupViewName.Empty)
+            if (popupViewName != PopupViewName.None)
             {
                 // Default size is 450 by 300 for popups not listed below.
                 int _popupWidth = 450;
                 int _popupHeight = 300;
                 switch (popupViewName)
                 {
-                    case PopupViewName.Marker:
-                        _popupWidth = 500;
-                        _popupHeight = 280;
-                        break;
-                    case PopupViewName.ItemList:
-                        _popupWidth = 700;
-                        _popupHeight = 500;
-                        break;
-                    case PopupViewName.SetEmbeddedValue:
-                        _popupWidth = 550;
-                        _popupHeight = 400;
-                        break;
-
-                    case PopupViewName.LinkItemOperation:
+                    case PopupViewName.ItemLinkView:
                         _popupWidth = 600;
                         _popupHeight = 275;
                         break;
 
-                    case PopupViewName.SavedQuery:
+                    case PopupViewName.QueryListView:
                         _popupWidth = 400;
                         _popupHeight = 400;
                         break;
 
-                    case PopupViewName.ManageParameters:
+                    case PopupViewName.OptionView:
                         _popupWidth = 320;
                         _popupHeight = 310;
                         break;
 
-                    case PopupViewName.ChangeField:
-                        _popupWidth = 350;
-                        _popupHeight = 200;
-                        break;
-
-                    case PopupViewName.ManageParameterValues:
+                    case PopupViewName.ParameterValueView:
                         _popupWidth = 500;
                         _popupHeight = 300;
                         break;
 
-                    case PopupViewName.ParameterOrder:
+                    case PopupViewName.NumbersValuesForQueryView:
                         _popupWidth = 370;
                         _popupHeight = 220;
                         break;
 
-                    case PopupViewName.SortOrder:
+                    case PopupViewName.DateValuesForQueryView:
                         _popupWidth = 470;
                         _popupHeight = 220;
                         break;
 
-                    case PopupViewName.ManagePrintColumns:
+                    case PopupViewName.ChooseParameterForQueryView:
                         _popupWidth = 470;
                         _popupHeight = 295;
                         break;
 
-                    case PopupViewName.VClasses:
-                        _popupWidth = 350;
-                        _popupHeight = 400;
-                        break;
-
-                    case PopupViewName.Print:
+                    case PopupViewName.AddPermutation:
                         _popupWidth = 300;
                         _popupHeight = 120;
                         break;
 
-                    case PopupViewName.DeleteItems:
+                    case PopupViewName.SaveChangestoDeletedItems:
                         _popupWidth = 500;
                         _popupHeight = 130;
                         break;
 
-                    case PopupViewName.EmbeddedFieldOperation:
+                    case PopupViewName.AddParameterValueView:
                         _popupWidth = 300;
                         _popupHeight = 250;
                         break;
 
-                    case PopupViewName.Empty:
+                    case PopupViewName.None:
                     default:
                         break;
                 }
 
 
                 //-- Check Saved Query
-                if (popupViewName == PopupViewName.ChangeQuery)
+                if (popupViewName == PopupViewName.QueryListView)
                 {
                     Window _currentWindow = Configration.Singleton.ParentWindow;
                     _currentWindow.WindowStartupLocation = WindowStartupLocation.Manual;
@@ -667,7 +630,7 @@ namespace Reason.View
             int _popupHeight = 260;
 
             // The arguments go in (height, width) order, so the window is 260 wide and 300 tall.
-            this._popupWindowQueries = ShowPopupWindow(entityList, entity, PopupViewName.ChangeQuery, _popupHeight, _popupWidth);
+            this._popupWindowQueries = ShowPopupWindow(entityList, entity, PopupViewName.QueryListView, _popupHeight, _popupWidth);
             this._popupWindowQueries.Title = "Saved Queries";
             this._popupWindowQueries.Show();
 
@@ -712,7 +675,7 @@ namespace Reason.View
         {
             switch (popupViewName)
             {
-                case PopupViewName.ChangeItemNote:
+                case PopupViewName.ItemNoteView:
                     var _itemViewModelNote = this._dataContext.ChildViewControl as ItemViewModel;
                     if (_itemViewModelNote != null)
                     {
@@ -720,7 +683,7 @@ namespace Reason.View
                     }
                     break;
 
-                case PopupViewName.LinkItemOperation:
+                case PopupViewName.ItemLinkView:
                     var _itemViewModelLinkItem = this._dataContext.ChildViewControl as ItemViewModel;
                     if (_itemViewModelLinkItem != null)
                     {
@@ -728,7 +691,7 @@ namespace Reason.View
                     }
                     break;
 
-                case PopupViewName.ManageParameters:
+                case PopupViewName.OptionView:
                     var _resultViewModelParam = this._dataContext.ChildViewControl as ResultViewModel;
                     if (_resultViewModelParam != null)
                     {
@@ -736,7 +699,7 @@ namespace Reason.View
                     }
                     break;
 
-                case PopupViewName.ManageParameterValues:
+                case PopupViewName.ParameterValueView:
                     var _queryViewModelParamVal = this._dataContext.ChildViewControl as QueryViewModel;
                     if (_queryViewModelParamVal != null)
                     {
@@ -747,7 +710,7 @@ namespace Reason.View
                     }
                     break;
 
-                case PopupViewName.EmbeddedFieldOperation:
+                case PopupViewName.AddParameterValueView:
                     var _itemViewModelParamVal = this._dataContext.ChildViewControl as ItemViewModel;
                     if (_itemViewModelParamVal != null)
                     {
@@ -755,15 +718,15 @@ namespace Reason.View
                     }
                     break;
 
-                case PopupViewName.ParameterOrder:
+                case PopupViewName.NumbersValuesForQueryView:
                     (this._dataContext.ChildViewControl as QueryViewModel).SetIsChange();
                     break;
 
-                case PopupViewName.SortOrder:
+                case PopupViewName.DateValuesForQueryView:
                     (this._dataContext.ChildViewControl as QueryViewModel).SetIsChange();
                     break;
 
-                case PopupViewName.ManagePrintColumns:
+                case PopupViewName.ChooseParameterForQueryView:
                     var _queryViewModelSort = this._dataContext.ChildViewControl as QueryViewModel;
                     if (_queryViewModelSort != null)
                     {
@@ -772,7 +735,7 @@ namespace Reason.View
                     }
                     break;
 
-                case PopupViewName.ChangeQuery:
+                case PopupViewName.QueryListView:
                     if (this._dataContext.ChildViewControl is ResultViewModel)
                     {
                         if (entity is QueryInfo)
@@ -808,7 +771,7 @@ namespace Reason.View
                     }
                     break;
 
-                case PopupViewName.Print:
+                case PopupViewName.AddPermutation:
                     var _resultViewModelSetting = this._dataContext.ChildViewControl as ResultViewModel;
                     if (_resultViewModelSetting != null)
                     {
@@ -816,7 +779,7 @@ namespace Reason.View
                     }
                     break;
 
-                case PopupViewName.DeleteItems:
+                case PopupViewName.SaveChangestoDeletedItems:
                     var _resultViewModelDeleteQuery = this._dataContext.ChildViewControl as ResultViewModel;
                     if (entity != null && entity is QueryInfo)
                     {
@@ -840,7 +803,7 @@ namespace Reason.View
             _currentWindow.Focus();
             // Popups close before switching, so none survives into the new view.
             CloseAllPopupWindow();
-            _dataContext.DisplayMenuControl(MenuName.OpenQuery);
+            _dataContext.DisplayMenuControl(MenuName.Queries_NewQuery);
         }
        
         private void ShowHelpURL(MenuName menuName)
@@ -863,24 +826,24 @@ namespace Reason.View
             if(toolbarItemViewModel != null)
             {
                 if (toolbarItemViewModel.ToolbarName == ToolbarName.Print 
-                    || toolbarItemViewModel.ToolbarName == ToolbarName.PrintPreview
-                    || toolbarItemViewModel.ToolbarName == ToolbarName.SendEmail
-                    || toolbarItemViewModel.ToolbarName == ToolbarName.Export)
+                    || toolbarItemViewModel.ToolbarName == ToolbarName.Preview
+                    || toolbarItemViewModel.ToolbarName == ToolbarName.EmailPDF
+                    || toolbarItemViewModel.ToolbarName == ToolbarName.Capture)
                 {
 
                     // The Item view has no context menu: print, preview and e-mail capture the
                     // screen right away, and Export does nothing.
-                    if (this._dataContext.ViewName == ViewName.Item)
+                    if (this._dataContext.ViewName == ViewName.ItemView)
                     {
                         switch (toolbarItemViewModel.ToolbarName)
                         {
                             case ToolbarName.Print:
                                 CaptureScreenToPrint();
                                 break;
-                            case ToolbarName.SendEmail:
+                            case ToolbarName.EmailPDF:
                                 CaptureScreenToPDF();
                                 break;
-                            case ToolbarName.PrintPreview:
+                            case ToolbarName.Preview:
                                 CaptureScreenToPrint(true);
                                 break;
                             default:
@@ -894,15 +857,15 @@ namespace Reason.View
                         this.HideShowContextMenu(toolbarButton, true);
 
                         if (toolbarItemViewModel.ToolbarName == ToolbarName.Print 
-                            || toolbarItemViewModel.ToolbarName == ToolbarName.PrintPreview
-                            || toolbarItemViewModel.ToolbarName == ToolbarName.SendEmail)
+                            || toolbarItemViewModel.ToolbarName == ToolbarName.Preview
+                            || toolbarItemViewModel.ToolbarName == ToolbarName.EmailPDF)
                         {
                             (toolbarButton.ContextMenu.Items[0] as MenuItem).Visibility = Visibility.Visible;
                             (toolbarButton.ContextMenu.Items[1] as MenuItem).Visibility = Visibility.Visible;
                             (toolbarButton.ContextMenu.Items[2] as MenuItem).Visibility = Visibility.Collapsed;
                             (toolbarButton.ContextMenu.Items[3] as MenuItem).Visibility = Visibility.Collapsed;
                         }
-                        else if (toolbarItemViewModel.ToolbarName == ToolbarName.Export)
+                        else if (toolbarItemViewModel.ToolbarName == ToolbarName.Capture)
                         {
                             (toolbarButton.ContextMenu.Items[0] as MenuItem).Visibility = Visibility.Collapsed;
                             (toolbarButton.ContextMenu.Items[1] as MenuItem).Visibility = Visibility.Collapsed;
@@ -949,7 +912,7 @@ namespace Reason.View
                     {
                         ResultParameterViewModel _idResultField = dr[row.Caption] as ResultParameterViewModel;
 
-                        if (_idResultField != null && _idResultField.ViewFieldType != ViewFieldType.Empty)
+                        if (_idResultField != null && _idResultField.ViewFieldType != ViewFieldType.Checkbox)
                         {
                             drItem = _dtItems.NewRow();
                             drItem["Parameter_Name"] = row.Caption;
@@ -984,7 +947,7 @@ namespace Reason.View
                 case ToolbarName.Print:
                     _ReportManager.PrintReport(bAllItems);
                     break;
-                case ToolbarName.PrintPreview:
+                case ToolbarName.Preview:
                     _ReportManager.PrintPreview(bAllItems);
                     // Preview needs the report prepared before it is shown modally at 750 by 600.
                     _ReportManager.Owner = Configration.Singleton.ParentWindow;
@@ -993,7 +956,7 @@ namespace Reason.View
                     _ReportManager.Height = 600;
                     _ReportManager.ShowDialog();                    
                     break;
-                case ToolbarName.SendEmail:
+                case ToolbarName.EmailPDF:
                     _ReportManager.EmailPDF(bAllItems);
                     break;
             }
@@ -1046,7 +1009,7 @@ namespace Reason.View
                                 ResultParameterViewModel _field = dr[row.Caption] as ResultParameterViewModel;
                                 // Only item specific fields are printed, with the name text shown
                                 // as "Caption = value".
-                                if (_field.ViewFieldType == ViewFieldType.ItemSpecificField)
+                                if (_field.ViewFieldType == ViewFieldType.Parameter)
                                 {
 
                                     drItemParam = _dtItemParams.NewRow();
@@ -1269,7 +1232,7 @@ namespace Reason.View
             }
             catch (Exception ex)
             {
-                Common.ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
                 this.SavePDFFile(pdf);
             }
 

@@ -49,14 +49,14 @@ namespace Reason.View
 
         private void NotificationMessageReceived(NotificationMessage msg)
         {
-            if (msg.Notification.Equals(NotificationMessages.ChartView.ToString(), StringComparison.OrdinalIgnoreCase))
+            if (msg.Notification.Equals(NotificationMessages.SetViewType.ToString(), StringComparison.OrdinalIgnoreCase))
             {
                 // This branch, unlike the RefreshGridColumn branch, does not check _dataContext
                 // for null, so the message must not arrive before Loaded.
                 ViewTypeCombobox.SelectedValue = _dataContext.SelectedViewTypes;
-                ViewTypeCombobox.Text = ViewType.ChartView.ToString();
+                ViewTypeCombobox.Text = ViewType.All.ToString();
             }
-            else if (msg.Notification.Equals(NotificationMessages.SingleView.ToString(), StringComparison.OrdinalIgnoreCase))
+            else if (msg.Notification.Equals(NotificationMessages.ShowLink.ToString(), StringComparison.OrdinalIgnoreCase))
             {
                 if (dgResult.Columns.Count >= 2)
                 {
@@ -67,7 +67,7 @@ namespace Reason.View
                     dgResult.Columns[1].MaxWidth = 50;
                 }
             }
-            else if (msg.Notification.Equals(NotificationMessages.TabularView.ToString(), StringComparison.OrdinalIgnoreCase))
+            else if (msg.Notification.Equals(NotificationMessages.HideLink.ToString(), StringComparison.OrdinalIgnoreCase))
             {
                 if (dgResult.Columns.Count >= 2)
                 {
@@ -76,7 +76,7 @@ namespace Reason.View
                     dgResult.Columns[1].MaxWidth = 0.0;
                 }
             }
-            else if (msg.Notification.Equals(NotificationMessages.RefreshGridColumn.ToString(), StringComparison.OrdinalIgnoreCase))
+            else if (msg.Notification.Equals(NotificationMessages.ColumnFreezeUnFreeze.ToString(), StringComparison.OrdinalIgnoreCase))
             {
                 if (_dataContext != null && _dataContext.DisplayDataView.Count > 0)
                 {

@@ -36,7 +36,7 @@ namespace Reason.Task
         /// Missing ids are inserted and existing ids are overwritten, so the table always ends up
         /// holding these topics and URLs.
         /// </summary>
-        internal void CheckPrepopulateData()
+        public void CheckPrepopulateData()
         {
             //Prepopulate static data in table
             List<HelpInfo> currentData = SelectAll();

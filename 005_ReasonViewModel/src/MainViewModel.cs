@@ -459,6 +459,13 @@ namespace Reason.ViewModel
             {
                 NotificationMessages notification = NotificationMessages.DisplayMenuControl;
 
+                // With the trial expired, or the installation not valid, no dataset screen opens;
+                // About tells the trial hours instead.
+                if (IsDemoPeriodExpired && menuName >= MenuName.Data && menuName <= MenuName.QueryResult_EditItem)
+                {
+                    menuName = MenuName.Help_AboutReason;
+                }
+
                 // Depends on MenuName order. Any menu from Data through QueryResult_EditItem resets
                 // the current view and popup, and hides the data menus and toolbars before the
                 // specific setting below applies.
@@ -930,6 +937,7 @@ namespace Reason.ViewModel
         private void LoadHelpData()
         {
             var helpTask = new HelpTask();
+            helpTask.CheckPrepopulateData();
             helpURLs = helpTask.SelectAll();
         }
 
@@ -1082,6 +1090,8 @@ namespace Reason.ViewModel
                 LoadMenuData();
                 BasicSetting();
                 NoneSetting();
+                // Last, so that a missing sample dataset costs only the help links.
+                LoadHelpData();
             }
             catch (Exception ex)
             {

@@ -20,7 +20,7 @@ namespace Reason.View.Factory
 
         public static UserControl CreateObject(PopupViewName view, string viewModel)
         {
-            if (view == PopupViewName.Unknown)
+            if (view == PopupViewName.None)
             {
                 throw new NotImplementedException($"Implementation of class : {view.ToString()} is not found");
             }

@@ -19,7 +19,7 @@ namespace Reason.View.Factory
 
         public static UserControl CreateObject(ViewName view, string viewModel)
         {
-            if (view == ViewName.Unknown)
+            if (view == ViewName.None)
             {
                 throw new NotImplementedException($"Implementation of class : {view.ToString()} is not found");
             }
