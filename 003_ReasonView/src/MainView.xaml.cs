@@ -157,7 +157,7 @@ namespace Reason.View
                 case ActionType.OpenMenuControl:
                     if (childViewModelAction.IsOpenInDiffrentWindow)
                     {
-                        MessageBox.Show("Unexpected error - OpenInDifferentWindow");
+                        ShowStackWindow(childViewModelAction.Entity);
                     }
                     else if (childViewModelAction.IsRefreshItemWindow)
                     {
@@ -194,6 +194,12 @@ namespace Reason.View
                             // once.
                             OpenInDiffrentWindow();
                             this._popupWindowItemSpec.Show();
+                        }
+                        else if (childViewModelAction.PopupItem == PopupViewName.StackView)
+                        {
+                            // The table with the stack beside it, opened after DisplayMenuControl
+                            // for the same reason.
+                            ShowStackWindow(childViewModelAction.Entity);
                         }
                     }
                     break;
@@ -647,6 +653,17 @@ namespace Reason.View
             this._popupWindowQueries.Left = 10;
             this._popupWindowQueries.Focus();
             this._popupWindowQueries.Activate();
+        }
+
+        /// <summary>
+        /// The stack opens in its own window; its requests come back here like the screen's.
+        /// </summary>
+        private void ShowStackWindow(BaseEntity entity)
+        {
+            this._popupWindowStack = ShowPopupWindow(null, entity, PopupViewName.StackView, 700, 500);
+            this._popupWindowStack.Title = "Stack";
+            this._popupWindowStack.Show();
+            this._popupWindowStack.ChildViewModel.ChildViewModelEvent += _viewModel_ChildViewModelEvent;
         }
 
         private PopupWindow ShowPopupWindow(ObservableCollection<BaseEntity> entityList, BaseEntity entity, PopupViewName popupViewName, double popupWidth, double popupHeight)
