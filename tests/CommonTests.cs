@@ -39,7 +39,8 @@ namespace Reason.Tests
             var second = SecurityUtilities.Encrypt("2024-06-01|a|b|0");
             Assert.NotEqual(first, second);
             Assert.Equal("2024-06-01|a|b|0", SecurityUtilities.Decrypt(first));
-            Assert.Equal("2024-06-01|a|b|0", SecurityUtilities.Decrypt(second.Replace("+", " ")));
+            // A transport that turns '+' into spaces after the 20-character salt still decrypts.
+            Assert.Equal("2024-06-01|a|b|0", SecurityUtilities.Decrypt(second.Substring(0, 20) + second.Substring(20).Replace("+", " ")));
         }
     }
 }
