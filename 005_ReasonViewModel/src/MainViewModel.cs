@@ -296,11 +296,11 @@ namespace Reason.ViewModel
                         }
                         else if (CurrentMenu == MenuName.Queries_RunQuery)
                         {
-                            if (ChildViewControl is ResultViewModel && (ChildViewControl as ResultViewModel).SelectedQuery != null)
+                            if (SelectedResultQuery() != null)
                             {
                                 // From the query items view, the new query screen starts from the
                                 // selected query rather than a blank one.
-                                Entity = (ChildViewControl as ResultViewModel).SelectedQuery;
+                                Entity = SelectedResultQuery();
                             }
                         }
                     }
@@ -347,6 +347,15 @@ namespace Reason.ViewModel
             {
                 this.ChildViewControl.ExecuteChildViewModelEvent(new ChildViewModelAction { ActionType = ActionType.ClosePopupWindow });
             }
+        }
+
+        /// <summary>
+        /// The query selected on the result screen, or null on any other screen.
+        /// </summary>
+        private QueryInfo SelectedResultQuery()
+        {
+            ResultViewModel resultView = ChildViewControl as ResultViewModel;
+            return resultView != null ? resultView.SelectedQuery : null;
         }
 
         private void EditViewItem()
@@ -527,10 +536,10 @@ namespace Reason.ViewModel
                     case MenuName.Queries_NewQuery:
                     case MenuName.Queries_EditQuery:
                         if (menuName == MenuName.Queries_EditQuery
-                            && ChildViewControl is ResultViewModel && (ChildViewControl as ResultViewModel).SelectedQuery != null)
+                            && SelectedResultQuery() != null)
                         {
                             /* For: Result View:Goto "New" query:The View Query screen will default to the selected query record */
-                            Entity = (ChildViewControl as ResultViewModel).SelectedQuery;
+                            Entity = SelectedResultQuery();
                         }
                         else
                         {
