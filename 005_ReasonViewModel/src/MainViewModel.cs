@@ -920,7 +920,9 @@ namespace Reason.ViewModel
             var prevDataset = ApplicationConfiguration.LastDatasetPath;
             try
             {
-                (new ExistingDatasetTask()).Save(ApplicationConfiguration.LastDatasetPath);
+                // The dataset open until now becomes a recent one; with none open, none is added.
+                if (!string.IsNullOrEmpty(ApplicationConfiguration.LastDatasetPath))
+                    (new ExistingDatasetTask()).Save(ApplicationConfiguration.LastDatasetPath);
                 ApplicationConfiguration.LastDatasetPath = filePath;
 
                 (new SettingTask()).SaveApplicationConfiguration();
@@ -1050,8 +1052,9 @@ namespace Reason.ViewModel
                     ApplicationConfiguration.LastDatasetPath = string.Format("{0}{1}", ApplicationConfiguration.ApplicationDataFolder, fileInfo.Name.Replace(".rsn", ".cdm"));
                     // A .rsn file is migrated only when its .cdm counterpart does not exist yet.
                     // Running this again at each startup therefore skips files that are already
-                    // converted.
-                    if (!File.Exists(ApplicationConfiguration.LastDatasetPath))
+                    // converted. The migration starts from the blank template, so without it
+                    // nothing is migrated.
+                    if (!File.Exists(ApplicationConfiguration.LastDatasetPath) && File.Exists(ApplicationConfiguration.BlankDatasetPath))
                     {
                         datasetTask.DataMigration();
                         (new ExistingDatasetTask()).Save(ApplicationConfiguration.LastDatasetPath);
