@@ -37,9 +37,10 @@ namespace Reason.Task
              "  LEFT OUTER JOIN Colors ON ( Colors.OBJECT_ID = Property.PROPERTY_ID "+       
 			 "      AND Object_Type=0)"; } } 
         /// <summary>
-        /// Doubling single quotes keeps a name such as O'Brien inside the string literal.
+        /// Doubling single quotes keeps a name such as O'Brien inside the string literal. Rows come
+        /// in the order the Parameters screen saved (SORTORDER), then in the order they were added.
         /// </summary>
-        internal override string SelectQuery { get { return string.IsNullOrWhiteSpace( Name ) ? base.SelectQuery : string.Format( "{0} WHERE Name ='{1}'" , base.SelectQuery , Name.Replace( "'" , "''" ) ); } }
+        internal override string SelectQuery { get { return ( string.IsNullOrWhiteSpace( Name ) ? base.SelectQuery : string.Format( "{0} WHERE Name ='{1}'" , base.SelectQuery , Name.Replace( "'" , "''" ) ) ) + " ORDER BY SORTORDER, Parameter_ID"; } }
         #endregion QUERIES       
         #endregion Variables 
 
@@ -88,11 +89,13 @@ namespace Reason.Task
         }
         /// <summary>
         /// Full sync against the list: stored rows with a matching ID are updated, stored rows with
-        /// no match are deleted, and rows with ID 0 are inserted.
+        /// no match are deleted, and rows with ID 0 are inserted and take their new ID. The list is
+        /// in display order, which is stored as SORTORDER.
         /// </summary>
         public void SaveParameters( List<ParameterInfo> parameters )
         {
             var resultSet = SelectAll();
+            parameters.ForEach( x => x.SORTORDER = parameters.IndexOf( x ) + 1 );
             var updateData = parameters.Where( x => x.Parameter_ID > 0 ).ToList();
             var insertData = parameters.Where( x => x.Parameter_ID == 0 ).ToList();
 
@@ -133,7 +136,7 @@ namespace Reason.Task
             //Inserting Data 
             foreach ( var _data in insertData )
             {
-                InsertData( _data );
+                _data.Parameter_ID = InsertData( _data );
             }
         }
 

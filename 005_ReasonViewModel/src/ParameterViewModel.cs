@@ -187,6 +187,10 @@ namespace Reason.ViewModel
             {
                 ParameterTask pTask = new ParameterTask();
                 pTask.SaveParameters(GetParameters());
+                // The rows now match the wrappers, so a second close (the Close menu after the
+                // Close button) has nothing left to save or ask about.
+                foreach (ParameterInfoWrapperViewModel p in Parameters)
+                    p.IsChange = false;
             }
             catch (Exception ex)
             {
@@ -211,6 +215,8 @@ namespace Reason.ViewModel
                 list.Add(new ParameterInfoWrapperViewModel(p));
             }
             Parameters = new ObservableCollection<ParameterInfoWrapperViewModel>(list);
+            // The view binds before LoadControl runs, so the type list is announced once loaded.
+            RaisePropertyChanged(() => ParameterTypes);
         }
 
         private void CommandSetting()
@@ -243,6 +249,7 @@ namespace Reason.ViewModel
             {
                 objListPrecision.Add(i);
             }
+            RaisePropertyChanged(() => objListPrecision);
         }
 
         private long newValueNumber(long newValueNo)
