@@ -40,5 +40,14 @@ namespace Reason.View
                 }
             }
         }
+
+        private void Sorting_Click(object sender, RoutedEventArgs e)
+        {
+            // Sorting on or off renumbers every value on save, so it is a change to save.
+            if (parameterValueVM != null)
+            {
+                parameterValueVM.ChangesMade = true;
+            }
+        }
     }
 }

@@ -65,7 +65,6 @@ namespace Reason.ViewModel
 
         public ObservableCollection<ParameterInfo> Parameters
         {
-            // The setter refreshes the button states but raises no change notification.
             get
             {
                 return _parameters;
@@ -73,15 +72,20 @@ namespace Reason.ViewModel
             set
             {
                 _parameters = value;
+                RaisePropertyChanged(() => Parameters);
                 // CheckButtonNavigation reads Parameters.Count, so a null collection would throw
                 // here.
                 CheckButtonNavigation();
             }
         }
         /// <summary>
-        /// Sets and gets the IsSorting property.
+        /// Sets and gets the IsSorting property: values are saved in alphabetical order when set.
         /// </summary>
-        public bool IsSorting { get; set; }
+        public bool IsSorting
+        {
+            get { return _issorting; }
+            set { _issorting = value; RaisePropertyChanged(() => IsSorting); }
+        }
         private bool _isEnableAddButton;
         public bool IsEnableAddButton
         {
@@ -125,6 +129,7 @@ namespace Reason.ViewModel
             set
             {
                 _selectedParameter = value;
+                RaisePropertyChanged(() => selectedParameter);
                 RaisePropertyChanged(() => SelectParameterParameterValues);
             }
         }
@@ -401,19 +406,20 @@ namespace Reason.ViewModel
 
         }
         /// <summary>
-        /// Returns an empty string when the values are valid, or when no parameter is selected.
-        /// Otherwise it returns the duplicate message from the task, which is then shown as the
-        /// dialog caption.
+        /// Returns an empty string when the values of every parameter are valid. Otherwise it
+        /// returns the first duplicate value from the task, which is then shown as the dialog
+        /// caption.
         /// </summary>
         private string validate()
         {
             var ptask = new ParameterValueTask();
             var errorMessage = "";
-            if (SelectParameterParameterValues != null)
+            // Every parameter is checked, as SaveData saves every parameter's values.
+            foreach (ParameterInfo parameter in Parameters)
             {
-                // Only the selected parameter's values are checked, so duplicates under other
-                // parameters are not caught here.
-                errorMessage = ptask.ValidateDuplicate(SelectParameterParameterValues.ToList());
+                errorMessage = ptask.ValidateDuplicate(ParameterValues.Where(x => x.Parameter_ID == parameter.Parameter_ID).ToList());
+                if (errorMessage != "")
+                    break;
             }
 
             return errorMessage;
@@ -502,11 +508,11 @@ namespace Reason.ViewModel
             try
             {
                 var task = new ParameterValueTask();
-                // Only the selected parameter's values are saved. Values removed or added under
-                // other parameters are not sent.
-                if (SelectParameterParameterValues != null)
+                // ChangesMade covers every parameter, so every parameter's values are saved, not
+                // only those of the one selected last.
+                foreach (ParameterInfo parameter in Parameters)
                 {
-                    task.SaveParametersValues(SelectParameterParameterValues.ToList(), selectedParameter.Parameter_ID, IsSorting);
+                    task.SaveParametersValues(ParameterValues.Where(x => x.Parameter_ID == parameter.Parameter_ID).ToList(), parameter.Parameter_ID, IsSorting);
                 }
 
             }
