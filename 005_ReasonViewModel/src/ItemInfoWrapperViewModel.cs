@@ -309,13 +309,13 @@ namespace Reason.ViewModel
             {
                 return _isChange;
             }
-            // With no ChangeItemValuesEvent subscriber the assignment is dropped entirely, so
-            // IsChange stays false even after edits until the screen subscribes.
+            // Kept even before the screen subscribes, so an item filled in by Add or Duplicate
+            // before it is selected is still saved.
             set
             {
+                _isChange = value;
                 if (ChangeItemValuesEvent != null)
                 {
-                    _isChange = value;
                     // Fires on every assignment, true or false, and on repeated edits, so a
                     // subscriber is called once per changed property rather than once per item.
                     ChangeItemValuesEvent();

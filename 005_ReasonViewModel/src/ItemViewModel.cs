@@ -628,6 +628,16 @@ namespace Reason.ViewModel
         public DelegateCommand EditLinksPopup { get; set; }
 
         /// <summary>
+        /// Gets or sets the ItemDescriptionPopup property.
+        /// </summary>
+        public DelegateCommand ItemDescriptionPopup { get; set; }
+
+        /// <summary>
+        /// Gets or sets the AddParameterValuePopup property; its parameter is the parameter row.
+        /// </summary>
+        public DelegateCommand AddParameterValuePopup { get; set; }
+
+        /// <summary>
         /// Gets or sets the LinkICommand property.
         /// </summary>
         public DelegateCommand LinkICommand { get; set; }
@@ -741,8 +751,7 @@ namespace Reason.ViewModel
         {
             ItemTask task = new ItemTask();
 
-            // Only items flagged IsChange are written; a new item that was never edited is skipped
-            // and is never stored.
+            // Only items flagged IsChange are written; Add and Duplicate flag the item they make.
             foreach (ItemInfoWrapperViewModel _item in Items)
             {
                 if (_item.IsChange)
@@ -766,23 +775,10 @@ namespace Reason.ViewModel
                         // updated in place and its stored values are then replaced.
                         task.UpdateData(entityInfo, String.Format(" Where [Item_ID] = {0}", _item.ITEM_ID));
 
-                        foreach (var _param in _item.Parameters)
-                        {
-
-
-                            foreach (ItemValueInfo _itemvalue in _param.ItemValues)
-                            {
-
-                                ItemValueTask itemvaluetask = new ItemValueTask();
-                                // Deletes every stored value row of this item, not just one value;
-                                // repeating it per value has the same end result, and the inserts
-                                // below recreate the rows from the current selections.
-                                itemvaluetask.DeleteData(String.Format(" Where [Item_ID] = {0}", _item.ITEM_ID));
-
-                            }
-
-
-                        }
+                        // Every stored value row of this item goes, also those stored since the
+                        // screen loaded (a new item saved earlier), and the inserts below recreate
+                        // the rows from the current selections.
+                        new ItemValueTask().DeleteData(String.Format(" Where [Item_ID] = {0}", _item.ITEM_ID));
 
                         if (_item.Parameters != null)
                         {
@@ -898,6 +894,12 @@ namespace Reason.ViewModel
 
             EditLinksPopup = new DelegateCommand();
             EditLinksPopup.Executed += new DelegateCommandExecutedEventHandler(EditLinksPopup_Executed);
+
+            ItemDescriptionPopup = new DelegateCommand();
+            ItemDescriptionPopup.Executed += new DelegateCommandExecutedEventHandler(ItemDescriptionPopup_Executed);
+
+            AddParameterValuePopup = new DelegateCommand();
+            AddParameterValuePopup.Executed += new DelegateCommandExecutedEventHandler(AddParameterValuePopup_Executed);
 
             LinkICommand = new DelegateCommand();
             LinkICommand.Executed += new DelegateCommandExecutedEventHandler(LinkICommand_Executed);
@@ -1161,15 +1163,21 @@ namespace Reason.ViewModel
 
 
 
+        /// <summary>
+        /// Takes the save of the note popup and of the description popup: both edit the selected
+        /// item's ItemInfo in place, so the wrapper's setters see no change.
+        /// </summary>
         public void SetItemNotePopupValue(BaseEntity entity)
         {
             ItemInfo response = entity as ItemInfo;
 
             if (response != null)
             {
-                // Replaces the whole stored entity with the one from the popup, not only the note.
+                // Replaces the whole stored entity with the one from the popup, not only the note;
+                // the item is marked for saving and the screen reads it again.
                 SelectedItem.ItemInfo = response;
-                SelectedItem.Note = response.Note;
+                SelectedItem.IsChange = true;
+                SelectedItem = SelectedItem;
             }
 
         }
@@ -1202,6 +1210,7 @@ namespace Reason.ViewModel
             ItemExamins.Add(ItemExamin.All_items_in_current_query);
             ItemExamins.Add(ItemExamin.All_items_in_current_permutation);
             ItemExamins.Add(ItemExamin.Checked_item_in_permutation);
+            RaisePropertyChanged(() => ItemExamins);
 
         }
 
@@ -1323,10 +1332,7 @@ namespace Reason.ViewModel
 
             if (SelectedItem != null)
             {
-                // The "Copy of" name is set on the source item before the copy is made, so the
-                // copy takes that name and the source item is renamed in memory too.
                 SelectedTempItemName = "Copy of " + SelectedItem.ITEM_Name.ToString();
-                SelectedItemName = SelectedTempItemName;
 
                 ItemInfoWrapperViewModel copy = FillItemEntityCopy(SelectedItem);
                 // The copy has ITEM_ID 0 so a save inserts it as a new item; its parameter
@@ -1334,6 +1340,8 @@ namespace Reason.ViewModel
                 // also changes the source until a reload.
                 Items.Add(copy);
                 SelectedItem = copy;
+                // Named once selected, so only the copy is renamed.
+                SelectedItemName = SelectedTempItemName;
             }
         }
 
@@ -1351,6 +1359,13 @@ namespace Reason.ViewModel
                     {
                         ItemTask task = new ItemTask();
                         task.DeleteData(String.Format(" Where [Item_ID] = {0}", SelectedItem.ITEM_ID));
+                        // Its values and the links from and to it go too, so no item keeps a
+                        // link button to an item that is gone.
+                        new ItemValueTask().DeleteData(String.Format(" Where [Item_ID] = {0}", SelectedItem.ITEM_ID));
+                        new LinkItemTask().DeleteData(String.Format(" Where [Item_ID] = {0} Or [Item_Link_ID] = {0}", SelectedItem.ITEM_ID));
+                        foreach (ItemInfoWrapperViewModel other in _mainItems)
+                            foreach (LinkItemInfo link in other.LinkItems.Where(l => l.ITEM_LINK_ID == SelectedItem.ITEM_ID).ToList())
+                                other.LinkItems.Remove(link);
 
                         // The index is taken before the selection moves, because the neighbour
                         // selection below changes SelectedItem and the removal still needs the
@@ -1540,6 +1555,25 @@ namespace Reason.ViewModel
             if (SelectedItem != null)
             {
                 ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.OpenPopupWindow, Entity = SelectedItem.ItemInfo, PopupItem = PopupViewName.ItemLinkView });
+            }
+        }
+
+        private void ItemDescriptionPopup_Executed(object sender, DelegateCommandExecutedEventArgs e)
+        {
+            if (SelectedItem != null)
+            {
+                ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.OpenPopupWindow, Entity = SelectedItem.ItemInfo, PopupItem = PopupViewName.ItemDescriptionView });
+            }
+        }
+
+        private void AddParameterValuePopup_Executed(object sender, DelegateCommandExecutedEventArgs e)
+        {
+            // Only alphanumeric parameters have a list of values; the popup's save comes back to
+            // AddParameterValue.
+            ParameterInfoWrapperViewModel parameter = e.Parameter as ParameterInfoWrapperViewModel;
+            if (parameter != null && parameter.ParameterType_ID == ParameterType.Alphanumeric)
+            {
+                ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.OpenPopupWindow, Entity = new ParameterValueInfo { Parameter_ID = parameter.Parameter_ID }, PopupItem = PopupViewName.AddParameterValueView });
             }
         }
 

@@ -41,6 +41,9 @@ namespace Reason.ViewModel
             {
                 _isChange = value;
                 RaisePropertyChanged(() => IsChange);
+                // On the Items screen this marks the item whose value was edited.
+                if (ChangeItemValuesEvent != null)
+                    ChangeItemValuesEvent();
             }
         }
         public long Parameter_ID

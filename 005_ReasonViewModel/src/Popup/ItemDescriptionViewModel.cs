@@ -19,6 +19,11 @@ namespace Reason.ViewModel.Popup
         /// </summary>
         private ItemInfo _itemInfo { get; set; }
 
+        /// <summary>
+        /// Description as it was on open, put back when the window is closed without saving.
+        /// </summary>
+        private string originalDescription { get; set; }
+
         public string Description
         {
             get
@@ -55,6 +60,7 @@ namespace Reason.ViewModel.Popup
                 {
                     _itemInfo = new ItemInfo();
                 }
+                originalDescription = _itemInfo.Description;
                 SaveDescription = new DelegateCommand();
                 SaveDescription.Executed += SaveDescription_Executed;
 
@@ -100,6 +106,8 @@ namespace Reason.ViewModel.Popup
         {
             try
             {
+                // Edits were made on the item itself, so closing without Save undoes them.
+                Description = originalDescription;
                 ClosePopup();
             }
             catch (Exception ex)

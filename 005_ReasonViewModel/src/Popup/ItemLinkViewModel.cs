@@ -123,9 +123,8 @@ namespace Reason.ViewModel.Popup
                     linkItemInfo.ITEM_ID = _itemInfo.ITEM_ID;
                     linkItemInfo.ITEM_LINK_ID = iteminfo.ITEM_ID;
                     linkItemInfo.Item_Name = iteminfo.ITEM_Name;
-                    // ITEM_ID is overwritten with the value InsertData returns, so the returned
-                    // entries carry that value rather than the edited item's id.
-                    linkItemInfo.ITEM_ID = linkItemTask.InsertData(linkItemInfo);
+                    // The new row's key; ITEM_ID stays the edited item's id for the item screen.
+                    linkItemInfo.LINK_ID = linkItemTask.InsertData(linkItemInfo);
                     linkitemtemp.Add(linkItemInfo);
                 }
 
