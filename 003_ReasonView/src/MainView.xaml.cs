@@ -692,6 +692,7 @@ namespace Reason.View
         {
             switch (popupViewName)
             {
+                case PopupViewName.ItemDescriptionView:
                 case PopupViewName.ItemNoteView:
                     var _itemViewModelNote = this._dataContext.ChildViewControl as ItemViewModel;
                     if (_itemViewModelNote != null)
