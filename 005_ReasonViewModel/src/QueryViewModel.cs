@@ -355,11 +355,16 @@ namespace Reason.ViewModel
                 IsShowDetail = true;
                 QueryTask queryTask = new QueryTask();
                 Queries = new ObservableCollection<QueryInfo>(queryTask.SelectAll());
-                // Opens on the query passed in when it has a stored ID. Otherwise it opens on the
-                // first query, or on null when the list is empty.
+                // Opens on the query passed in when it has a stored ID; a query without one (Queries >
+                // New Query) opens a new query. Otherwise it opens on the first query, or on null when
+                // the list is empty.
                 if (Entity != null && Entity is QueryInfo && (Entity as QueryInfo).QUERY_ID > 0)
                 {
                     SelectedQuery = Queries.FirstOrDefault(q => q.QUERY_ID == (Entity as QueryInfo).QUERY_ID);
+                }
+                else if (Entity is QueryInfo)
+                {
+                    NewQuery();
                 }
                 else
                 {
@@ -616,7 +621,9 @@ namespace Reason.ViewModel
                         PopupItem = PopupViewName.DateValuesForQueryView
                     });
                 }
-                // Refreshes the condition list so any values changed in the popup show up.
+                // The popup changed the condition in place; a new list makes the grid read its
+                // summary again.
+                SelectedQuery.Conditions = new ObservableCollection<ConditionInfo>(Conditions);
                 RaisePropertyChanged(() => this.Conditions);
             }
             catch (Exception ex)
@@ -1086,8 +1093,10 @@ namespace Reason.ViewModel
             {
                 QueryTask queryTask = new QueryTask();
                 QueryInfo queryInfo = new QueryInfo();
+                long originalId = 0;
                 if (SelectedQuery != null)
                 {
+                    originalId = SelectedQuery.QUERY_ID;
                     // Uses the selected query object itself, so the new ID replaces its ID in
                     // place and its conditions and sort entries are inserted under the new query.
                     queryInfo = SelectedQuery;
@@ -1132,8 +1141,12 @@ namespace Reason.ViewModel
                         sortOrderTask.InsertData(sortOrderInfo);
                     }
                 }
-                // The same object is added to Queries, so the list now holds it under the new ID.
-                Queries.Add(queryInfo);
+                // The selected object is now the copy; a stored original is read back and listed
+                // before it, so the list holds both.
+                if (originalId > 0)
+                    Queries.Insert(Queries.IndexOf(queryInfo), new QueryTask { QUERY_ID = originalId }.SelectAll().Single());
+                else if (!Queries.Contains(queryInfo))
+                    Queries.Add(queryInfo);
                 SelectedQuery = queryInfo;
                 // Setting TempQueryName writes the name back into the selected query and marks the
                 // window as changed.

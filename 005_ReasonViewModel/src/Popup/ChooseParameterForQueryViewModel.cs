@@ -250,6 +250,8 @@ namespace Reason.ViewModel.Popup
                 // the enumeration.
                 foreach (var removeItem in LeftPanel)
                 {
+                    // Each one chosen goes after those already chosen, so no two share a position.
+                    removeItem.SORT_ORDER = ((RightPanel.Any()) ? RightPanel.Max(f => f.SORT_ORDER) : 0) + 1;
                     RightPanel.Add(removeItem);
                 }
 
@@ -303,6 +305,7 @@ namespace Reason.ViewModel.Popup
                 // Nothing happens when no row is selected in the available list.
                 if (existingItem != null)
                 {
+                    existingItem.SORT_ORDER = ((RightPanel.Any()) ? RightPanel.Max(f => f.SORT_ORDER) : 0) + 1;
                     RightPanel.Add(existingItem);
                     LeftPanel.Remove(existingItem);
 
