@@ -31,6 +31,8 @@ namespace Reason.View
                 dgResult.Columns[0].MinWidth = 0.0;
                 dgResult.Columns[1].MinWidth = 0.0;
             }
+            // The first grid was built before this view listened, so the links option is applied now.
+            _dataContext.ShowHideLinks();
         }
 
         /// <summary>
@@ -75,6 +77,16 @@ namespace Reason.View
                         c.MinWidth = 0.0;
                     dgResult.Columns[1].MaxWidth = 0.0;
                 }
+            }
+            else if (msg.Notification.Equals(NotificationMessages.SetPreviousQuery.ToString(), StringComparison.OrdinalIgnoreCase))
+            {
+                // The query was switched back without its setter, so the box only reads it again.
+                QueryNameSelection.GetBindingExpression(ComboBox.SelectedItemProperty).UpdateTarget();
+            }
+            else if (msg.Notification.StartsWith("RefreshItemView") && IsLoaded)
+            {
+                // An item was saved in the item window: the result shown reads its values again.
+                _dataContext.RefreshData(null);
             }
             else if (msg.Notification.Equals(NotificationMessages.ColumnFreezeUnFreeze.ToString(), StringComparison.OrdinalIgnoreCase))
             {

@@ -121,18 +121,22 @@ namespace Reason.ViewModel
                 if (IsChangeDeltedItem)
                 {
                     SaveDeletedItemsWithTrueStatus();
+                    // Cancel went back to the previous query and Save As on to the new copy:
+                    // either has already set the query shown.
+                    if (_SelectedQuery != value)
+                        return;
                 }
                 MainDataSource = new DataTable();
                 DisplayDataView = new DataView();
+                // Checks from the old grid are cleared before the new one is built, so no mark
+                // carries over and item-based entries start disabled.
+                CheckedItemIDs = new List<long>();
 
                 // Saved orderings must be loaded before GetQueryData. GetQueryData calls
                 // SetSelectedPermutation, which matches against SavedQueryResult.
                 GetSavedQueryResult();
                 GetQueryData();
                 CheckButtonNavigation();
-                // Checks from the old grid are cleared before the menus are refreshed, so
-                // item-based entries start disabled.
-                CheckedItemIDs = new List<long>();
                 MenuItemAndToolbarSettings();
             }
         }
@@ -855,7 +859,18 @@ namespace Reason.ViewModel
                 _resultDisplayViewModel.IsCheckedEvent += _resultDisplayViewModel_IsCheckedEvent;
                 DisplayDataView = _resultDisplayViewModel.GetDisplayDataView();
 
+                // The rebuilt grid keeps this query's marks and its removals not yet saved.
+                for (int i = DisplayDataView.Count - 1; i >= 0; i--)
+                {
+                    ResultParameterViewModel _select = DisplayDataView[i]["Select"] as ResultParameterViewModel;
+                    if (DeletedItemsInfoAll.Any(q => q.QUERY_ID == SelectedQuery.QUERY_ID && q.ITEM_ID == _select.Item_Id))
+                        DisplayDataView[i].Delete();
+                    else
+                        _select.IsChecked = CheckedItemIDs.Contains(_select.Item_Id);
+                }
+
                 ApplyTooltipOnFreezeColumn();
+                ShowHideLinks();
             }
         }
 
@@ -1032,7 +1047,8 @@ namespace Reason.ViewModel
 
         /// <summary>
         /// Each row with an item id above 0 adds an Item and a Link entry, plus MarkItem when the
-        /// row is checked. SelectedResult must already be set; SelectedCellCommand sets it first.
+        /// row is checked. The item shown is the selected cell's (SelectedCellCommand sets it), or
+        /// the first checked one when the menu asks with no cell selected.
         /// </summary>
         public void EditItem()
         {
@@ -1055,7 +1071,7 @@ namespace Reason.ViewModel
             ExecuteChildViewModelEvent(new ChildViewModelAction
             {
                 ActionType = ActionType.OpenMenuControl,
-                Entity = new ItemInfo { ITEM_ID = SelectedResult.Item_Id, ItemExamins = ItemExamins },
+                Entity = new ItemInfo { ITEM_ID = SelectedResult != null ? SelectedResult.Item_Id : CheckedItemIDs.FirstOrDefault(), ItemExamins = ItemExamins },
                 MenuItem = MenuName.QueryResult_EditItem,
                 IsRefreshItemWindow = true
             });
@@ -1073,11 +1089,14 @@ namespace Reason.ViewModel
                 if (_resultModel != null && _resultModel.IsChecked)
                 {
                     // Marks that deletions are pending. The next query change hands them off
-                    // through SaveDeletedItemsWithTrueStatus.
+                    // through SaveDeletedItemsWithTrueStatus, listed with the item names.
                     IsChangeDeltedItem = true;
+                    DeletedItemsInfoAll.Add(new DeletedItemsInfo { ITEM_ID = _resultModel.Item_Id, QUERY_ID = SelectedQuery.QUERY_ID, Item_Name = (DisplayDataView[i]["ItemID"] as ResultParameterViewModel).Value });
+                    CheckedItemIDs.Remove(_resultModel.Item_Id);
                     DisplayDataView[i].Delete();
                 }
             }
+            MenuItemAndToolbarSettings();
         }
 
         private void SaveDeletedItemsWithTrueStatus()
@@ -1102,11 +1121,10 @@ namespace Reason.ViewModel
 
         /// <summary>
         /// Writes the field directly so the query is switched back without the setter reloading
-        /// data. The message tells the view to show the restored query.
+        /// data; its removals stay pending. The message tells the view to show the restored query.
         /// </summary>
         public void SetPreviousQuery()
         {
-            IsChangeDeltedItem = false;
               _SelectedQuery = Queries.FirstOrDefault(q => q.QUERY_ID == _previouseQuery_Id);
             Messenger.Default.Send(new NotificationMessage(NotificationMessages.SetPreviousQuery.ToString()));
         }
@@ -1121,6 +1139,13 @@ namespace Reason.ViewModel
             if (_queryInfo != null)
             {
                 IsChangeDeltedItem = false;
+                // Save As: the removals are stored for the new copy, which then opens without them.
+                foreach (DeletedItemsInfo _deletedItem in DeletedItemsInfoAll)
+                {
+                    _deletedItem.QUERY_ID = _queryInfo.QUERY_ID;
+                    _deletedItem.IS_TEMPORARY = true;
+                    new DeletedItemsTask().InsertData(_deletedItem);
+                }
                 Queries.Add(_queryInfo);
                 SelectedQuery = _queryInfo;
                 DeletedItemsInfoAll.Clear();
@@ -1226,7 +1251,15 @@ namespace Reason.ViewModel
         {
             PermutationCalculation();
             SetSelectedPermutation();
-            ShowHideLinks();
+        }
+
+        /// <summary>
+        /// Shows the current ordering again from the dataset, e.g. after an item was saved in the
+        /// item window.
+        /// </summary>
+        public override void RefreshData(BaseEntity entity)
+        {
+            DisplayCurrentPermutation();
         }
 
         /// <summary>

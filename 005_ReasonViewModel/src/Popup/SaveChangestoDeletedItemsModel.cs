@@ -67,11 +67,12 @@ namespace Reason.ViewModel.Popup
             {
                 foreach (Model.DeletedItemsInfo delItem in this.DeletedItemsInfo)
                 {
-                    // Each item is flagged IS_TEMPORARY and updated under the key pair of ITEM_ID
-                    // and QUERY_ID.
+                    // Each item is flagged IS_TEMPORARY and stored once under the key pair of
+                    // ITEM_ID and QUERY_ID, replacing any row it had.
                     delItem.IS_TEMPORARY = true;
                     var itemDeletedTask = new DeletedItemsTask();
-                    itemDeletedTask.UpdateData(delItem, string.Format(" Where [ITEM_ID] = {0} and [QUERY_ID] = {1}", delItem.ITEM_ID, delItem.QUERY_ID));
+                    itemDeletedTask.DeleteData(string.Format(" Where [ITEM_ID] = {0} and [QUERY_ID] = {1}", delItem.ITEM_ID, delItem.QUERY_ID));
+                    itemDeletedTask.InsertData(delItem);
                 }
                 // After Clear the list handed back is always empty, so the caller only learns that
                 // the choice was made.
@@ -92,9 +93,8 @@ namespace Reason.ViewModel.Popup
             try
             {
                 var qryInfo = new QueryInfo();
-                // SingleOrDefault throws when more than one item is listed and gives null when
-                // there are none, so Save As works only with exactly one deleted item.
-                qryInfo.QUERY_ID = this.DeletedItemsInfo.SingleOrDefault().QUERY_ID;
+                // The items all come from the query shown, so the first one names it.
+                qryInfo.QUERY_ID = this.DeletedItemsInfo.FirstOrDefault().QUERY_ID;
 
                 // A QUERY_ID of zero or less means there is no stored query, and no window opens.
                 if (qryInfo.QUERY_ID > 0)
