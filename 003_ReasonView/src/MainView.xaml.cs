@@ -233,6 +233,8 @@ namespace Reason.View
                         // MainWindow. Any other nesting breaks this cast.
                         var HambugerMenuControl = ((Grid)this.Parent).Parent as MainWindow;
                         HambugerMenuControl.Visibility = Visibility.Hidden;
+                        // The item was saved on close: the result screen shows it again.
+                        _dataContext.RefreshItemView();
                     }
                     break;
             }
@@ -537,7 +539,9 @@ namespace Reason.View
                     Top = HambugerMenuControl.Top
                 };
 
-                // The window is only created here. Callers call Show themselves.
+                // The window is only created here. Callers call Show themselves. Closed by the
+                // user, it is gone: the next item opens none rather than showing a closed window.
+                this._popupWindowItemSpec.Closed += (sender, e) => { if (this._popupWindowItemSpec == sender) this._popupWindowItemSpec = null; };
                 this.SetItemSpecPopupWindowActive(true);
                
             }
@@ -770,9 +774,11 @@ namespace Reason.View
                                 _resultViewModelSaveQueryCancel.SelectedQueryChange(entity as QueryInfo);
                             }
                         }
-                        else if (entity is ItemInfo && this._popupWindowStack != null && this._popupWindowStack.ChildViewModel is ItemViewModel)
+                        else if (entity is ItemInfo && this._popupWindowItemSpec != null)
                         {
-                            this._popupWindowStack.ChildViewModel.RefreshData(entity);
+                            // The first item of the picked query shows in the item window.
+                            this._popupWindowItemSpec.Show();
+                            this._popupWindowItemSpec.RefreshData(entity);
                         }
                     }
                     else if (this._dataContext.ChildViewControl is ItemViewModel)

@@ -530,6 +530,9 @@ namespace Reason.ViewModel
                         break;
 
                     case MenuName.Modeling_Query:
+                        // A new query left by Queries_NewQuery is not opened again as new.
+                        if (Entity is QueryInfo && (Entity as QueryInfo).QUERY_ID == 0)
+                            Entity = null;
                         QuerySetting();
                         break;
 
