@@ -64,6 +64,12 @@ namespace Reason.Tests
                 read.Note = "rim only";
                 items.UpdateData(read, " WHERE ITEM_ID = " + pot);
                 Assert.Equal("rim only", new ItemTask { Item_Name = "Pot" }.SelectAll().Single().Note);
+
+                // Deleting an item takes the links from and to it, as the Items screen does.
+                new LinkItemTask().InsertData(new LinkItemInfo { ITEM_ID = coin, ITEM_LINK_ID = pot });
+                new LinkItemTask().InsertData(new LinkItemInfo { ITEM_ID = pot + coin, ITEM_LINK_ID = pot + coin });
+                new LinkItemTask().DeleteData(" Where [Item_ID] = ? Or [Item_Link_ID] = ?", coin, coin);
+                Assert.Equal(new[] { pot + coin }, new LinkItemTask().SelectAll().Select(l => l.ITEM_ID));
             }
         }
 

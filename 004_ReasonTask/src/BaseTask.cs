@@ -73,12 +73,17 @@ namespace Reason.Task
         #endregion
 
         #region Common Method
-        public object _dataAccessQueryManager(string sqlQuery)
+        public object _dataAccessQueryManager(string sqlQuery, params object[] values)
         {
             try
             {
                 OleDbCommand _dbCommand = GetDatabaseConnection(sqlQuery);
                 _dbCommand.CommandTimeout = 30;
+                // Values for the ? placeholders of the query, in their order.
+                foreach (object value in values)
+                {
+                    _dbCommand.Parameters.AddWithValue("?", value);
+                }
                 // The connection is closed in the finally block, so the identity must be read
                 // before leaving.
                 _dbCommand.ExecuteNonQuery();
@@ -208,7 +213,7 @@ namespace Reason.Task
             }
         }
 
-        public void DeleteData(string whereCondition)
+        public void DeleteData(string whereCondition, params object[] values)
         {
             try
             {
@@ -216,7 +221,7 @@ namespace Reason.Task
 
                 if (!string.IsNullOrWhiteSpace(_DeleteQuery))
                 {
-                    _dataAccessQueryManager(_DeleteQuery);
+                    _dataAccessQueryManager(_DeleteQuery, values);
                 }
             }
             finally

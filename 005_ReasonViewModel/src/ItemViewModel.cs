@@ -1361,8 +1361,8 @@ namespace Reason.ViewModel
                         task.DeleteData(String.Format(" Where [Item_ID] = {0}", SelectedItem.ITEM_ID));
                         // Its values and the links from and to it go too, so no item keeps a
                         // link button to an item that is gone.
-                        new ItemValueTask().DeleteData(String.Format(" Where [Item_ID] = {0}", SelectedItem.ITEM_ID));
-                        new LinkItemTask().DeleteData(String.Format(" Where [Item_ID] = {0} Or [Item_Link_ID] = {0}", SelectedItem.ITEM_ID));
+                        new ItemValueTask().DeleteData(" Where [Item_ID] = ?", SelectedItem.ITEM_ID);
+                        new LinkItemTask().DeleteData(" Where [Item_ID] = ? Or [Item_Link_ID] = ?", SelectedItem.ITEM_ID, SelectedItem.ITEM_ID);
                         foreach (ItemInfoWrapperViewModel other in _mainItems)
                             foreach (LinkItemInfo link in other.LinkItems.Where(l => l.ITEM_LINK_ID == SelectedItem.ITEM_ID).ToList())
                                 other.LinkItems.Remove(link);

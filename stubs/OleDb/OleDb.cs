@@ -51,6 +51,8 @@ namespace System.Data.OleDb
 
         public int CommandTimeout { get; set; }
 
+        public OleDbParameterCollection Parameters { get; } = new OleDbParameterCollection();
+
         public int ExecuteNonQuery()
         {
             using (SqliteCommand command = Prepare())
@@ -65,7 +67,21 @@ namespace System.Data.OleDb
 
         public OleDbDataReader ExecuteReader() => new OleDbDataReader(Prepare());
 
-        SqliteCommand Prepare() => new SqliteCommand(JetSql.ToSqlite(CommandText), _connection.Sqlite) { CommandTimeout = CommandTimeout };
+        SqliteCommand Prepare()
+        {
+            var command = new SqliteCommand(JetSql.ToSqlite(CommandText), _connection.Sqlite) { CommandTimeout = CommandTimeout };
+            foreach (object value in Parameters)
+                command.Parameters.Add(new SqliteParameter { Value = value });
+            return command;
+        }
+    }
+
+    /// <summary>
+    /// Jet parameters are positional (?), so only their values, in order, are kept.
+    /// </summary>
+    internal class OleDbParameterCollection : System.Collections.Generic.List<object>
+    {
+        public void AddWithValue(string parameterName, object value) => Add(value);
     }
 
     /// <summary>
