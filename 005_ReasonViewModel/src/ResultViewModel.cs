@@ -547,7 +547,6 @@ namespace Reason.ViewModel
             _toolbarItems = new List<ToolbarItemViewModel>();
             _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.UnmarkAll));
             _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.RemoveItem));
-            _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.RemoveItem));
             _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.TextColor));
             _toolbarItems.Add(new ToolbarItemViewModel(ToolbarName.BackColor));
         }
