@@ -1,7 +1,9 @@
 namespace Reason.Tests
 {
+    using System.Configuration;
     using System.IO;
     using System.Linq;
+    using System.Reflection;
     using Reason.Common;
     using Reason.Common.Enums;
     using Reason.Model;
@@ -30,6 +32,27 @@ namespace Reason.Tests
                 Assert.Equal(ApplicationConfiguration.SampleDatasetPath, ApplicationConfiguration.LastDatasetPath);
                 Assert.Equal(ApplicationConfiguration.SampleDatasetPath, ApplicationConfiguration.ReasonConfig.AppSettings.Settings["LastDatasetPath"].Value);
                 Assert.Equal(new[] { previous }, new ExistingDatasetTask().SelectAll().Select(d => d.FilePath));
+            }
+        }
+
+        [Fact]
+        public void AFileThatIsNotADatasetLeavesThePreviousOneOpenAndSaved()
+        {
+            using (var data = new ViewModelDataset())
+            using (var boxes = new MessageBoxAnswer())
+            {
+                var main = new MainViewModel();
+                string previous = main.CurrentDataset;
+                string notes = Path.Combine(data.Data.Folder, "notes.cdm");
+                File.WriteAllText(notes, "notes");
+
+                typeof(MainViewModel).GetMethod("OpenFile", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, new object[] { notes });
+
+                Assert.Equal(new[] { "notes.cdm" }, boxes.Captions);
+                Assert.Equal(previous, main.CurrentDataset);
+                Assert.Equal(previous, ApplicationConfiguration.LastDatasetPath);
+                var saved = ConfigurationManager.OpenMappedExeConfiguration(ApplicationConfiguration.ConfigFileMap, ConfigurationUserLevel.None);
+                Assert.Equal(previous, saved.AppSettings.Settings["LastDatasetPath"].Value);
             }
         }
 

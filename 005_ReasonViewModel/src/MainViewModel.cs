@@ -942,9 +942,10 @@ namespace Reason.ViewModel
                 ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
 
                 MessageBox.Show("The selected file could not be loaded.", Path.GetFileName(filePath));
-                // On any failure, LastDatasetPath is put back to the file that was open before.
-                // The configuration saved earlier in the try block is not rolled back here.
-                ApplicationConfiguration.LastDatasetPath = prevDataset;
+                // On any failure, the file that was open before stays the last dataset: in
+                // memory, in the title and in the saved configuration.
+                ApplicationConfiguration.LastDatasetPath = CurrentDataset = prevDataset;
+                (new SettingTask()).SaveApplicationConfiguration();
             }
         }
 
