@@ -1138,7 +1138,7 @@ namespace Reason.ViewModel
         protected ItemInfoWrapperViewModel FillItemEntityCopy(ItemInfoWrapperViewModel objSource)
         {
             // The copy gets a new ItemInfo with ITEM_ID 0; the links are not copied.
-            return new ItemInfoWrapperViewModel(new ItemInfo())
+            ItemInfoWrapperViewModel copy = new ItemInfoWrapperViewModel(new ItemInfo())
             {
                 ITEM_ID = 0,
                 ITEM_Name = objSource.ITEM_Name,
@@ -1156,9 +1156,21 @@ namespace Reason.ViewModel
                 Description = objSource.Description,
                 IsLink = objSource.IsLink,
                 IDENT = objSource.IDENT,
-                Parameters = new ObservableCollection<ParameterInfoWrapperViewModel>(objSource.Parameters.ToList())
+                Parameters = GetParameters(0)
             };
-
+            // Its parameters are built as for a new item and take the source's current values, so
+            // editing the copy leaves the source as it is.
+            foreach (ParameterInfoWrapperViewModel parameter in copy.Parameters)
+            {
+                ParameterInfoWrapperViewModel source = objSource.Parameters.First(q => q.Parameter_ID == parameter.Parameter_ID);
+                if (source.SelectedParameterValue != null)
+                    parameter.SelectedParameterValue = source.SelectedParameterValue;
+                else if (source.AlphanumericDate.HasValue)
+                    parameter.AlphanumericDate = source.AlphanumericDate;
+                else if (source.Alphanumeric != "")
+                    parameter.Alphanumeric = source.Alphanumeric;
+            }
+            return copy;
         }
 
 
@@ -1335,9 +1347,7 @@ namespace Reason.ViewModel
                 SelectedTempItemName = "Copy of " + SelectedItem.ITEM_Name.ToString();
 
                 ItemInfoWrapperViewModel copy = FillItemEntityCopy(SelectedItem);
-                // The copy has ITEM_ID 0 so a save inserts it as a new item; its parameter
-                // wrappers are the same objects as the source's, so editing a value on the copy
-                // also changes the source until a reload.
+                // The copy has ITEM_ID 0 so a save inserts it as a new item, with values of its own.
                 Items.Add(copy);
                 SelectedItem = copy;
                 // Named once selected, so only the copy is renamed.
