@@ -166,11 +166,20 @@ namespace Reason.Tests
             {
                 var items = AddItems();
                 SaveQuery("Deep", new[] { new ConditionInfo { PARAMETER_ID = 2, OPERATION_ID = (long)OperationType.Number_GREATER, Argument_Number1 = 9 } }, 2);
+                SaveQuery("All", new ConditionInfo[0], 2);
                 var queries = new QueryTask().SelectAll();
                 var list = new QueryListViewModel { EntityList = new ObservableCollection<BaseEntity>(queries), Entity = new QueryInfo() };
                 var reported = new List<BaseEntity>();
                 list.SavePopupControlValueEvent += reported.Add;
-                list.LoadControl();
+                // The result screen hands on a blank query when none is picked: the first one opens.
+                using (var boxes = new MessageBoxAnswer())
+                {
+                    list.LoadControl();
+                    Assert.Empty(boxes.Captions);
+                }
+                Assert.Equal("Deep", queries[0].Name);
+                Assert.Equal(items["B"], ((ItemInfo)reported[0]).ITEM_ID);
+                Assert.Same(queries[0], reported[1]);
                 reported.Clear();
 
                 list.SelectedQuery = queries[0];
@@ -256,6 +265,8 @@ namespace Reason.Tests
                 long queryId = SaveQuery("Dig", new ConditionInfo[0], 2, 1);
                 Assert.Equal("23 32", string.Join(" ", PermuteUtils.Permute(new[] { 2, 3 }, 2).Select(p => string.Concat(p))));
                 Assert.Equal("B,C,A", Rows(queryId, PermuteUtils.Permute(new List<int> { 2, 3 }, 2).Skip(1).First().ToList()));
+                // A date column sorts by date, not by its text (1/1/2020 before 5/1/2019).
+                Assert.Equal("C,B,A", Rows(SaveQuery("Found", new ConditionInfo[0], 3, 2), new List<int> { 2, 3 }));
 
                 var add = new AddPermutationModel { Entity = new SaveQueryResultInfo { QUERY_ID = queryId, PermutationNumber = 2 }, PermutationName = "Site first" };
                 var added = new List<BaseEntity>();

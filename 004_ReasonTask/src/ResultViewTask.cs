@@ -137,8 +137,8 @@ namespace Reason.Task
 
                     SortOrderInfo sortOrder = sortOrders[parameterColumns[i] - 2];
                     // Number parameters are sorted through CInt so that, for example, 10 sorts
-                    // after 9 rather than before it as text would.
-                    query.Append(string.Format("{0}(Parameter{1})", sortOrder.ParameterType == ParameterType.Number ? "CInt" : "", sortOrder.PARAMETER_ID));
+                    // after 9 rather than before it as text would; date parameters through CDate.
+                    query.Append(string.Format("{0}(Parameter{1})", sortOrder.ParameterType == ParameterType.Number ? "CInt" : sortOrder.ParameterType == ParameterType.Date ? "CDate" : "", sortOrder.PARAMETER_ID));
                 }
             }
 

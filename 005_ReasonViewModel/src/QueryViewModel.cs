@@ -508,8 +508,8 @@ namespace Reason.ViewModel
             {
                 if (IsChange && CloseControl() == false)
                     return;
-                // Table views get the selected query. The Items, Stack and Close actions pass on
-                // the entity this window was opened with.
+                // Table and Stack views get the selected query. The Items and Close actions pass
+                // on the entity this window was opened with.
                 ExecuteChildViewModelEvent(new ChildViewModelAction()
                 {
                     ActionType = Common.Enums.ActionType.OpenMenuControl,
@@ -533,7 +533,7 @@ namespace Reason.ViewModel
                 ExecuteChildViewModelEvent(new ChildViewModelAction()
                 {
                     ActionType = Common.Enums.ActionType.OpenMenuControl,
-                    Entity = Entity,
+                    Entity = SelectedQuery,
                     MenuItem = Common.Enums.MenuName.Queries_Stack
                 });
             }

@@ -104,7 +104,8 @@ namespace Reason.ViewModel.Popup
                 {
                     this.LoadQueries();
                 }
-                if (Entity != null && Entity is QueryInfo)
+                // A blank query (none picked yet) stands only when no query is saved.
+                if (Entity is QueryInfo && ((Entity as QueryInfo).QUERY_ID > 0 || Queries.Count == 0))
                 {
                     SelectedQuery = Entity as QueryInfo;
                 }
