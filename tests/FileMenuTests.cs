@@ -1,8 +1,6 @@
 namespace Reason.Tests
 {
-    using System.Collections.Generic;
     using System.Configuration;
-    using System.Data;
     using System.IO;
     using System.Linq;
     using System.Reflection;
@@ -36,8 +34,7 @@ namespace Reason.Tests
                 Assert.Equal(new[] { previous }, new ExistingDatasetTask().SelectAll().Select(d => d.FilePath));
 
                 // The sample holds a saved query that selects its deep finds, sorted by depth.
-                var rows = new ResultViewTask { Query_ID = new QueryTask().SelectAll().Single().QUERY_ID }.GetQueryResult(new List<int>()).Rows;
-                Assert.Equal("Bronze dagger,Gold mask,Diadem,Amphora", string.Join(",", rows.Cast<DataRow>().Select(r => ((ParameterValueInfo)r["Item_Id"]).Value)));
+                Assert.Equal("Bronze dagger,Gold mask,Diadem,Amphora", QueryTests.Rows(new QueryTask().SelectAll().Single().QUERY_ID));
             }
         }
 

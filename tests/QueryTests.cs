@@ -58,7 +58,7 @@ namespace Reason.Tests
         }
 
         /// <summary>The item names of the result rows, in their order, as ResultViewModel asks for them.</summary>
-        static string Rows(long queryId, List<int> columns = null) =>
+        internal static string Rows(long queryId, List<int> columns = null) =>
             string.Join(",", new ResultViewTask { Query_ID = queryId }.GetQueryResult(columns ?? new List<int>()).Rows.Cast<DataRow>().Select(r => ((ParameterValueInfo)r["Item_Id"]).Value));
 
         [Fact]
