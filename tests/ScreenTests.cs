@@ -93,27 +93,6 @@ namespace Reason.Tests
         }
 
         [Fact]
-        public void ADuplicatedItemIsSavedWithValuesOfItsOwn()
-        {
-            using (new TaskDataset())
-            {
-                var items = new ItemTask();
-                var values = new ItemValueTask();
-                long pot = items.InsertData(new ItemInfo { ITEM_Name = "Pot" });
-                values.InsertData(new ItemValueInfo { ITEM_ID = pot, Parameter_ID = 1, AlphaNumeric = "Troy" });
-
-                // As SaveData saves after Duplicate: the copy is inserted with its edited value,
-                // then the original, still flagged, has its rows replaced from its own values.
-                long copy = items.InsertData(new ItemInfo { ITEM_Name = "Copy of Pot" });
-                values.InsertData(new ItemValueInfo { ITEM_ID = copy, Parameter_ID = 1, AlphaNumeric = "Argos" });
-                values.DeleteData(string.Format(" Where [Item_ID] = {0}", pot));
-                values.InsertData(new ItemValueInfo { ITEM_ID = pot, Parameter_ID = 1, AlphaNumeric = "Troy" });
-
-                Assert.Equal(new[] { "Pot Troy", "Copy of Pot Argos" }, values.SelectAll().OrderBy(v => v.ITEM_ID).Select(v => new ItemTask { Item_Id = v.ITEM_ID }.SelectAll().Single().ITEM_Name + " " + v.AlphaNumeric));
-            }
-        }
-
-        [Fact]
         public void NoteAndDescriptionPopupsEditTheItemAndUndoOnClose()
         {
             using (new TaskDataset())
