@@ -36,15 +36,22 @@ namespace Reason.View
         }
 
         /// <summary>
-        /// The generated column would show the cell object's type name; it is replaced by a column
-        /// that shows the cell through the CheckCell (Select column) or ValueCell template, under
-        /// the same header and binding.
+        /// The Select column shows its cells through the CheckCell template, the others through ValueCell.
         /// </summary>
         private void dgResult_AutoGeneratingColumn(object sender, DataGridAutoGeneratingColumnEventArgs e)
         {
+            ShowCellsThrough(e, this.Resources[e.PropertyName == "Select" ? "CheckCell" : "ValueCell"]);
+        }
+
+        /// <summary>
+        /// The generated column would show the cell object's type name; it is replaced by a column
+        /// that shows the cell through the template, under the same header and binding.
+        /// </summary>
+        internal static void ShowCellsThrough(DataGridAutoGeneratingColumnEventArgs e, object template)
+        {
             FrameworkElementFactory cell = new FrameworkElementFactory(typeof(ContentPresenter));
             cell.SetBinding(ContentPresenter.ContentProperty, ((DataGridBoundColumn)e.Column).Binding);
-            cell.SetValue(ContentPresenter.ContentTemplateProperty, this.Resources[e.PropertyName == "Select" ? "CheckCell" : "ValueCell"]);
+            cell.SetValue(ContentPresenter.ContentTemplateProperty, template);
 
             e.Column = new DataGridTemplateColumn { Header = e.Column.Header, CellTemplate = new DataTemplate { VisualTree = cell } };
         }

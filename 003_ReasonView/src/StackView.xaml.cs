@@ -1,4 +1,3 @@
-using System.Windows;
 using System.Windows.Controls;
 
 namespace Reason.View
@@ -14,16 +13,11 @@ namespace Reason.View
         }
 
         /// <summary>
-        /// The generated column would show the cell object's type name; it is replaced by a column
-        /// that shows the cell through the ValueCell template, under the same header and binding.
+        /// Cells show through the ValueCell template, as on the result screen.
         /// </summary>
         private void dgStack_AutoGeneratingColumn(object sender, DataGridAutoGeneratingColumnEventArgs e)
         {
-            FrameworkElementFactory cell = new FrameworkElementFactory(typeof(ContentPresenter));
-            cell.SetBinding(ContentPresenter.ContentProperty, ((DataGridBoundColumn)e.Column).Binding);
-            cell.SetValue(ContentPresenter.ContentTemplateProperty, this.Resources["ValueCell"]);
-
-            e.Column = new DataGridTemplateColumn { Header = e.Column.Header, CellTemplate = new DataTemplate { VisualTree = cell } };
+            ResultView.ShowCellsThrough(e, this.Resources["ValueCell"]);
         }
     }
 }
