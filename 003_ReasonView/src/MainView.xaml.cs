@@ -1257,11 +1257,11 @@ namespace Reason.View
             catch (Exception ex)
             {
                 ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
-                this.SavePDFFile(pdf);
+                SavePDFFile(pdf);
             }
 
         }
-        private void SavePDFFile(string pdfFile)
+        internal static void SavePDFFile(string pdfFile)
         {
             try
             {

@@ -88,7 +88,7 @@ namespace Reason.Report
                 catch (Exception ex)
                 {
                     ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
-                    SavePDFFile(pdf);
+                    View.MainView.SavePDFFile(pdf);
                 }
             }
             finally
@@ -113,21 +113,6 @@ namespace Reason.Report
                 document.PageHeight = printDialog.PrintableAreaHeight;
                 document.ColumnWidth = printDialog.PrintableAreaWidth;
                 printDialog.PrintDocument(((IDocumentPaginatorSource)document).DocumentPaginator, ReportTitle(allItems));
-            }
-        }
-
-        private void SavePDFFile(string pdfFile)
-        {
-            var saveDialog = new Microsoft.Win32.SaveFileDialog
-            {
-                Filter = "PDF File|*.pdf",
-                Title = "Save a PDF File",
-                FileName = Path.GetFileName(pdfFile),
-                InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile)
-            };
-            if (saveDialog.ShowDialog() == true)
-            {
-                File.Copy(pdfFile, saveDialog.FileName, true);
             }
         }
         #endregion
