@@ -1026,14 +1026,14 @@ namespace Reason.View
                     // repeated ids give repeated rows.
                     foreach (var itemId in checkedItemIdList)
                     {
-                        if (field.Item_Id == itemId)
+                        if (field != null && field.Item_Id == itemId)
                         {
                             foreach (DataColumn row in dtSearch.Columns)
                             {
                                 ResultParameterViewModel _field = dr[row.Caption] as ResultParameterViewModel;
                                 // Only item specific fields are printed, with the name text shown
                                 // as "Caption = value".
-                                if (_field.ViewFieldType == ViewFieldType.Parameter)
+                                if (_field != null && _field.ViewFieldType == ViewFieldType.Parameter)
                                 {
 
                                     drItemParam = _dtItemParams.NewRow();

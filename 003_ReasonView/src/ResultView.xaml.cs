@@ -24,9 +24,8 @@ namespace Reason.View
         {
             _dataContext = this.DataContext as ResultViewModel;
 
-            // When any columns exist, both index 0 and index 1 are accessed, so the grid must have
-            // at least two.
-            if (dgResult.Columns.Count > 0)
+            // Both index 0 and index 1 are accessed, so the grid must have at least two columns.
+            if (dgResult.Columns.Count >= 2)
             {
                 dgResult.Columns[0].MinWidth = 0.0;
                 dgResult.Columns[1].MinWidth = 0.0;
