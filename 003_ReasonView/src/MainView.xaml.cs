@@ -521,11 +521,12 @@ namespace Reason.View
             if (HambugerMenuControl != null)
             {
                 double width = HambugerMenuControl.Width;
-                // The item spec window matches the main window's width, is 50 taller, and sits to
-                // its right. Left uses the width, not Left + Width, so it only lines up when the
-                // main window is at x = 0.
+                // The item spec window matches the main window's width, is 50 taller, and sits 20 to
+                // its right.
                 double height = HambugerMenuControl.Height + 50;
 
+                // A window asked for again replaces the one already open.
+                if (this._popupWindowItemSpec != null) { this._popupWindowItemSpec.Close(); }
                 this._popupWindowItemSpec = new MainWindow(MenuName.QueryResult_EditItem)
                 {                   
                     Owner = Configration.Singleton.ParentWindow,
@@ -535,7 +536,7 @@ namespace Reason.View
                     MinHeight = height,
                     Title = "Item Spec",
                     WindowStartupLocation = WindowStartupLocation.Manual,
-                    Left = HambugerMenuControl.Width + 20,
+                    Left = HambugerMenuControl.Left + HambugerMenuControl.Width + 20,
                     Top = HambugerMenuControl.Top
                 };
 
@@ -639,6 +640,8 @@ namespace Reason.View
             int _popupWidth = 300;
             int _popupHeight = 260;
 
+            // A list asked for again replaces the one already open.
+            if (this._popupWindowQueries != null) { this._popupWindowQueries.Close(); }
             // The arguments go in (height, width) order, so the window is 260 wide and 300 tall.
             this._popupWindowQueries = ShowPopupWindow(entityList, entity, PopupViewName.QueryListView, _popupHeight, _popupWidth);
             this._popupWindowQueries.Title = "Saved Queries";
@@ -1272,13 +1275,14 @@ namespace Reason.View
 
                 if (sfdSave.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    // Overwrites an existing file of the same name. Any failure, including the
-                    // dialog itself, is swallowed here.
+                    // Overwrites an existing file of the same name. A failure is logged and told.
                     System.IO.File.Copy(pdfFile, sfdSave.FileName, true);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                ExceptionLogManager.Instance.LogError(ex, typeof(MainView).FullName);
+                System.Windows.Forms.MessageBox.Show("The PDF file could not be saved.\n\n" + ex.Message);
             }
         }
         #endregion
