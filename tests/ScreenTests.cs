@@ -75,6 +75,19 @@ namespace Reason.Tests
                         .Select(v => (v.Parameter_ID == site.Parameter_ID ? "Site " : "Period ") + v.Value + " " + v.SortOrder));
                 Assert.Equal("Troy", new ParameterValueTask().ValidateDuplicate(new List<ParameterValueInfo> { new ParameterValueInfo { Value = "Troy" }, new ParameterValueInfo { Value = "Troy" } }));
                 Assert.Empty(boxes.Captions);
+
+                // A save that fails (the dataset out of reach) keeps the changes and the screen.
+                vm.AddCommand.Execute(null);
+                string dataset = ApplicationConfiguration.LastDatasetPath;
+                ApplicationConfiguration.LastDatasetPath = dataset + ".gone";
+                vm.CloseCommand.Execute(null);
+                Assert.True(vm.ChangesMade);
+                Assert.Single(actions);
+                Assert.Single(boxes.Captions);
+                ApplicationConfiguration.LastDatasetPath = dataset;
+                vm.CloseCommand.Execute(null);
+                Assert.Equal(MenuName.None, actions.Last().MenuItem);
+                Assert.Equal(5, new ParameterValueTask().SelectAll().Count);
             }
         }
 

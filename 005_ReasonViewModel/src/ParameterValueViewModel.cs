@@ -467,7 +467,7 @@ namespace Reason.ViewModel
         /// <summary>
         /// Check if there is any change made and ask user to save
         /// </summary>
-        /// <returns>False if user cancelled</returns>
+        /// <returns>False if user cancelled or the save failed</returns>
         public override bool CloseControl()
         {
             bool isSuccess = true;
@@ -481,9 +481,8 @@ namespace Reason.ViewModel
                     {
 
                         isSuccess = SaveData();
-                        // Changes are marked clean even though the save itself is not checked
-                        // here.
-                        ChangesMade = false;
+                        // Changes stay marked when the save failed, so the screen stays open.
+                        ChangesMade = !isSuccess;
                     }
                     else if (result == System.Windows.Forms.DialogResult.Cancel)
                     {
@@ -493,7 +492,7 @@ namespace Reason.ViewModel
                 else
                 {
                     isSuccess = SaveData();
-                    ChangesMade = false;
+                    ChangesMade = !isSuccess;
                 }
             }
             return isSuccess;
@@ -502,7 +501,7 @@ namespace Reason.ViewModel
         /// <summary>
         /// Add/Update/Patch Calls to DB.
         /// </summary>
-        /// <returns>True; errors are logged and reported to the user</returns>
+        /// <returns>False if the save failed; errors are logged and reported to the user</returns>
         public override bool SaveData()
         {
             try
@@ -514,16 +513,15 @@ namespace Reason.ViewModel
                 {
                     task.SaveParametersValues(ParameterValues.Where(x => x.Parameter_ID == parameter.Parameter_ID).ToList(), parameter.Parameter_ID, IsSorting);
                 }
-
+                return true;
             }
             catch (Exception _exception)
             {
                 ExceptionLogManager.Instance.LogError(_exception, Convert.ToString(this.GetType().FullName));
                 System.Windows.Forms.MessageBox.Show("An unexpected error happened while saving the Parameter Value information.");
             }
-            // Always returns true, so errors never block closing; they are only logged and shown
-            // to the user.
-            return true;
+            // A failed save returns false, so closing stops and the changes are kept.
+            return false;
         }
         #endregion
 
