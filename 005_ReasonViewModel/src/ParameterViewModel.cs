@@ -150,8 +150,8 @@ namespace Reason.ViewModel
 
         public override bool CloseControl()
         {
-            // Returns false only when the user cancels, which stops navigation. "No" leaves the
-            // edits unsaved and still lets the caller go on.
+            // Returns false when the user cancels or the save fails, which stops navigation. "No"
+            // leaves the edits unsaved and still lets the caller go on.
             bool saveResult = true;
             if (ParametersHaveChanged())
             {
@@ -163,7 +163,7 @@ namespace Reason.ViewModel
                     if (result == MessageBoxResult.Yes)
                     {
                         saveResult = SaveData();
-                        ChangesMade = false;
+                        ChangesMade = !saveResult;
                     }
                     else if (result == MessageBoxResult.Cancel)
                     {
@@ -174,7 +174,7 @@ namespace Reason.ViewModel
                 {
                     // With automatic saving on, changes are written without asking.
                     saveResult = SaveData();
-                    ChangesMade = false;
+                    ChangesMade = !saveResult;
                 }
             }
 
@@ -191,15 +191,15 @@ namespace Reason.ViewModel
                 // Close button) has nothing left to save or ask about.
                 foreach (ParameterInfoWrapperViewModel p in Parameters)
                     p.IsChange = false;
+                return true;
             }
             catch (Exception ex)
             {
                 ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
                 MessageBox.Show("An unexpected error happened while saving the Parameter information.");
             }
-            // Always returns true, even after an error has been logged and shown, so callers keep
-            // navigating after a failed save.
-            return true;
+            // A failed save returns false, so callers stay on the screen with the edits kept.
+            return false;
         }
 
         private void LoadParameter()
