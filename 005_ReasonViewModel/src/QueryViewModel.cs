@@ -381,8 +381,8 @@ namespace Reason.ViewModel
         public override bool CloseControl()
         {
             bool bolRetVal = true;
-            // Returns false only when the user cancels. Choosing No leaves IsChange set and still
-            // allows the close.
+            // Returns false when the user cancels or the save fails. Choosing No leaves IsChange set
+            // and still allows the close.
             if (IsChange)
             {
                 // With manual saving turned off, pending changes are saved without asking.
@@ -392,7 +392,7 @@ namespace Reason.ViewModel
                     if (r == MessageBoxResult.Yes)
                     {
                         bolRetVal = SaveData();
-                        IsChange = false;
+                        IsChange = !bolRetVal;
                     }
                     else if (r == MessageBoxResult.Cancel)
                     {
@@ -402,7 +402,7 @@ namespace Reason.ViewModel
                 else
                 {
                     bolRetVal = SaveData();
-                    IsChange = false;
+                    IsChange = !bolRetVal;
                 }
             }
             return bolRetVal;
@@ -440,14 +440,16 @@ namespace Reason.ViewModel
                         }
                     }
                 }
-                // Errors inside SaveCondition and SaveSortOrder are caught and reported there, so
-                // this can still return true after one of them fails.
+                // Errors inside SaveCondition and SaveSortOrder are reported there and passed on,
+                // so a failure in either ends in the catch below and returns false.
                 return true;
             }
             catch (Exception ex)
             {
                 ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
                 MessageBox.Show("An unexpected error happened while saving a Query.");
+                // SaveCondition may have cleared it before the step that failed.
+                IsChange = true;
             }
             return false;
         }
@@ -875,6 +877,7 @@ namespace Reason.ViewModel
             {
                 ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
                 MessageBox.Show("An unexpected error happened while saving the Query conditions.");
+                throw;
             }
         }
 
@@ -898,6 +901,7 @@ namespace Reason.ViewModel
             {
                 ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
                 MessageBox.Show("An unexpected error happened while saving the Query conditions parameters.");
+                throw;
             }
         }
 
@@ -925,6 +929,7 @@ namespace Reason.ViewModel
             {
                 ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
                 MessageBox.Show("An unexpected error happened while saving the Query sort order.");
+                throw;
             }
         }
 
