@@ -987,6 +987,8 @@ namespace Reason.ViewModel
                     {
                         Queries.RemoveAt(indexQuery);
                     }
+                    // The button states were set with the deleted query still listed.
+                    CheckButtonNavigation();
                     RaisePropertyChanged(() => this.Queries);
                 }
             }
