@@ -379,7 +379,7 @@ namespace Reason.ViewModel
                             }
                         }
                     }
-                    else
+                    else if (Parameters.Contains(SelectedParameter))//not the unlisted blank selected at load
                     {
                         Parameters.Remove(SelectedParameter);
                         SelectedParameter = Parameters.LastOrDefault();
@@ -426,9 +426,9 @@ namespace Reason.ViewModel
             try
             {
                 var curr = Parameters.IndexOf(SelectedParameter);
-                // Stops a move past the last row. When curr is -1, IndexOf found nothing and
-                // Move(-1, 0) throws, which the catch below reports.
-                if (curr < Parameters.Count - 1)
+                // Stops a move past the last row, and guards the -1 that IndexOf returns when
+                // nothing in the list is selected, because Move(-1, 0) would throw.
+                if (curr >= 0 && curr < Parameters.Count - 1)
                     Parameters.Move(curr, curr + 1);
                 RaisePropertyChanged(() => Parameters);
                 ChangesMade = true;
