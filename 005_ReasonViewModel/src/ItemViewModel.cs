@@ -266,7 +266,7 @@ namespace Reason.ViewModel
         {
             if (ApplicationConfiguration.IsPlaySound)
             {
-                if (!string.IsNullOrWhiteSpace(_selectedItem.Note))
+                if (_selectedItem != null && !string.IsNullOrWhiteSpace(_selectedItem.Note))
                 {
                     string SoundLocation = @System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "NoteAttached.wav");
                     if (System.IO.File.Exists(SoundLocation))
