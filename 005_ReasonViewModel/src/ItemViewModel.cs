@@ -1596,8 +1596,8 @@ namespace Reason.ViewModel
             IsEnableReturnPanel = Visibility.Visible;
             // The parameter is the linked item's id; the current id is kept in LinkItemId so
             // Return can go back, and navigation and editing stay off while a linked item is
-            // shown.
-            SelectedItem = Items.Where(item => item.ITEM_ID == Convert.ToInt64(e.Parameter)).FirstOrDefault();
+            // shown. The linked item is looked up in the whole list, since a filter may leave it out.
+            SelectedItem = _mainItems.Where(item => item.ITEM_ID == Convert.ToInt64(e.Parameter)).FirstOrDefault();
             SelectedItemName = SelectedItem.ITEM_Name.ToString();
 
             IsEnable = false;
