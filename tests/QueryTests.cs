@@ -210,6 +210,11 @@ namespace Reason.Tests
                 ((ResultParameterViewModel)view[1]["Select"]).IsChecked = false;
 
                 Assert.Equal(new[] { "CTrue", "ATrue", "BTrue", "AFalse" }, marks);
+
+                // A display list that leaves a parameter column out shows the others.
+                display.DisplayColumns.RemoveAt(2);
+                view = (DataView)typeof(ResultDisplayViewModel).GetMethod("GetDisplayDataView", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(display, null);
+                Assert.Equal(display.DisplayColumns.Count, view.Table.Columns.Count);
             }
         }
 

@@ -16,9 +16,8 @@ namespace Reason.ViewModel
         internal DataView GetDisplayDataView()
         {
             DataTable destTable = new DataTable();
-            // Destination columns come from DisplayColumns, but cells are filled from
-            // MainDataSource.Columns, so every source caption must also appear here or the row
-            // assignment throws.
+            // Destination columns and their cells both come from DisplayColumns, so a source
+            // column left out of the list is left out of the view.
             foreach (DataColumn column in DisplayColumns)
             {
                 if (column.Caption.Equals("Item_Id", StringComparison.OrdinalIgnoreCase))
@@ -35,7 +34,7 @@ namespace Reason.ViewModel
             {
                 DataRow newRow = destTable.NewRow();
 
-                foreach(DataColumn column in MainDataSource.Columns)
+                foreach(DataColumn column in DisplayColumns)
                 {
                     // A missing or non-ParameterValueInfo cell gives null here, and the
                     // constructor then yields a blank cell instead of failing.
