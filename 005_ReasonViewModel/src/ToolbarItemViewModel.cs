@@ -139,10 +139,9 @@ namespace Reason.ViewModel
                 }
                 else
                 {
-                    // _isSplitter is still false here, so this setter does nothing; the splitter
-                    // flag is set only on the next line.
-                    IsSplitterVisible = true;
+                    // The splitter flag is set first, or the setter below would ignore the value.
                     _isSplitter = true;
+                    IsSplitterVisible = true;
                 }
 
             }
