@@ -1322,12 +1322,14 @@ namespace Reason.ViewModel
         }
 
         /// <summary>
-        /// Only clears the flag. The running timer sees it on its next tick and stops there, after
-        /// showing one more step.
+        /// Only clears the flags, also a pending slider change, which would otherwise start a new
+        /// timer. The running timer sees it on its next tick and stops there, after showing one
+        /// more step.
         /// </summary>
         void StopCommand_Executed(object sender, DelegateCommandExecutedEventArgs e)
         {
             _isStartCheck = false;
+            _isTimeChange = false;
             CheckButtonNavigation();
         }
 
