@@ -1397,8 +1397,8 @@ namespace Reason.ViewModel
         }
 
         /// <summary>
-        /// In Saved view NoOfPermutation equals the saved count set in BindWithSavedQueryResult,
-        /// so ElementAt(count - 1) is the last save.
+        /// In Saved view the end is the last save in the list; NoOfPermutation no longer equals
+        /// the saved count once a save is removed or a column is frozen.
         /// </summary>
         void NextEndCommand_Executed(object sender, DelegateCommandExecutedEventArgs e)
         {
@@ -1406,7 +1406,7 @@ namespace Reason.ViewModel
             {
                 if (SavedQueryResult.Count > 0)
                 {
-                    TempCNumber = NoOfPermutation;
+                    TempCNumber = SavedQueryResult.Count;
                     CurrentNumber = Convert.ToInt32(SavedQueryResult.ElementAt(TempCNumber - 1).PermutationNumber);
                     PermutationDisplay = string.Format("{0}/{1}", TempCNumber, NoOfPermutation);
                 }
