@@ -1566,7 +1566,7 @@ namespace Reason.ViewModel
 
                 foreach (int currentColumn in _mainParameterColumns)
                 {
-                    ResultParameterViewModel _resultParameterViewModel = dataRow[currentColumn] as ResultParameterViewModel;
+                    ResultParameterViewModel _resultParameterViewModel = dataRow[MainDataSource.Columns[currentColumn].Caption] as ResultParameterViewModel;
                     if (_resultParameterViewModel != null)
                     {
                         _resultParameterViewModel.IsFreezeColumn = false;
