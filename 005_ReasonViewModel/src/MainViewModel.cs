@@ -1053,7 +1053,7 @@ namespace Reason.ViewModel
                     // The path is built by plain concatenation, so ApplicationDataFolder must end
                     // with a path separator. For example, folder "C:\Data\" and "notes.rsn" give
                     // "C:\Data\notes.cdm".
-                    ApplicationConfiguration.LastDatasetPath = string.Format("{0}{1}", ApplicationConfiguration.ApplicationDataFolder, fileInfo.Name.Replace(".rsn", ".cdm"));
+                    ApplicationConfiguration.LastDatasetPath = string.Format("{0}{1}", ApplicationConfiguration.ApplicationDataFolder, Path.ChangeExtension(fileInfo.Name, ".cdm"));
                     // A .rsn file is migrated only when its .cdm counterpart does not exist yet.
                     // Running this again at each startup therefore skips files that are already
                     // converted. The migration starts from the blank template, so without it
