@@ -923,6 +923,9 @@ namespace Reason.ViewModel
             var prevDataset = ApplicationConfiguration.LastDatasetPath;
             try
             {
+                // An empty path (the sample was missing at start) names no dataset to load.
+                if (string.IsNullOrEmpty(filePath))
+                    throw new FileNotFoundException("No dataset path.");
                 // The dataset open until now becomes a recent one; with none open, none is added.
                 if (!string.IsNullOrEmpty(ApplicationConfiguration.LastDatasetPath))
                     (new ExistingDatasetTask()).Save(ApplicationConfiguration.LastDatasetPath);
