@@ -1628,9 +1628,10 @@ namespace Reason.ViewModel
             IsEnableAutoButton = true;
             IsItemLinkViewEnabled = false;
 
-            // Goes back to the item that was selected when the link was followed, then recomputes
-            // Previous and Next from its position.
-            SelectedItem = Items.Where(item => item.ITEM_ID == LinkItemId).FirstOrDefault();
+            // Goes back to the item that was selected when the link was followed (a linked item
+            // too, out of the filter, when links were followed on), then recomputes Previous and
+            // Next from its position.
+            SelectedItem = _mainItems.Where(item => item.ITEM_ID == LinkItemId).FirstOrDefault();
             SelectedItemName = SelectedItem.ITEM_Name.ToString();
             PreviousNextEnable();
         }
