@@ -1416,7 +1416,8 @@ namespace Reason.ViewModel
                             SelectedItem = Items.ElementAt(Items.IndexOf(SelectedItem) + 1);
                         }
                         Items.RemoveAt(numberToDelete);
-                        SelectedItemName = SelectedItem.ITEM_Name.ToString();
+                        // The blank item that replaces the only entry has no name yet.
+                        SelectedItemName = SelectedItem.ITEM_Name;
                         RaisePropertyChanged(() => Items);
                     }
                 }
