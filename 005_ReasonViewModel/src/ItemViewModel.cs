@@ -726,8 +726,8 @@ namespace Reason.ViewModel
                     {
                         // SaveData writes every changed item in Items, not only the one selected;
                         // selectedParameter is just kept as a reference to the selected item's
-                        // parameters.
-                        selectedParameter = SelectedItem.Parameters;
+                        // parameters, if one is selected (deleting the only, unsaved item leaves none).
+                        selectedParameter = SelectedItem?.Parameters;
                         returnValue = SaveData();
                         IsChange = false;
                     }
@@ -738,7 +738,7 @@ namespace Reason.ViewModel
                 }
                 else
                 {
-                    selectedParameter = SelectedItem.Parameters;
+                    selectedParameter = SelectedItem?.Parameters;
                     returnValue = SaveData();
                     IsChange = false;
                 }
