@@ -81,6 +81,34 @@ namespace Reason.Tests
                 values.existingItem = values.LeftPanel[0];
                 values.AddCommand.Execute(null);
                 values.OKCommand.Execute(null);
+                // Cancel leaves the chosen values as they were.
+                var cancelled = new Reason.ViewModel.Popup.ParameterValueViewModel { Entity = conditions[0] };
+                cancelled.LoadControl();
+                cancelled.AddAllCommand.Execute(null);
+                cancelled.CancelCommand.Execute(null);
+                Assert.Equal("Troy", string.Join(" ", conditions[0].ConditionParameterValues.Select(v => v.ParameterValue_Name)));
+                // A condition with no values yet takes those chosen, with no one to hand them to;
+                // an operation not listed for the type reads as All.
+                var site = new ConditionInfo { PARAMETER_ID = 1 };
+                var depth = new ConditionInfo { ParameterType = ParameterType.Number, OPERATION_ID = (long)OperationType.Date_ON };
+                var found = new ConditionInfo { ParameterType = ParameterType.Date, OPERATION_ID = (long)OperationType.Number_EQUAL };
+                using (var boxes = new MessageBoxAnswer())
+                {
+                    var chosen = new Reason.ViewModel.Popup.ParameterValueViewModel { Entity = site };
+                    chosen.LoadControl();
+                    chosen.existingItem = chosen.LeftPanel[1];
+                    chosen.AddCommand.Execute(null);
+                    chosen.OKCommand.Execute(null);
+                    var depthPopup = new NumbersValuesForQueryViewModel { Entity = depth };
+                    depthPopup.LoadControl();
+                    depthPopup.OKCommand.Execute(null);
+                    var foundPopup = new DateValuesForQueryViewModel { Entity = found };
+                    foundPopup.LoadControl();
+                    foundPopup.OKCommand.Execute(null);
+                    Assert.Empty(boxes.Captions);
+                }
+                Assert.Equal("Argos EQUAL Argos", site.ConditionParameterValues.Single().ParameterValue_Name + " " + site.setValueNameStringWithValue);
+                Assert.Equal("All All", depth.setValueNameStringWithValue + " " + found.setValueNameStringWithValue);
 
                 var numbers = new NumbersValuesForQueryViewModel { Entity = conditions[1] };
                 numbers.LoadControl();

@@ -196,8 +196,9 @@ namespace Reason.ViewModel.Popup
                 // reads them must do so after this handler finishes.
                 SavePopupValue(_conditionInfo);
 
-                // An operation named none means no filter, so both summaries read All.
-                if (SelectedOperation.Name.ToLower() == "none")
+                // An operation named none, or the empty one that stands for a stored id not
+                // listed, means no filter, so both summaries read All.
+                if (SelectedOperation.Name == null || SelectedOperation.Name.ToLower() == "none")
                 {
                     _conditionInfo.setValueNameString = "All";
                     _conditionInfo.setValueNameStringWithValue = "All";

@@ -156,8 +156,9 @@ namespace Reason.ViewModel.Popup
             try
             {
                 SavePopupValue(_conditionInfo);
-                // A "none" operation means no filter, shown as "All".
-                if (SelectedOperation.Name.ToLower() == "none")
+                // A "none" operation, or none listed for the stored id, means no filter, shown as
+                // "All".
+                if (SelectedOperation.Name == null || SelectedOperation.Name.ToLower() == "none")
                 {
                     _conditionInfo.setValueNameString = "All";
                     _conditionInfo.setValueNameStringWithValue = "All";

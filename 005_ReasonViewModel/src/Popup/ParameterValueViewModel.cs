@@ -69,9 +69,9 @@ namespace Reason.ViewModel.Popup
                 {
                     _conditionInfo = new ConditionInfo();
                 }
-                // RightPanel is the condition's own collection, not a copy, so Add and Remove on
-                // the chosen list change the condition in place.
-                RightPanel = _conditionInfo.ConditionParameterValues;
+                // RightPanel is a copy of the condition's collection, so Add and Remove change the
+                // condition only when OK is pressed, and Cancel leaves it as it was.
+                RightPanel = _conditionInfo.ConditionParameterValues == null ? null : new ObservableCollection<ConditionParameterValueInfo>(_conditionInfo.ConditionParameterValues);
 
                 if (RightPanel == null)
                 {
@@ -156,13 +156,14 @@ namespace Reason.ViewModel.Popup
         {
             try
             {
-                // Only RightPanel is handed back to the caller; values left in LeftPanel are
-                // dropped.
+                // Only RightPanel is handed back to the caller and kept on the condition; values
+                // left in LeftPanel are dropped.
+                _conditionInfo.ConditionParameterValues = RightPanel;
                 EntityList = new ObservableCollection<BaseEntity>(RightPanel.OfType<BaseEntity>());
                 SavePopupValue(EntityList);
-                // The summary counts the condition's collection, which is RightPanel itself unless
-                // LoadControl had to create an empty list. With no values chosen the summary reads
-                // "All" and the condition is treated as unfiltered.
+                // The summary counts the condition's collection, which holds the values chosen.
+                // With no values chosen the summary reads "All" and the condition is treated as
+                // unfiltered.
                 if (_conditionInfo.ConditionParameterValues.Count == 0)
                 {
                     _conditionInfo.setValueNameString = "All";
