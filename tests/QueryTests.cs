@@ -193,6 +193,14 @@ namespace Reason.Tests
             using (new TaskDataset())
             {
                 var items = AddItems();
+                // No query saved yet: the list opens on a blank query.
+                using (var boxes = new MessageBoxAnswer())
+                {
+                    var none = new QueryListViewModel { EntityList = new ObservableCollection<BaseEntity>() };
+                    none.LoadControl();
+                    Assert.Equal(0, none.SelectedQuery.QUERY_ID);
+                    Assert.Empty(boxes.Captions);
+                }
                 SaveQuery("Deep", new[] { new ConditionInfo { PARAMETER_ID = 2, OPERATION_ID = (long)OperationType.Number_GREATER, Argument_Number1 = 9 } }, 2);
                 SaveQuery("All", new ConditionInfo[0], 2);
                 var queries = new QueryTask().SelectAll();
@@ -216,6 +224,13 @@ namespace Reason.Tests
                 Assert.Equal(items["B"], ((ItemInfo)reported[0]).ITEM_ID);
                 Assert.Same(queries[0], reported[1]);
                 Assert.Equal("#Open New Query#", ((QueryInfo)reported[2]).Name);
+
+                // A query equal to the listed one, handed in by the caller, is deleted from the list too.
+                list.SelectedQuery = new QueryInfo { QUERY_ID = queries[0].QUERY_ID, Name = "Deep" };
+                using (new MessageBoxAnswer("Yes"))
+                    list.DeleteQueryCommand.Execute(null);
+                Assert.Equal("All", string.Join(",", list.Queries.Select(q => q.Name)));
+                Assert.Same(queries[1], list.SelectedQuery);
             }
         }
 

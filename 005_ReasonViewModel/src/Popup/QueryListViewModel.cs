@@ -111,9 +111,8 @@ namespace Reason.ViewModel.Popup
                 }
                 else
                 {
-                    // FirstOrDefault returns null for an empty list, and the setter then fails
-                    // when it reads QUERY_ID.
-                    SelectedQuery = Queries.FirstOrDefault();
+                    // An empty list opens on a blank query, as deleting the last query leaves it.
+                    SelectedQuery = Queries.FirstOrDefault() ?? new QueryInfo();
                 }
             }
             catch (Exception exp)
@@ -142,7 +141,8 @@ namespace Reason.ViewModel.Popup
                             var qryTask = new QueryTask();
                             qryTask.DeleteQuery(SelectedQuery, string.Format(" Where [QUERY_ID] = {0}", SelectedQuery.QUERY_ID));
                         }
-                        int currentQueryIndex = Queries.IndexOf(SelectedQuery);
+                        // Found by QUERY_ID, so an equal query handed in by the caller is found too.
+                        int currentQueryIndex = SelectedIndex;
                         if (currentQueryIndex != -1)
                         {
                             // The next selection is chosen before removal while indexes are still
@@ -154,15 +154,15 @@ namespace Reason.ViewModel.Popup
                             }
                             else if (currentQueryIndex == Queries.Count - 1)
                             {
-                                SelectedQuery = Queries.ElementAt(Queries.IndexOf(SelectedQuery) - 1);
+                                SelectedQuery = Queries.ElementAt(currentQueryIndex - 1);
                             }
                             else if (currentQueryIndex == 0)
                             {
-                                SelectedQuery = Queries.ElementAt(Queries.IndexOf(SelectedQuery) + 1);
+                                SelectedQuery = Queries.ElementAt(currentQueryIndex + 1);
                             }
                             else
                             {
-                                SelectedQuery = Queries.ElementAt(Queries.IndexOf(SelectedQuery) + 1);
+                                SelectedQuery = Queries.ElementAt(currentQueryIndex + 1);
                             }
                             Queries.RemoveAt(currentQueryIndex);
                             RaisePropertyChanged(() => Queries);
