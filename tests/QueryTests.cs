@@ -279,6 +279,14 @@ namespace Reason.Tests
                 saveAs.SaveAsCommand.Execute(null);
                 Assert.Equal(new[] { dig + " " + PopupViewName.AddQueryForResultView }, opened);
 
+                using (var boxes = new MessageBoxAnswer())
+                {
+                    var noneRemoved = new SaveChangestoDeletedItemsModel { EntityList = new ObservableCollection<BaseEntity>() };
+                    noneRemoved.LoadControl();
+                    noneRemoved.SaveAsCommand.Execute(null);
+                    Assert.Empty(boxes.Captions);
+                }
+
                 var copy = new AddQueryForResultViewModel { Entity = new QueryInfo { QUERY_ID = dig }, QueryName = "Dig 2" };
                 var copies = new List<BaseEntity>();
                 copy.SavePopupControlValueEvent += copies.Add;

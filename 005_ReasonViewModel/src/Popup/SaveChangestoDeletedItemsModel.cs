@@ -93,8 +93,9 @@ namespace Reason.ViewModel.Popup
             try
             {
                 var qryInfo = new QueryInfo();
-                // The items all come from the query shown, so the first one names it.
-                qryInfo.QUERY_ID = this.DeletedItemsInfo.FirstOrDefault().QUERY_ID;
+                // The items all come from the query shown, so the first one names it; with none
+                // listed the id stays zero.
+                qryInfo.QUERY_ID = this.DeletedItemsInfo.Select(d => d.QUERY_ID).FirstOrDefault();
 
                 // A QUERY_ID of zero or less means there is no stored query, and no window opens.
                 if (qryInfo.QUERY_ID > 0)
