@@ -83,9 +83,8 @@ namespace Reason.ViewModel.Popup
                 // All queries are reloaded so the name check is against current data.
                 QueryAll = new ObservableCollection<QueryInfo>(queryTask.SelectAll());
 
-                // Only null is rejected here; an empty or blank name gets through to the
-                // uniqueness check.
-                if (QueryName == null)
+                // A missing, empty or blank name is rejected before the uniqueness check.
+                if (string.IsNullOrWhiteSpace(QueryName))
                 {
                     MessageBox.Show("Please, enter valid name.");
                 }
@@ -100,6 +99,12 @@ namespace Reason.ViewModel.Popup
                     // The query being copied is looked up by the id of the entity passed in, and
                     // the new QueryInfo created just before is discarded.
                     newquery = QueryAll.FirstOrDefault(c => c.QUERY_ID == _queryInfo.QUERY_ID);
+                    // A query that is not stored (never saved, or deleted since) has nothing to copy.
+                    if (newquery == null)
+                    {
+                        MessageBox.Show("The query to copy is not saved.");
+                        return;
+                    }
 
                     // Only a stored query with a positive id is renamed and inserted; the returned
                     // id becomes the new query's id and is then applied to each child row.
