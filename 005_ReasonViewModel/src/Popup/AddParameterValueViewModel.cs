@@ -92,10 +92,11 @@ namespace Reason.ViewModel.Popup
 
         protected void OKCommand_Executed(object sender, DelegateCommandExecutedEventArgs e)
         {
-            // A blank name leaves the popup open without saving.
+            // A blank name leaves the popup open without saving. The value edited is handed back,
+            // also when it was built here for want of an entity.
             if (!string.IsNullOrWhiteSpace(Value))
             {
-                SavePopupValue(Entity);
+                SavePopupValue(_itemInfo);
             }
         }
 
