@@ -155,7 +155,7 @@ namespace Reason.ViewModel.Popup
 
         private void CheckParameterIndex()
         {
-            if (RightPanel.Count > -1)
+            if (RightPanel.Count > 0)
             {
                 IsEnableRemoveButton = true;
             }
@@ -229,6 +229,8 @@ namespace Reason.ViewModel.Popup
                 // Clearing RightPanel also clears SortOrderInfo, since both refer to one
                 // collection.
                 RightPanel.Clear();
+
+                CheckParameterIndex();
             }
             catch (Exception ex)
             {
