@@ -127,6 +127,18 @@ namespace Reason.Tests
                 dates.ArgumentDate1 = Jan2020;
                 dates.SavePopupControlValueEvent += saved.Add;
                 dates.OKCommand.Execute(null);
+                // Cancel puts back the operation and arguments edited.
+                var cancelNumbers = new NumbersValuesForQueryViewModel { Entity = conditions[1] };
+                cancelNumbers.LoadControl();
+                cancelNumbers.SelectedOperation = cancelNumbers.Operations.First();
+                cancelNumbers.ArgumentNumber1 = 1;
+                cancelNumbers.CancelCommand.Execute(null);
+                var cancelDates = new DateValuesForQueryViewModel { Entity = conditions[2] };
+                cancelDates.LoadControl();
+                cancelDates.SelectedOperation = cancelDates.Operations.First();
+                cancelDates.ArgumentDate1 = new DateTime(2000, 1, 1);
+                cancelDates.CancelCommand.Execute(null);
+                Assert.Equal(new object[] { OperationType.Number_BETWEEN, 5f, OperationType.Date_AFTER, Jan2020 }, new object[] { conditions[1].OperationType, conditions[1].Argument_Number1, conditions[2].OperationType, conditions[2].Argument_Date1 });
 
                 Assert.Equal(new BaseEntity[] { conditions[1], conditions[2] }, saved);
                 Assert.Equal(new[] { "EQUAL Troy", "BETWEEN 5 AND 9", "AFTER 01/01/2020" }, conditions.Select(c => c.setValueNameStringWithValue));

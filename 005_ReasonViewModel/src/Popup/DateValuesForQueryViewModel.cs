@@ -25,6 +25,13 @@ namespace Reason.ViewModel.Popup
 
         private ConditionInfo _conditionInfo { get; set; }
 
+        /// <summary>
+        /// Operation and dates as they were on open, put back on Cancel: edits are made on the
+        /// condition itself.
+        /// </summary>
+        private long originalOperationId;
+        private DateTime? originalDate1, originalDate2;
+
         public bool IsEnableSecondNo
         {
             get { return _isEnableSecondNo; }
@@ -36,8 +43,8 @@ namespace Reason.ViewModel.Popup
         }
 
         /// <summary>
-        /// Choosing an operation writes its id to the condition right away, so the condition
-        /// changes even if the popup is later cancelled.
+        /// Choosing an operation writes its id to the condition right away; Cancel puts the
+        /// opening one back.
         /// </summary>
         public OperationInfo SelectedOperation
         {
@@ -110,6 +117,9 @@ namespace Reason.ViewModel.Popup
                 {
                     _conditionInfo = new ConditionInfo();
                 }
+                originalOperationId = _conditionInfo.OPERATION_ID;
+                originalDate1 = _conditionInfo.Argument_Date1;
+                originalDate2 = _conditionInfo.Argument_Date2;
 
                 LoadItems();
                 CommandSetting();
@@ -236,6 +246,9 @@ namespace Reason.ViewModel.Popup
         {
             try
             {
+                _conditionInfo.OPERATION_ID = originalOperationId;
+                ArgumentDate1 = originalDate1;
+                ArgumentDate2 = originalDate2;
                 ClosePopup();
             }
             catch (Exception ex)

@@ -18,6 +18,14 @@ namespace Reason.ViewModel.Popup
         private OperationInfo _selectedOperation = new OperationInfo();
 
         private ConditionInfo _conditionInfo { get; set; }
+
+        /// <summary>
+        /// Operation and numbers as they were on open, put back on Cancel: edits are made on the
+        /// condition itself.
+        /// </summary>
+        private long originalOperationId;
+        private float originalNumber1, originalNumber2;
+
         public bool IsEnableSecondNo
         {
             get { return _isEnableSecondNo; }
@@ -90,6 +98,9 @@ namespace Reason.ViewModel.Popup
                 {
                     _conditionInfo = new ConditionInfo();
                 }
+                originalOperationId = _conditionInfo.OPERATION_ID;
+                originalNumber1 = _conditionInfo.Argument_Number1;
+                originalNumber2 = _conditionInfo.Argument_Number2;
                 LoadItems();
                 CommandSetting();
             }
@@ -193,6 +204,9 @@ namespace Reason.ViewModel.Popup
         {
             try
             {
+                _conditionInfo.OPERATION_ID = originalOperationId;
+                ArgumentNumber1 = originalNumber1;
+                ArgumentNumber2 = originalNumber2;
                 ClosePopup();
             }
             catch (Exception ex)
