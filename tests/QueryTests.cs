@@ -164,6 +164,17 @@ namespace Reason.Tests
                 choose.OKCommand.Execute(null);
 
                 Assert.Equal("Depth 1, Found 2, Site 3", string.Join(", ", chosen.Cast<SortOrderInfo>().Select(s => s.PARAMETER_Name + " " + s.SORT_ORDER)));
+
+                // Cancel puts back the position of a chosen entry removed and chosen again.
+                var depth = new SortOrderInfo { QUERY_ID = 1, PARAMETER_ID = 2, PARAMETER_Name = "Depth", SORT_ORDER = 1 };
+                var again = new ChooseParameterForQueryViewModel { EntityList = new ObservableCollection<BaseEntity> { depth, new SortOrderInfo { QUERY_ID = 1, PARAMETER_ID = 1, PARAMETER_Name = "Site", SORT_ORDER = 2 } } };
+                again.LoadControl();
+                again.RightPanelParameterName = depth;
+                again.RemoveCommand.Execute(null);
+                again.existingItem = depth;
+                again.AddCommand.Execute(null);
+                again.CancelCommand.Execute(null);
+                Assert.Equal(1, depth.SORT_ORDER);
             }
         }
 

@@ -32,6 +32,12 @@ namespace Reason.ViewModel.Popup
 
         public SortOrderInfo RightPanelParameterName { get; set; }
 
+        /// <summary>
+        /// Positions of the caller's chosen entries as they were on open, put back on Cancel: Add
+        /// and Add All renumber the entry itself.
+        /// </summary>
+        private Dictionary<SortOrderInfo, int> originalSortOrders;
+
         public DelegateCommand OKCommand { get; set; }
 
         public DelegateCommand CancelCommand { get; set; }
@@ -76,6 +82,7 @@ namespace Reason.ViewModel.Popup
                 // RightPanel and SortOrderInfo are the same collection, so adding to or removing
                 // from one is seen through the other.
                 RightPanel = SortOrderInfo;
+                originalSortOrders = SortOrderInfo.ToDictionary(sortOrder => sortOrder, sortOrder => sortOrder.SORT_ORDER);
                 if (RightPanel == null)
                 {
                     RightPanel = new ObservableCollection<SortOrderInfo>();
@@ -200,6 +207,10 @@ namespace Reason.ViewModel.Popup
         {
             try
             {
+                foreach (var sortOrder in originalSortOrders)
+                {
+                    sortOrder.Key.SORT_ORDER = sortOrder.Value;
+                }
                 ClosePopup();
             }
             catch (Exception ex)
