@@ -103,6 +103,10 @@ namespace Reason.Tests
                 Assert.Equal(a2.ITEM_ID, new DeletedItemsTask().SelectAll().Single(d => d.QUERY_ID == dig.QUERY_ID && d.IS_TEMPORARY).ITEM_ID);
                 Assert.Equal("#ff00", new SaveQueryColorTask { Query_ID = dig.QUERY_ID, Item_Id = a1.ITEM_ID, Parameter_Id = site.Parameter_ID }.SelectAll().Single().ForeColor);
                 Assert.Equal("Deep first", new SaveQueryResultTask { Query_ID = dig.QUERY_ID }.SelectAll().Single().Name);
+
+                // Migrating again onto the dataset now at the last path fails and leaves it as it is.
+                Assert.Throws<IOException>(() => new DatasetSchemaTask().DataMigration());
+                Assert.Equal("Dig", new QueryTask().SelectAll().Single().Name);
             }
         }
     }

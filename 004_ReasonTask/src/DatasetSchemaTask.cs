@@ -102,12 +102,12 @@ namespace Reason.Task
         /// </summary>
         public void DataMigration()
         {
+            // Throws if the target file already exists, before the try, so an existing dataset
+            // is never replaced by the catch below.
+            File.Copy(ApplicationConfiguration.BlankDatasetPath, ApplicationConfiguration.LastDatasetPath);
+
             try
             {
-                // Throws if the target file already exists, and the catch then overwrites it with
-                // a blank copy.
-                File.Copy(ApplicationConfiguration.BlankDatasetPath, ApplicationConfiguration.LastDatasetPath);
-
                 this.DatasetName = ApplicationConfiguration.LastDatasetPath;
 
                 //Check and Open Database
