@@ -51,13 +51,14 @@ namespace Reason.Tests
                 var items = new ItemTask();
                 long pot = items.InsertData(new ItemInfo { ITEM_Name = "Pot", IDENTIFIER = "P-1", Description = "crisp 'n' dry", MARKER1 = "x", MARKER1_ForeColor = "#ff0000" });
                 long coin = items.InsertData(new ItemInfo { ITEM_Name = "", IDENTIFIER = "C-1" });
-                new ItemValueTask().InsertData(new ItemValueInfo { ITEM_ID = pot, Parameter_ID = 1, AlphaNumeric = "4.5" });
+                long[] valueIds = { new ItemValueTask().InsertData(new ItemValueInfo { ITEM_ID = pot, Parameter_ID = 1, AlphaNumeric = "4.5" }), new ItemValueTask().InsertData(new ItemValueInfo { ITEM_ID = pot, Parameter_ID = 2, AlphaNumeric = "Troy" }) };
                 new LinkItemTask().InsertData(new LinkItemInfo { ITEM_ID = pot, ITEM_LINK_ID = coin });
 
                 ItemInfo read = new ItemTask { Item_Id = pot }.SelectAll().Single();
                 Assert.Equal(new[] { "Pot", "crisp 'n' dry", "#ff0000", "#FFFFFF" }, new[] { read.ITEM_Name, read.Description, read.MARKER1_ForeColor, read.MARKER1_BackColor });
                 Assert.Equal(coin.ToString(), new ItemTask { Item_Id = coin }.SelectAll().Single().ITEM_Name);
-                Assert.Equal("4.5", new ItemValueTask().SelectAll().Single(v => v.ITEM_ID == pot).AlphaNumeric);
+                Assert.Equal("4.5", new ItemValueTask().SelectAll().Single(v => v.ITEM_ID == pot && v.Parameter_ID == 1).AlphaNumeric);
+                Assert.Equal(valueIds, new ItemValueTask().SelectAll().Select(v => v.ITEMVALUE_ID));
                 Assert.Equal(coin, new LinkItemTask { ITEM_ID = pot }.SelectAll().Single().ITEM_LINK_ID);
                 Assert.Equal("C-1", items.GetLinkedIdentifiers(coin + ", x"));
 

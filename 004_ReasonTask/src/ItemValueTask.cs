@@ -35,7 +35,8 @@ namespace Reason.Task
         {
             return new ItemValueInfo()
             {
-                ITEMVALUE_ID = long.Parse(dr["ITEM_ID"].ToString()),
+                // The migration query has no ITEMVALUE_ID column, so it reads 0 there.
+                ITEMVALUE_ID = long.Parse(dr.GetDataReadValue("ITEMVALUE_ID").ToObjectString(0)),
                 ITEM_ID = long.Parse(dr["ITEM_ID"].ToString()),
                 VALUE_ID = long.Parse(dr["VALUE_ID"].ToString()),
                 AlphaNumeric = dr["AlphaNumeric"].ToObjectString(),
