@@ -102,7 +102,7 @@ namespace Reason.Tests
                 Assert.Equal(new[] { depth.Parameter_ID, site.Parameter_ID }, dig.SortOrder.Select(s => s.PARAMETER_ID));
                 Assert.Equal(a2.ITEM_ID, new DeletedItemsTask().SelectAll().Single(d => d.QUERY_ID == dig.QUERY_ID && d.IS_TEMPORARY).ITEM_ID);
                 Assert.Equal("#ff00", new SaveQueryColorTask { Query_ID = dig.QUERY_ID, Item_Id = a1.ITEM_ID, Parameter_Id = site.Parameter_ID }.SelectAll().Single().ForeColor);
-                Assert.Equal("Deep first", new SaveQueryResultTask { Query_ID = dig.QUERY_ID }.SelectAll().Single().Name);
+                Assert.Equal("Deep first 2", new SaveQueryResultTask { Query_ID = dig.QUERY_ID }.SelectAll().Select(r => r.Name + " " + r.PermutationNumber).Single());
 
                 // Migrating again onto the dataset now at the last path fails and leaves it as it is.
                 Assert.Throws<IOException>(() => new DatasetSchemaTask().DataMigration());

@@ -81,7 +81,8 @@ FROM Combo
             long CounterPermutation = 0;
             // Any non-numeric entry makes int.Parse throw and stops the migration.
             List<int> parameterList = PermutationField.Split(',').Select(q => int.Parse(q) - 1).ToList();
-            var permutations = PermuteUtils.Permute(parameterList, parameterList.Count());
+            // Orderings are numbered as permutations of the columns in their natural order.
+            var permutations = PermuteUtils.Permute(parameterList.OrderBy(q => q).ToList(), parameterList.Count());
             foreach (var permuteSet in permutations)
             {
                 int counter = 0;
