@@ -164,8 +164,8 @@ namespace Reason.Task
                     _itemParameterValue.Append( string.Format( ", MAX( IIf( ItemParameterValue.Parameter_ID={0}, IIF( ISNULL( ItemParameterValue.AlphaNumericValue ) = 0, ItemParameterValue.AlphaNumericValue, ''), '') ) AS Parameter{0} ", parameter.Parameter_ID ) );
                 }
 
-                _itemParameterValue.Append( string.Format( ", MAX( IIf( ItemParameterValue.Parameter_ID={0}, IIF( ISNULL( ItemParameterValue.ForeColor ) = 0, ItemParameterValue.ForeColor, '') ) ) AS ForeColor{0} ", parameter.Parameter_ID ) );
-                _itemParameterValue.Append( string.Format( ", MAX( IIf( ItemParameterValue.Parameter_ID={0}, IIF( ISNULL( ItemParameterValue.BackColor ) = 0, ItemParameterValue.BackColor, '') ) ) AS BackColor{0} ", parameter.Parameter_ID ) );
+                _itemParameterValue.Append( string.Format( ", MAX( IIf( ItemParameterValue.Parameter_ID={0}, IIF( ISNULL( ItemParameterValue.ForeColor ) = 0, ItemParameterValue.ForeColor, ''), '') ) AS ForeColor{0} ", parameter.Parameter_ID ) );
+                _itemParameterValue.Append( string.Format( ", MAX( IIf( ItemParameterValue.Parameter_ID={0}, IIF( ISNULL( ItemParameterValue.BackColor ) = 0, ItemParameterValue.BackColor, ''), '') ) AS BackColor{0} ", parameter.Parameter_ID ) );
 
                 _resultView.Columns.Add( new DataColumn( parameter.Name, typeof( ParameterValueInfo ) ) );
             }

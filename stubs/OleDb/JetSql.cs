@@ -13,7 +13,7 @@ namespace System.Data.OleDb
 
         internal static void RegisterFunctions()
         {
-            foreach (Type function in new[] { typeof(IsNull), typeof(IIf), typeof(CInt), typeof(CDbl), typeof(CDate) })
+            foreach (Type function in new[] { typeof(IsNull), typeof(CInt), typeof(CDbl), typeof(CDate) })
                 SqliteFunction.RegisterFunction(function);
         }
 
@@ -45,14 +45,6 @@ namespace System.Data.OleDb
         class IsNull : SqliteFunction
         {
             public override object Invoke(object[] args) => IsNothing(args[0]) ? -1L : 0L;
-        }
-
-        /// <summary>Jet's IIF(c, x) without the false part: NULL when c is false. SQLite has the
-        /// three-argument form.</summary>
-        [SqliteFunction(Name = "IIF", Arguments = 2, FuncType = FunctionType.Scalar)]
-        class IIf : SqliteFunction
-        {
-            public override object Invoke(object[] args) => (ToDouble(args[0]) ?? 0) != 0 ? args[1] : null;
         }
 
         [SqliteFunction(Name = "CINT", Arguments = 1, FuncType = FunctionType.Scalar)]
