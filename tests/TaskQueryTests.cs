@@ -74,6 +74,8 @@ namespace Reason.Tests
                 AddItem("E", "Troy", "3", new DateTime(2019, 5, 1).ToShortDateString());
                 new DeletedItemsTask().InsertData(new DeletedItemsInfo { ITEM_ID = AddItem("F", "Troy", "4", in2021), QUERY_ID = queryId, IS_TEMPORARY = true });
                 new SaveQueryColorTask().InsertData(new SaveQueryColorInfo { QUERY_ID = queryId, Item_Id = a, Parameter_Id = 1, ForeColor = "#ff0000" });
+                // A chosen value with a brace is one more text in the SQL, not a format item.
+                new ConditionParameterValueTask().InsertData(new ConditionParameterValueInfo { Condition_ID = 1, Parameter_ID = 1, ParameterValue_ID = new ParameterValueTask().InsertData(new ParameterValueInfo { Value = "{Ithaca}", Parameter_ID = 1 }) });
 
                 List<DataRow> rows = new ResultViewTask { Query_ID = queryId }.GetQueryResult(new List<int>()).Rows.Cast<DataRow>().ToList();
 

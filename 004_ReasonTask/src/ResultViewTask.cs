@@ -381,8 +381,9 @@ namespace Reason.Task
                                 && condition.ConditionParameterValues.Any())
                             {
                                 // The Like operation is run as an exact IN match; single quotes
-                                // are doubled so the values stay inside their SQL literals.
-                                conditionQueries.Add(string.Format("Parameter{0} IN ('{1}')", condition.PARAMETER_ID, string.Join("','", condition.ConditionParameterValues.Select(q => q.ParameterValue_Name.ToObjectString("").Replace("'", "''")))));
+                                // are doubled so the values stay inside their SQL literals, and
+                                // braces because the query text is formatted with Query_ID.
+                                conditionQueries.Add(string.Format("Parameter{0} IN ('{1}')", condition.PARAMETER_ID, string.Join("','", condition.ConditionParameterValues.Select(q => q.ParameterValue_Name.ToObjectString("").Replace("'", "''").Replace("{", "{{").Replace("}", "}}")))));
                             }
 
                             break;
