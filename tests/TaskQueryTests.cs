@@ -82,6 +82,10 @@ namespace Reason.Tests
                 Assert.Equal(new[] { "A", "B", "" }, rows.Select(r => Cell(r, "Item_Id")));
                 Assert.Equal("Sum : 19", Cell(rows[2], "Depth"));
                 Assert.Equal(new[] { "#ff0000", "#0000ff" }, rows.Take(2).Select(r => ((ParameterValueInfo)r["Site"]).ForeColor));
+
+                // An average over no matching items is a summary of 0, not a crash.
+                TaskDataset.Execute("UPDATE Condition SET FORMULA_ID = 5, Argument_Number1 = 100 WHERE PARAMETER_ID = 2");
+                Assert.Equal("Average : 0", Cell(new ResultViewTask { Query_ID = queryId }.GetQueryResult(new List<int>()).Rows.Cast<DataRow>().Single(), "Depth"));
             }
         }
 

@@ -261,7 +261,8 @@ namespace Reason.Task
                             double _valueOfItem = 0;
                             List<double> values = new List<double>();
                             // The values are read before the summary row is added, so the summary
-                            // never includes itself; cells that do not parse count as 0.
+                            // never includes itself; cells that do not parse count as 0, and with
+                            // no rows every formula gives 0.
                             foreach (DataRow item in _resultView.Rows)
                             {
                                 _valueOfItem = 0;
@@ -286,14 +287,14 @@ namespace Reason.Task
                                 #region Average
                                 else if (formula.FORMULA_ID == 5)//Average
                                 {
-                                    _parameterValue.Value = string.Format("Average : {0}", values.Average());
+                                    _parameterValue.Value = string.Format("Average : {0}", values.DefaultIfEmpty().Average());
                                 }
                                 #endregion
 
                                 #region Deviation
                                 else if (formula.FORMULA_ID == 6)//Deviation
                                 {
-                                    double avg = values.Average();
+                                    double avg = values.DefaultIfEmpty().Average();
                                     double sum = values.Sum(d => Math.Pow(d - avg, 2));
                                     // Sample deviation divides by n minus 1; for values 2, 4 and 6
                                     // the mean is 4, the squared deviations sum to 8, and the
@@ -305,14 +306,14 @@ namespace Reason.Task
                                 #region Min
                                 else if (formula.FORMULA_ID == 7)//Min
                                 {
-                                    _parameterValue.Value = string.Format("Min : {0}", values.Min());
+                                    _parameterValue.Value = string.Format("Min : {0}", values.DefaultIfEmpty().Min());
                                 }
                                 #endregion
 
                                 #region Max
                                 else if (formula.FORMULA_ID == 8)//Max
                                 {
-                                    _parameterValue.Value = string.Format("Max : {0}", values.Max());
+                                    _parameterValue.Value = string.Format("Max : {0}", values.DefaultIfEmpty().Max());
                                 }
                                 #endregion
                             }
