@@ -296,10 +296,11 @@ namespace Reason.Task
                                 {
                                     double avg = values.DefaultIfEmpty().Average();
                                     double sum = values.Sum(d => Math.Pow(d - avg, 2));
-                                    // Sample deviation divides by n minus 1; for values 2, 4 and 6
-                                    // the mean is 4, the squared deviations sum to 8, and the
-                                    // result is the square root of 8 / 2, which is 2.
-                                    _parameterValue.Value = string.Format("Deviation : {0}", Math.Sqrt((sum) / (values.Count() - 1)));
+                                    // Sample deviation divides by n minus 1 (at least 1, so a single
+                                    // item gives 0); for values 2, 4 and 6 the mean is 4, the squared
+                                    // deviations sum to 8, and the result is the square root of 8 / 2,
+                                    // which is 2.
+                                    _parameterValue.Value = string.Format("Deviation : {0}", Math.Sqrt((sum) / Math.Max(values.Count() - 1, 1)));
                                 }
                                 #endregion
 
