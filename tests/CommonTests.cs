@@ -25,6 +25,16 @@ namespace Reason.Tests
         }
 
         [Fact]
+        public void TrulyObservableCollectionLetsGoOfClearedItems()
+        {
+            var value = new Reason.Model.ParameterValueInfo();
+            var collection = new TrulyObservableCollection<Reason.Model.ParameterValueInfo> { value };
+            collection.Clear();
+            collection.CollectionChanged += (sender, e) => Assert.True(false, "a cleared item raised " + e.Action);
+            value.Value = "Troy";
+        }
+
+        [Fact]
         public void ToDateParsesOrFallsBackToMinValue()
         {
             Assert.Equal(new DateTime(2024, 6, 1), new DateTime(2024, 6, 1).ToString().ToDate());

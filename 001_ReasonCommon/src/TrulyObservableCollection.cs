@@ -67,6 +67,20 @@ namespace Reason.Common
         }
 
         /// <summary>
+        /// Unhooks every item before clearing, because the Reset event that Clear raises carries
+        /// no old items.
+        /// </summary>
+        protected override void ClearItems()
+        {
+            foreach (INotifyPropertyChanged item in this)
+            {
+                item.PropertyChanged -= this.ItemPropertyChanged;
+            }
+
+            base.ClearItems();
+        }
+
+        /// <summary>
         /// Handles the PropertyChanged event of the item control.
         /// </summary>
         /// <param name="sender">The source of the event.</param>
