@@ -155,17 +155,23 @@ namespace Reason.Task
         {
             List<EntityType> _entities = new List<EntityType>();
 
-            using (OleDbDataReader _dr = _dataAccessManager(SelectQuery))
+            try
             {
-                while (_dr.Read())
+                using (OleDbDataReader _dr = _dataAccessManager(SelectQuery))
                 {
-                    _entities.Add(FillEntityDetails(_dr));
+                    while (_dr.Read())
+                    {
+                        _entities.Add(FillEntityDetails(_dr));
+                    }
+                    _dr.Close();
                 }
-                _dr.Close();
             }
-
-            // Closing the reader does not close its connection, so it is closed here.
-            _connection.Close();
+            finally
+            {
+                // Closing the reader does not close its connection, so it is closed here, also
+                // when a row fails to fill.
+                _connection.Close();
+            }
 
             return _entities;
         }
@@ -244,16 +250,21 @@ namespace Reason.Task
 
             List<EntityType> _entities = new List<EntityType>();
 
-            using (OleDbDataReader _dr = _dataAccessManager(this.DataMigrationQuery))
+            try
             {
-                while (_dr.Read())
+                using (OleDbDataReader _dr = _dataAccessManager(this.DataMigrationQuery))
                 {
-                    _entities.Add(FillEntityDetails(_dr));
+                    while (_dr.Read())
+                    {
+                        _entities.Add(FillEntityDetails(_dr));
+                    }
+                    _dr.Close();
                 }
-                _dr.Close();
             }
-
-            _connection.Close();
+            finally
+            {
+                _connection.Close();
+            }
 
             return _entities;
         }
