@@ -192,7 +192,8 @@ namespace Reason.Task
             }
             finally
             {
-                if (_connection.State == ConnectionState.Open)
+                // _connection is still null when an empty query left the database untouched.
+                if (_connection != null && _connection.State == ConnectionState.Open)
                 {
                     _connection.Close();
                 }
@@ -212,7 +213,7 @@ namespace Reason.Task
             }
             finally
             {
-                if (_connection.State == ConnectionState.Open)
+                if (_connection != null && _connection.State == ConnectionState.Open)
                 {
                     _connection.Close();
                 }
