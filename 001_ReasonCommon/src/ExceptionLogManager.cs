@@ -250,6 +250,8 @@ namespace Reason.Common
             catch (Exception ex)
             {
                 LogError("Error sending email message " + ex.ToString(), GetType().FullName);
+                // No completion event follows a send that failed to start.
+                smtpClient.Dispose();
             }
         }
 
@@ -269,6 +271,10 @@ namespace Reason.Common
                 String emailErrorMessage = $"An error occured sending log message via email.  The reason for the error is {e.Error?.Message}, with a full stack {e.Error?.StackTrace}.  Please verify the settings to ensure that emails can be sent from this server";
                 LogCritical(emailErrorMessage, GetType().FullName);
             }
+
+            // The send is over, so the client and the message are released.
+            mailMessage?.Dispose();
+            (sender as SmtpClient)?.Dispose();
         }
            
         #endregion
