@@ -161,9 +161,11 @@ namespace Reason.Task
                 SaveQueryResultTask queryResultTask = new SaveQueryResultTask();
                 queryResultTask.MigrateData();
             }
-            catch
+            catch (Exception ex)
             {
-                // Any failure leaves a blank dataset in place of a half-migrated one.
+                // Any failure is logged and leaves a blank dataset in place of a half-migrated one;
+                // the caller at start does not catch, so the error is not thrown on.
+                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
                 File.Copy(ApplicationConfiguration.BlankDatasetPath, ApplicationConfiguration.LastDatasetPath, true);
             }
         }
