@@ -86,7 +86,12 @@ namespace Reason.Tests
             {
                 File.WriteAllBytes(Path.Combine(data.Data.Folder, "dig.rsn"), new byte[0]);
                 File.WriteAllBytes(Path.Combine(data.Data.Folder, "sample.rsn"), new byte[0]);
-                new MainViewModel();
+                // dig.rsn holds no tables: the start tells that it could not be migrated.
+                using (var boxes = new MessageBoxAnswer())
+                {
+                    new MainViewModel();
+                    Assert.Equal(new[] { "Reason" }, boxes.Captions);
+                }
                 Assert.True(File.Exists(Path.Combine(data.Data.Folder, "dig.cdm")));
                 Assert.False(File.Exists(Path.Combine(data.Data.Folder, "sample.cdm")));
                 Assert.Equal(new[] { data.Data.Folder + "/dig.cdm" }, new ExistingDatasetTask().SelectAll().Select(d => d.FilePath));

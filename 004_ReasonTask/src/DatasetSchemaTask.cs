@@ -163,10 +163,11 @@ namespace Reason.Task
             }
             catch (Exception ex)
             {
-                // Any failure is logged and leaves a blank dataset in place of a half-migrated one;
-                // the caller at start does not catch, so the error is not thrown on.
+                // Any failure is logged, leaves a blank dataset in place of a half-migrated one,
+                // and is thrown on so that the caller tells the user.
                 ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
                 File.Copy(ApplicationConfiguration.BlankDatasetPath, ApplicationConfiguration.LastDatasetPath, true);
+                throw;
             }
         }
         #endregion

@@ -1063,7 +1063,15 @@ namespace Reason.ViewModel
                     // nothing is migrated.
                     if (!File.Exists(ApplicationConfiguration.LastDatasetPath) && File.Exists(ApplicationConfiguration.BlankDatasetPath))
                     {
-                        datasetTask.DataMigration();
+                        try
+                        {
+                            datasetTask.DataMigration();
+                        }
+                        catch (Exception)
+                        {
+                            // The new dataset is left blank and the older file stays as it is.
+                            MessageBox.Show(string.Format("{0} could not be migrated, so {1} is blank.", fileInfo.Name, Path.GetFileName(ApplicationConfiguration.LastDatasetPath)), "Reason", MessageBoxButtons.OK);
+                        }
                         (new ExistingDatasetTask()).Save(ApplicationConfiguration.LastDatasetPath);
                     }
                 }
