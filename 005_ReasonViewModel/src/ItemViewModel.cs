@@ -1489,17 +1489,9 @@ namespace Reason.ViewModel
             {
                 SelectedItem = Items[ItemCount - 1];
 
-                if (SelectedItem.ITEM_Name != null)
-                {
-                    SelectedTempItemName = SelectedItem.ITEM_Name.ToString();
-                    SelectedItemName = SelectedItem.ITEM_Name.ToString();
-                }
-                else
-                {
-                    // As in Next, an item without a name is shown by its id.
-                    SelectedTempItemName = SelectedItem.ITEM_ID.ToString();
-                    SelectedItemName = SelectedItem.ITEM_ID.ToString();
-                }
+                // As in Next, an item without a name is shown by its id.
+                SelectedTempItemName = SelectedItem.ITEM_Name ?? SelectedItem.ITEM_ID.ToString();
+                SelectedItemName = SelectedItem.ITEM_Name ?? SelectedItem.ITEM_ID.ToString();
             }
 
 
