@@ -231,7 +231,7 @@ namespace Reason.Common
             }
 
             // The body is written to the log before sending, so it is kept even if delivery fails.
-            LogError("Sending this message via email: " + mailMessage.Body.ToString(), GetType().FullName);
+            LogError("Sending this message via email: " + mailMessage.Body, GetType().FullName);
 
             //  http://msdn.microsoft.com/en-us/library/system.net.mail.smtpclient.sendcompleted.aspx
             SmtpClient smtpClient = new SmtpClient();

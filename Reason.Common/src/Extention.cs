@@ -32,7 +32,7 @@ namespace Reason.Common
                 {
                     // Enum.GetValues also returns aliased values, and a repeated value makes Add
                     // throw. Unboxing to int requires an int-based enum.
-                    localEnumData.Add(index, Enum.GetName(enumType, index).ToString());
+                    localEnumData.Add(index, Enum.GetName(enumType, index));
                 }
             }
 
