@@ -28,11 +28,11 @@ namespace Reason.Common
             // A null or non-enum type returns an empty dictionary rather than throwing.
             if (enumType != null && enumType.IsEnum)
             {
-                foreach (int index in Enum.GetValues(enumType))
+                foreach (int value in Enum.GetValues(enumType))
                 {
                     // Enum.GetValues also returns aliased values, and a repeated value makes Add
                     // throw. Unboxing to int requires an int-based enum.
-                    localEnumData.Add(index, Enum.GetName(enumType, index));
+                    localEnumData.Add(value, Enum.GetName(enumType, value));
                 }
             }
 
