@@ -93,13 +93,13 @@ namespace Reason.Common
         /// <summary>
         /// Converts string data to date.
         /// </summary>
-        /// <param name="_date">String date value.</param>
+        /// <param name="date">String date value.</param>
         /// <returns>Data as <see cref="DateTime"/>.</returns>
-        public static DateTime ToDate(this string _date)
+        public static DateTime ToDate(this string date)
         {
             try
             {
-                return Convert.ToDateTime(_date);
+                return Convert.ToDateTime(date);
             }
             catch (Exception)
             {
