@@ -60,14 +60,14 @@ namespace Reason.Common
         /// Logs an error.
         /// </summary>
         /// <param name="ex">Exception.</param>
-        /// <param name="Category">Message category.</param>
+        /// <param name="category">Message category.</param>
         /// <returns>Error message.</returns>
-        public string LogError(Exception ex, string Category)
+        public string LogError(Exception ex, string category)
         {
             // The whole exception chain is flattened into one string, returned so the caller can
             // show the same text that was logged.
             string errorMessage = GetErrorList(ex);
-            LogError(errorMessage, Category);
+            LogError(errorMessage, category);
             return errorMessage;
         }
 
