@@ -184,13 +184,13 @@ namespace Reason.Common
                         // Splitting on '\r' and '\n' separately leaves an empty entry inside every
                         // "\r\n". The length check skips these, so each real line gets its own
                         // timestamped entry.
-                        string[] words = message.Split(new char[] { '\r', '\n' });
+                        string[] lines = message.Split(new char[] { '\r', '\n' });
 
-                        foreach (string word in words)
+                        foreach (string line in lines)
                         {
-                            if (word.Length > 0)
+                            if (line.Length > 0)
                             {
-                                Log(word, w);
+                                Log(line, w);
                             }
                         }
                         w.Close();
