@@ -237,7 +237,7 @@ namespace Reason.Common
             SmtpClient smtpClient = new SmtpClient();
             // The message goes in as the user state and comes back as e.UserState in the
             // completion handler.
-            object userTaken = mailMessage;
+            object userToken = mailMessage;
             // Subscribe before SendAsync so the completion event cannot be missed.
             smtpClient.SendCompleted += smtpClient_SendCompleted;
 
@@ -245,7 +245,7 @@ namespace Reason.Common
             {
                 // SendAsync returns before delivery. Only errors raised while starting the send
                 // reach this catch; later failures arrive in smtpClient_SendCompleted.
-                smtpClient.SendAsync(mailMessage, userTaken);
+                smtpClient.SendAsync(mailMessage, userToken);
             }
             catch (Exception ex)
             {
