@@ -21,7 +21,7 @@ namespace Reason.Common
         {
             // Subscribing in this constructor covers the items added by the other constructor,
             // which chains here first.
-            this.CollectionChanged += this.FullObservableCollectionCollectionChanged;
+            this.CollectionChanged += this.TrulyObservableCollectionCollectionChanged;
         }
 
         /// <summary>
@@ -38,12 +38,12 @@ namespace Reason.Common
         }
 
         /// <summary>
-        /// Handles the CollectionChanged event of the FullObservableCollection control.
+        /// Handles the CollectionChanged event of the TrulyObservableCollection control.
         /// </summary>
         /// <param name="sender">The source of the event.</param>
         /// <param name="e">The <see cref="System.Collections.Specialized.NotifyCollectionChangedEventArgs"/> instance
         /// containing the event data.</param>
-        private void FullObservableCollectionCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        private void TrulyObservableCollectionCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             if (e.NewItems != null)
             {
