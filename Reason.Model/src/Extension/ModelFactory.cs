@@ -9,10 +9,7 @@ namespace Reason.Model.Extension
                 throw new NotImplementedException(string.Format("Implementation of class : {0} is not found", fullName));
 
 
-            var obj = Activator.CreateInstance(Type.GetType(fullName))as BaseEntity;
-            if (obj != null)
-                return obj;
-            return null;
+            return Activator.CreateInstance(Type.GetType(fullName)) as BaseEntity;
         }
     }
 }
