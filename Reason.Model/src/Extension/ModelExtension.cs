@@ -194,8 +194,7 @@ namespace Reason.Model.Extension
 
             var nameSpace = "Reason.Model";
 
-            var namespaceList = asm.GetTypes().Where(t => string.Equals(t.Namespace, nameSpace, StringComparison.Ordinal) && t.Name != "BaseEntity");
-            return namespaceList.ToArray();
+            return asm.GetTypes().Where(t => string.Equals(t.Namespace, nameSpace, StringComparison.Ordinal) && t.Name != "BaseEntity").ToArray();
 
         }
         public static string CreateTable(this BaseEntity entity)
