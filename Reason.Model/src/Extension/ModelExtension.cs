@@ -211,9 +211,9 @@ namespace Reason.Model.Extension
                 return string.Format ("CREATE TABLE {0} ({1})", entity.TableName, string.Join(", ", fieldValue));
             return "";
         }
-        internal static string ValidateCreateTable(PropertyInfo propertyInfo, IncludeInCreateQueryAttribute _includeInCreateQueryAttribute)
+        internal static string ValidateCreateTable(PropertyInfo propertyInfo, IncludeInCreateQueryAttribute includeInCreateQueryAttribute)
         {
-            return string.Format( "[{0}] {1} {2}", propertyInfo.Name, _includeInCreateQueryAttribute.FieldType.ToString(), _includeInCreateQueryAttribute.FieldLength);
+            return string.Format( "[{0}] {1} {2}", propertyInfo.Name, includeInCreateQueryAttribute.FieldType.ToString(), includeInCreateQueryAttribute.FieldLength);
         }
     }
 
