@@ -213,7 +213,7 @@ namespace Reason.Model.Extension
         }
         internal static string ValidateCreateTable(PropertyInfo propertyInfo, IncludeInCreateQueryAttribute includeInCreateQueryAttribute)
         {
-            return string.Format( "[{0}] {1} {2}", propertyInfo.Name, includeInCreateQueryAttribute.FieldType.ToString(), includeInCreateQueryAttribute.FieldLength);
+            return string.Format( "[{0}] {1} {2}", propertyInfo.Name, includeInCreateQueryAttribute.FieldType, includeInCreateQueryAttribute.FieldLength);
         }
     }
 
