@@ -150,7 +150,7 @@ namespace Reason.View
         /// Routes actions raised by the hosted child view model, which DisplayMenuControl
         /// subscribes. Every popup window field is created and closed only from this class.
         /// </summary>
-        private void _viewModel_ChildViewModelEvent(ChildViewModelAction childViewModelAction)
+        private void ChildViewModel_ChildViewModelEvent(ChildViewModelAction childViewModelAction)
         {
             switch (childViewModelAction.ActionType)
             { 
@@ -307,7 +307,7 @@ namespace Reason.View
 
                     // Escape re-raises ShowPopup for the view model's current popup with no
                     // entity. ShowPopupWindow ignores PopupViewName.None.
-                    _viewModel_ChildViewModelEvent(new ChildViewModelAction { ActionType = ActionType.OpenPopupWindow, Entity = null, PopupItem = _dataContext.PopupViewName });
+                    ChildViewModel_ChildViewModelEvent(new ChildViewModelAction { ActionType = ActionType.OpenPopupWindow, Entity = null, PopupItem = _dataContext.PopupViewName });
                 }
             }
             else if (msg.Notification.Contains(NotificationMessages.File_Exit.ToString()))
@@ -448,8 +448,8 @@ namespace Reason.View
                         ClearMenuContainer(false);
                         // Removing the handler before adding it keeps a single subscription if the
                         // factory returns an instance already wired up.
-                        childViewModel.ChildViewModelEvent -= _viewModel_ChildViewModelEvent;
-                        childViewModel.ChildViewModelEvent += _viewModel_ChildViewModelEvent;
+                        childViewModel.ChildViewModelEvent -= ChildViewModel_ChildViewModelEvent;
+                        childViewModel.ChildViewModelEvent += ChildViewModel_ChildViewModelEvent;
                         childViewModel.Entity = this._dataContext.Entity;
                         // The child is current before it loads, so requests it raises while
                         // loading reach this screen.
@@ -670,7 +670,7 @@ namespace Reason.View
             this._popupWindowStack = ShowPopupWindow(null, entity, PopupViewName.StackView, 700, 500);
             this._popupWindowStack.Title = "Stack";
             this._popupWindowStack.Show();
-            this._popupWindowStack.ChildViewModel.ChildViewModelEvent += _viewModel_ChildViewModelEvent;
+            this._popupWindowStack.ChildViewModel.ChildViewModelEvent += ChildViewModel_ChildViewModelEvent;
         }
 
         private PopupWindow ShowPopupWindow(ObservableCollection<BaseEntity> entityList, BaseEntity entity, PopupViewName popupViewName, double popupWidth, double popupHeight)
