@@ -637,24 +637,23 @@ namespace Reason.View
         private void PopupSavedQuery(Window _currentWindow, ObservableCollection<BaseEntity> entityList, BaseEntity entity)
         {
 
-            int _popupWidth = 300;
-            int _popupHeight = 260;
+            int _popupHeight = 300;
+            int _popupWidth = 260;
 
             // A list asked for again replaces the one already open.
             if (this._popupWindowQueries != null) { this._popupWindowQueries.Close(); }
-            // The arguments go in (height, width) order, so the window is 260 wide and 300 tall.
-            this._popupWindowQueries = ShowPopupWindow(entityList, entity, PopupViewName.QueryListView, _popupHeight, _popupWidth);
+            this._popupWindowQueries = ShowPopupWindow(entityList, entity, PopupViewName.QueryListView, _popupWidth, _popupHeight);
             this._popupWindowQueries.Title = "Saved Queries";
             this._popupWindowQueries.Show();
 
             // Places the list 20 below the main window. If that would fall off the screen, it is
-            // moved up by _popupWidth (260) from the bottom edge. DeviceBounds are in device
+            // moved up by _popupHeight (300) from the bottom edge. DeviceBounds are in device
             // pixels, while Top is in DIPs.
             double top = _currentWindow.Top + _currentWindow.Height + 20;
             WpfScreen _screen = WpfScreen.GetScreenFrom(_currentWindow);
             if (top > _screen.DeviceBounds.Height)
             {
-                top = _screen.DeviceBounds.Height - _popupWidth;
+                top = _screen.DeviceBounds.Height - _popupHeight;
             }
             this._popupWindowQueries.Top = top;
             this._popupWindowQueries.Left = 10;
