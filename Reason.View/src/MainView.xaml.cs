@@ -934,16 +934,16 @@ namespace Reason.View
 
                     // Each column of each row that holds a typed, non-empty field becomes one
                     // report row, giving a flat name/value list keyed by Item_Id.
-                    foreach (DataColumn row in dtSearch.Columns)
+                    foreach (DataColumn column in dtSearch.Columns)
                     {
-                        ResultParameterViewModel _idResultField = dr[row.Caption] as ResultParameterViewModel;
+                        ResultParameterViewModel _resultField = dr[column.Caption] as ResultParameterViewModel;
 
-                        if (_idResultField != null && _idResultField.ViewFieldType != ViewFieldType.Checkbox)
+                        if (_resultField != null && _resultField.ViewFieldType != ViewFieldType.Checkbox)
                         {
                             drItem = _dtItems.NewRow();
-                            drItem["Parameter_Name"] = row.Caption;
-                            drItem["Parameter_Value"] = _idResultField.Value;
-                            drItem["Item_Id"] = _idResultField.Item_Id;
+                            drItem["Parameter_Name"] = column.Caption;
+                            drItem["Parameter_Value"] = _resultField.Value;
+                            drItem["Item_Id"] = _resultField.Item_Id;
                             drItem["RegisteredUser"] = _registeredUser;
                             drItem["CurrentDate"] = DateTime.Today;
                             drItem["SelectedQueryName"] = _currentQueryName;
@@ -1030,16 +1030,16 @@ namespace Reason.View
                     {
                         if (field != null && field.Item_Id == itemId)
                         {
-                            foreach (DataColumn row in dtSearch.Columns)
+                            foreach (DataColumn column in dtSearch.Columns)
                             {
-                                ResultParameterViewModel _field = dr[row.Caption] as ResultParameterViewModel;
+                                ResultParameterViewModel _field = dr[column.Caption] as ResultParameterViewModel;
                                 // Only item specific fields are printed, with the name text shown
                                 // as "Caption = value".
                                 if (_field != null && _field.ViewFieldType == ViewFieldType.Parameter)
                                 {
 
                                     drItemParam = _dtItemParams.NewRow();
-                                    drItemParam["Parameter_Name"] = row.Caption + " = " + _field.Value;
+                                    drItemParam["Parameter_Name"] = column.Caption + " = " + _field.Value;
                                     drItemParam["Parameter_Value"] = _field.Value;
                                     drItemParam["Item_Id"] = field.Item_Id;
 
