@@ -231,8 +231,8 @@ namespace Reason.View
                     {
                         // Assumes this view sits directly in a Grid whose parent is the
                         // MainWindow. Any other nesting breaks this cast.
-                        var HambugerMenuControl = ((Grid)this.Parent).Parent as MainWindow;
-                        HambugerMenuControl.Visibility = Visibility.Hidden;
+                        var mainWindow = ((Grid)this.Parent).Parent as MainWindow;
+                        mainWindow.Visibility = Visibility.Hidden;
                         // The item was saved on close: the result screen shows it again.
                         _dataContext.RefreshItemView();
                     }
@@ -478,11 +478,11 @@ namespace Reason.View
         private void EnsureMinimumWidth(double minWidth)
         {
             //-- Make sure that the main window is wide enough to display the view.
-            var HambugerMenuControl = ((Grid)this.Parent).Parent as MainWindow;
+            var mainWindow = ((Grid)this.Parent).Parent as MainWindow;
             // Grows the main window by the shortfall. For example, window 1000, view min 800, this
             // control 700 gives 1100. The window never shrinks.
-            double minMainWindowWidth = HambugerMenuControl.Width + minWidth - this.ActualWidth;
-            if (HambugerMenuControl.Width < minMainWindowWidth) { HambugerMenuControl.Width = minMainWindowWidth; }
+            double minMainWindowWidth = mainWindow.Width + minWidth - this.ActualWidth;
+            if (mainWindow.Width < minMainWindowWidth) { mainWindow.Width = minMainWindowWidth; }
         }
 
         private void CloseAllPopupWindow()
@@ -517,13 +517,13 @@ namespace Reason.View
 
         private void OpenInDiffrentWindow()
         {
-            var HambugerMenuControl = ((Grid)this.Parent).Parent as MainWindow;
-            if (HambugerMenuControl != null)
+            var mainWindow = ((Grid)this.Parent).Parent as MainWindow;
+            if (mainWindow != null)
             {
-                double width = HambugerMenuControl.Width;
+                double width = mainWindow.Width;
                 // The item spec window matches the main window's width, is 50 taller, and sits 20 to
                 // its right.
-                double height = HambugerMenuControl.Height + 50;
+                double height = mainWindow.Height + 50;
 
                 // A window asked for again replaces the one already open.
                 if (this._popupWindowItemSpec != null) { this._popupWindowItemSpec.Close(); }
@@ -536,8 +536,8 @@ namespace Reason.View
                     MinHeight = height,
                     Title = "Item Spec",
                     WindowStartupLocation = WindowStartupLocation.Manual,
-                    Left = HambugerMenuControl.Left + HambugerMenuControl.Width + 20,
-                    Top = HambugerMenuControl.Top
+                    Left = mainWindow.Left + mainWindow.Width + 20,
+                    Top = mainWindow.Top
                 };
 
                 // The window is only created here. Callers call Show themselves. Closed by the
