@@ -215,10 +215,10 @@ namespace Reason.View
                 case ActionType.DisplayItemOnTop:
                     if (this._popupWindowStack != null)
                     {
-                        var parent = this._popupWindowStack.ChildViewModel as StackViewModel;
-                        if (parent != null)
+                        var stackViewModel = this._popupWindowStack.ChildViewModel as StackViewModel;
+                        if (stackViewModel != null)
                         {
-                            parent.DisplayItemOnTop(childViewModelAction.Entity);
+                            stackViewModel.DisplayItemOnTop(childViewModelAction.Entity);
                         }
                     }
                     break;
