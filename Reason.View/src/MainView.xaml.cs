@@ -627,7 +627,7 @@ namespace Reason.View
                 }
                 else
                 {
-                    this._popupWindow = ShowPopupWindow(entityList, entity, popupViewName, _popupWidth, _popupHeight);
+                    this._popupWindow = CreatePopupWindow(entityList, entity, popupViewName, _popupWidth, _popupHeight);
                     // Modal: this blocks until the popup closes, and the save events fire while it
                     // is open.
                     this._popupWindow.ShowDialog();
@@ -642,7 +642,7 @@ namespace Reason.View
 
             // A list asked for again replaces the one already open.
             if (this._popupWindowQueries != null) { this._popupWindowQueries.Close(); }
-            this._popupWindowQueries = ShowPopupWindow(entityList, entity, PopupViewName.QueryListView, _popupWidth, _popupHeight);
+            this._popupWindowQueries = CreatePopupWindow(entityList, entity, PopupViewName.QueryListView, _popupWidth, _popupHeight);
             this._popupWindowQueries.Title = "Saved Queries";
             this._popupWindowQueries.Show();
 
@@ -666,13 +666,13 @@ namespace Reason.View
         /// </summary>
         private void ShowStackWindow(BaseEntity entity)
         {
-            this._popupWindowStack = ShowPopupWindow(null, entity, PopupViewName.StackView, 700, 500);
+            this._popupWindowStack = CreatePopupWindow(null, entity, PopupViewName.StackView, 700, 500);
             this._popupWindowStack.Title = "Stack";
             this._popupWindowStack.Show();
             this._popupWindowStack.ChildViewModel.ChildViewModelEvent += ChildViewModel_ChildViewModelEvent;
         }
 
-        private PopupWindow ShowPopupWindow(ObservableCollection<BaseEntity> entityList, BaseEntity entity, PopupViewName popupViewName, double popupWidth, double popupHeight)
+        private PopupWindow CreatePopupWindow(ObservableCollection<BaseEntity> entityList, BaseEntity entity, PopupViewName popupViewName, double popupWidth, double popupHeight)
         {
 
             var _window = new PopupWindow
