@@ -926,8 +926,8 @@ namespace Reason.View
                 var _registeredUser = ApplicationConfiguration.RegisteredUserName != null && ApplicationConfiguration.RegisteredUserName != string.Empty ? ApplicationConfiguration.RegisteredUserName : "Unregistered user";
 
                 //--> Get current query name.
-                var _currentQueryName = (this._dataContext.ChildViewControl as ResultViewModel).SelectedQuery.Name;
-                var _permutationDisplay = (this._dataContext.ChildViewControl as ResultViewModel).PermutationDisplay;
+                var _currentQueryName = _resultViewModel.SelectedQuery.Name;
+                var _permutationDisplay = _resultViewModel.PermutationDisplay;
 
                 foreach (DataRow dr in dtSearch.Rows)
                 {
@@ -1016,7 +1016,7 @@ namespace Reason.View
                 var _registeredUser = ApplicationConfiguration.RegisteredUserName != null && ApplicationConfiguration.RegisteredUserName != string.Empty ? ApplicationConfiguration.RegisteredUserName : "Unregistered user";
 
                 //--> Get current query name.
-                var _currentQueryName = (this._dataContext.ChildViewControl as ResultViewModel).SelectedQuery.Name;
+                var _currentQueryName = _resultViewModel.SelectedQuery.Name;
 
                 //--> save ItemInfo grid infomation to table which is given to report
                 foreach (DataRow dr in dtSearch.Rows)
@@ -1152,7 +1152,7 @@ namespace Reason.View
             var _pageName = "";
             if (_menuDisplayAttributes != null && _menuDisplayAttributes.Count() > 0)
             {
-                _pageName = (_menuDisplayAttributes as MenuDisplayAttribute[])[0].Name;
+                _pageName = _menuDisplayAttributes[0].Name;
             }
 
 
