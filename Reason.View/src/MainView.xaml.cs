@@ -1244,12 +1244,12 @@ namespace Reason.View
                 Microsoft.Office.Interop.Outlook._MailItem oMailItem = (Microsoft.Office.Interop.Outlook._MailItem)outlookApp.CreateItem(Microsoft.Office.Interop.Outlook.OlItemType.olMailItem);
 
                 
-                string outlookAttachment1 = "MyAttachment";
-                int displayName = 1;
+                string displayName = "MyAttachment";
+                int position = 1;
                 int attachmentType = 1;
                 // Attaches the PDF by file path. The name and position arguments are passed as
                 // given to Outlook's Attachments.Add.
-                oMailItem.Attachments.Add(pdf, attachmentType, displayName, outlookAttachment1);
+                oMailItem.Attachments.Add(pdf, attachmentType, position, displayName);
 
                 oMailItem.Subject = "Reason permutation";
 
