@@ -9,7 +9,7 @@ namespace Reason.View.Factory
 {
     public static class PopupViewFactory
     {
-        const string _viewAssemblyName = "Reason.View.Popup";
+        const string _viewNamespace = "Reason.View.Popup";
 
         public static UserControl CreateObject(PopupViewName view)
         {
@@ -27,7 +27,7 @@ namespace Reason.View.Factory
 
             // The type name must be namespace plus enum name, so each PopupViewName member has to
             // match a class in Reason.View.Popup.
-            UserControl usercontrol = (UserControl)Activator.CreateInstance(Type.GetType($"{_viewAssemblyName}.{view.ToString()}"));
+            UserControl usercontrol = (UserControl)Activator.CreateInstance(Type.GetType($"{_viewNamespace}.{view.ToString()}"));
 
             if (usercontrol != null)
             {

@@ -9,7 +9,7 @@ namespace Reason.View.Factory
 {
     public static class ViewFactory
     {
-        const string _viewAssemblyName = "Reason.View";
+        const string _viewNamespace = "Reason.View";
 
         public static UserControl CreateObject(ViewName view)
         {
@@ -26,7 +26,7 @@ namespace Reason.View.Factory
 
             // The type name must be namespace plus enum name, so each ViewName member has to match
             // a class directly in Reason.View.
-            UserControl usercontrol = (UserControl)Activator.CreateInstance(Type.GetType($"{_viewAssemblyName}.{view.ToString()}"));
+            UserControl usercontrol = (UserControl)Activator.CreateInstance(Type.GetType($"{_viewNamespace}.{view.ToString()}"));
 
             if (usercontrol != null)
             {
