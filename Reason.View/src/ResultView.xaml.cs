@@ -59,7 +59,7 @@ namespace Reason.View
         {
             if (msg.Notification.Equals(NotificationMessages.SetViewType.ToString(), StringComparison.OrdinalIgnoreCase))
             {
-                // This branch, unlike the RefreshGridColumn branch, does not check _dataContext
+                // This branch, unlike the ColumnFreezeUnFreeze branch, does not check _dataContext
                 // for null, so the message must not arrive before Loaded.
                 ViewTypeCombobox.SelectedValue = _dataContext.SelectedViewTypes;
                 ViewTypeCombobox.Text = ViewType.All.ToString();
@@ -70,8 +70,8 @@ namespace Reason.View
                 {
                     foreach (var c in dgResult.Columns)
                         c.MinWidth = 0.0;  // we need to cancel any pre-existing MinWidth values first
-                    // Single view caps column 1 at 50 wide. Tabular view caps it at 0, which hides
-                    // it.
+                    // ShowLink caps column 1 (the links) at 50 wide. HideLink caps it at 0, which
+                    // hides it.
                     dgResult.Columns[1].MaxWidth = 50;
                 }
             }
