@@ -124,7 +124,7 @@ namespace Reason.View
 
         private void AllItemMenu_Click(object sender, RoutedEventArgs e)
         {
-            SelectAllItem();
+            PrintAllItems();
         }
 
         private void PrintCheckedItems_Click(object sender, RoutedEventArgs e)
@@ -903,7 +903,7 @@ namespace Reason.View
             }
         }
         #region Code For Capture Screen
-        private void SelectAllItem()
+        private void PrintAllItems()
         {
             var _resultViewModel = this._dataContext.ChildViewControl as ResultViewModel;
             if (_resultViewModel != null)
