@@ -102,10 +102,10 @@ namespace Reason.View
                     // every other column is made editable again. Nothing changes while
                     // DisplayDataView has no rows, and a column with a null Header would throw
                     // here.
-                    for (var _gridColumn = 0; _gridColumn < dgResult.Columns.Count; _gridColumn++)
+                    for (var columnIndex = 0; columnIndex < dgResult.Columns.Count; columnIndex++)
                     {
-                        dgResult.Columns[_gridColumn].IsReadOnly = _dataContext.FreezeColumns
-                                                                    .Any(x => x == dgResult.Columns[_gridColumn].Header.ToString());
+                        dgResult.Columns[columnIndex].IsReadOnly = _dataContext.FreezeColumns
+                                                                    .Any(x => x == dgResult.Columns[columnIndex].Header.ToString());
                     }
                 }
             }
