@@ -393,7 +393,7 @@ namespace Reason.ViewModel
             if (SelectParameterParameterValues.Where(list => list.Value == "New Value" + (newValueNo + 1)).Count() > 0)
             {
                 newValueCount += 1;
-                // The recursive call changes the field directly, and line 593 reads that field,
+                // The recursive call changes the field directly, and the return below reads that field,
                 // which is why the value returned by the call is not needed.
                 newValueNumber(newValueCount);
             }
