@@ -134,7 +134,7 @@ namespace Reason.ViewModel
             {
                 // Depends only on StackOptionEnabled; the value passed to the setter is stored but
                 // never read back.
-                if (StackOptionEnabled == false)
+                if (!StackOptionEnabled)
                 {
                     return Visibility.Collapsed;
 
@@ -561,7 +561,7 @@ namespace Reason.ViewModel
                     // Enables the font colour toolbar button only while a marker binding is
                     // captured; raising the toolbar event only on a real change avoids repeated
                     // toolbar updates for the same binding.
-                    fontcolor.Add(new ToolbarItemViewModel(ToolbarName.TextColor, (value != null) ? true : false));
+                    fontcolor.Add(new ToolbarItemViewModel(ToolbarName.TextColor, value != null));
                     ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.UpdateMenuAndToolbarItem, MenuItems = null, ToolbarItems = fontcolor });
                 }
             }
@@ -580,7 +580,7 @@ namespace Reason.ViewModel
                 {
                     _backColorBinding = value;
                     List<ToolbarItemViewModel> bkcolor = new List<ToolbarItemViewModel>();
-                    bkcolor.Add(new ToolbarItemViewModel(ToolbarName.BackColor, (value != null) ? true : false));
+                    bkcolor.Add(new ToolbarItemViewModel(ToolbarName.BackColor, value != null));
                     ExecuteChildViewModelEvent(new ChildViewModelAction() { ActionType = ActionType.UpdateMenuAndToolbarItem, MenuItems = null, ToolbarItems = bkcolor });
                 }
             }
@@ -717,7 +717,7 @@ namespace Reason.ViewModel
             // navigation.
             if (IsChange)
             {
-                if (ApplicationConfiguration.ManualSaving == true)
+                if (ApplicationConfiguration.ManualSaving)
                 {
                     MessageBoxResult result = MessageBox.Show("Changes have been made.\n\nSave changes?",
                                       "Save", MessageBoxButton.YesNoCancel, MessageBoxImage.Question);

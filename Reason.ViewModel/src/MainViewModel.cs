@@ -222,7 +222,7 @@ namespace Reason.ViewModel
                         // and any other value in this range unmarks them.
                         if (name >= MenuName.Mark_MarkAll && name <= MenuName.Mark_UnmarkAll)
                         {
-                            MarkUnMarkItems(name == MenuName.Mark_MarkAll ? true : false);
+                            MarkUnMarkItems(name == MenuName.Mark_MarkAll);
                         }
                         else if (name >= MenuName.QueryResult_EditItem && name <= MenuName.QueryResult_DeleteCheckedItems)
                         {
@@ -323,7 +323,7 @@ namespace Reason.ViewModel
 
                         case ToolbarName.MarkAll:
                         case ToolbarName.UnmarkAll:
-                            MarkUnMarkItems(CurrentToolbar == ToolbarName.MarkAll ? true : false);
+                            MarkUnMarkItems(CurrentToolbar == ToolbarName.MarkAll);
                             break;
 
                         case ToolbarName.CycleToolbar:
@@ -680,7 +680,7 @@ namespace Reason.ViewModel
 
             // Dataset-dependent menus and toolbar buttons stay visible but are disabled until a
             // dataset path is known.
-            bool isEnabled = (!string.IsNullOrWhiteSpace(ApplicationConfiguration.LastDatasetPath)) ? true : false;
+            bool isEnabled = !string.IsNullOrWhiteSpace(ApplicationConfiguration.LastDatasetPath);
 
             LastDatasetPathSetting(MenuName.Data, isEnabled);
             LastDatasetPathSetting(MenuName.Modeling, isEnabled);

@@ -261,7 +261,7 @@ namespace Reason.ViewModel
             {
 
                 //validate entry before executing the command
-                if (ParameterValuesHaveChanged() == true)
+                if (ParameterValuesHaveChanged())
                 {
                     var errorMessage = validate();
                     if (errorMessage != "")
@@ -270,7 +270,7 @@ namespace Reason.ViewModel
                         return;
                     }
                     //Ask to save
-                    if (CloseControl() == false) return;
+                    if (!CloseControl()) return;
                 }
 
                 // After closing, the screen navigates to parameter creation.
@@ -296,7 +296,7 @@ namespace Reason.ViewModel
             {
 
                 //validate entry before executing the command
-                if (ParameterValuesHaveChanged() == true)
+                if (ParameterValuesHaveChanged())
                 {
                     var errorMessage = validate();
                     if (errorMessage != "")
@@ -305,7 +305,7 @@ namespace Reason.ViewModel
                         return;
                     }
                     //Ask to save
-                    if (CloseControl() == false) return;
+                    if (!CloseControl()) return;
                 }
 
                 // Closes without navigating anywhere else.
@@ -325,7 +325,7 @@ namespace Reason.ViewModel
             {
 
                 //validate entry before executing the command
-                if (ParameterValuesHaveChanged() == true)
+                if (ParameterValuesHaveChanged())
                 {
                     var errorMessage = validate();
                     if (errorMessage != "")
@@ -334,7 +334,7 @@ namespace Reason.ViewModel
                         return;
                     }
                     //Ask to save
-                    if (CloseControl() == false) return;
+                    if (!CloseControl()) return;
                 }
 
                 // After closing, the screen navigates to parameter items.
@@ -471,10 +471,10 @@ namespace Reason.ViewModel
         public override bool CloseControl()
         {
             bool isSuccess = true;
-            if (ChangesMade == true)
+            if (ChangesMade)
             {
                 //If manual saving is true, then ask user. Otherwise, auto save
-                if (ApplicationConfiguration.ManualSaving == true)
+                if (ApplicationConfiguration.ManualSaving)
                 {
                     System.Windows.Forms.DialogResult result = System.Windows.Forms.MessageBox.Show("The Value information has changed.\n\nSave changes?", "Save Parameter Values", System.Windows.Forms.MessageBoxButtons.YesNoCancel, System.Windows.Forms.MessageBoxIcon.Question);
                     if (result == System.Windows.Forms.DialogResult.Yes)

@@ -488,7 +488,7 @@ namespace Reason.ViewModel
             {
                 // Pending changes are resolved through CloseControl first. Cancel keeps the user
                 // on this window.
-                if (IsChange && CloseControl() == false)
+                if (IsChange && !CloseControl())
                     return;
                 ExecuteChildViewModelEvent(new ChildViewModelAction()
                 {
@@ -508,7 +508,7 @@ namespace Reason.ViewModel
         {
             try
             {
-                if (IsChange && CloseControl() == false)
+                if (IsChange && !CloseControl())
                     return;
                 // Table and Stack views get the selected query. The Items and Close actions pass
                 // on the entity this window was opened with.
@@ -530,7 +530,7 @@ namespace Reason.ViewModel
         {
             try
             {
-                if (IsChange && CloseControl() == false)
+                if (IsChange && !CloseControl())
                     return;
                 ExecuteChildViewModelEvent(new ChildViewModelAction()
                 {
@@ -552,7 +552,7 @@ namespace Reason.ViewModel
             bViewItemClicked = true;
             try
             {
-                if (IsChange && CloseControl() == false)
+                if (IsChange && !CloseControl())
                     return;
                 ExecuteChildViewModelEvent(new ChildViewModelAction()
                 {
@@ -573,7 +573,7 @@ namespace Reason.ViewModel
         {
             try
             {
-                if (IsChange && CloseControl() == false) return;
+                if (IsChange && !CloseControl()) return;
                 ExecuteChildViewModelEvent(new ChildViewModelAction()
                 {
                     ActionType = Common.Enums.ActionType.OpenMenuControl,

@@ -72,7 +72,7 @@ namespace Reason.ViewModel.Popup
             // no item can link to itself.
             AllItems = new ObservableCollection<ItemInfo>((from items in _items
                                                            where
-                                                           (_linkitems.Any(x => x.ITEM_LINK_ID == items.ITEM_ID && x.ITEM_ID == _itemInfo.ITEM_ID)) == false
+                                                           !_linkitems.Any(x => x.ITEM_LINK_ID == items.ITEM_ID && x.ITEM_ID == _itemInfo.ITEM_ID)
                                                            where items.ITEM_ID != _itemInfo.ITEM_ID
                                                            select items).ToList());
 
