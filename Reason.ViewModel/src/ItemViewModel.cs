@@ -1531,8 +1531,8 @@ namespace Reason.ViewModel
                 SelectedItem = Items[ItemCount + 1];
                 if (SelectedItem.ITEM_Name != null)
                 {
-                    SelectedTempItemName = SelectedItem.ITEM_Name.ToString();
-                    SelectedItemName = SelectedItem.ITEM_Name.ToString();
+                    SelectedTempItemName = SelectedItem.ITEM_Name;
+                    SelectedItemName = SelectedItem.ITEM_Name;
                 }
                 else
                 {

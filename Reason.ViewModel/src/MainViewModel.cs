@@ -109,7 +109,7 @@ namespace Reason.ViewModel
                 MenuDisplayAttribute[] attributes =
                 CurrentMenu.GetType().GetField(CurrentMenu.ToString()).GetCustomAttributes(typeof(MenuDisplayAttribute), true) as MenuDisplayAttribute[];
 
-                string applName = string.Format("{0}", "Reason");
+                string applName = "Reason";
                 if (SecurityUtilities.IsTrialMode())
                 {
                     applName += " (Trial)";

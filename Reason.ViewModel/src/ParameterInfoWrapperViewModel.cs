@@ -197,7 +197,7 @@ namespace Reason.ViewModel
                 {
                     // More than one dot is refused, e.g. "1.2.3" splits into three parts and is
                     // rejected while "1.2" gives two.
-                    if (value.ToString().Split('.').Count() > 2)
+                    if (value.Split('.').Count() > 2)
                     {
                         MessageBox.Show("Please enter a valid number");
                         return;

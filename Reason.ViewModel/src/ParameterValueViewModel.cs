@@ -356,7 +356,7 @@ namespace Reason.ViewModel
             // This first result is thrown away, and the query runs again on the next line.
             ptask.SelectAll();
             // Only parameters of the Fixed type are listed.
-            Parameters = new ObservableCollection<ParameterInfo>(ptask.SelectAll().Where(x => x.ParameterType_ID == ParameterType.Alphanumeric).ToList()); ;
+            Parameters = new ObservableCollection<ParameterInfo>(ptask.SelectAll().Where(x => x.ParameterType_ID == ParameterType.Alphanumeric).ToList());
             // Selecting a parameter fills the filtered value list, which must happen before the
             // sorting check below.
             selectedParameter = Parameters.FirstOrDefault();

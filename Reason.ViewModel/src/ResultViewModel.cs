@@ -1160,11 +1160,11 @@ namespace Reason.ViewModel
         {
             if (ApplicationConfiguration.ShowLinksColumn)
             {
-                Messenger.Default.Send(new NotificationMessage(NotificationMessages.ShowLink.ToString().ToString()));
+                Messenger.Default.Send(new NotificationMessage(NotificationMessages.ShowLink.ToString()));
             }
             else
             {
-                Messenger.Default.Send(new NotificationMessage(NotificationMessages.HideLink.ToString().ToString()));
+                Messenger.Default.Send(new NotificationMessage(NotificationMessages.HideLink.ToString()));
             }
         }
 
@@ -1574,7 +1574,7 @@ namespace Reason.ViewModel
                 }
             }
 
-            Messenger.Default.Send(new NotificationMessage(NotificationMessages.ColumnFreezeUnFreeze.ToString().ToString()));
+            Messenger.Default.Send(new NotificationMessage(NotificationMessages.ColumnFreezeUnFreeze.ToString()));
         }
 
         /// <summary>
