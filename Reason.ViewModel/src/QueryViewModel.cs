@@ -861,13 +861,12 @@ namespace Reason.ViewModel
                     {
                         conditionInfo.QUERY_ID = entityRefQuery.QUERY_ID;
                     }
-                    ConditionInfo refConditionInfo = conditionInfo;
                     // Insert returns the new key, and it is written back so the parameter values
                     // below are linked to this row.
-                    refConditionInfo.CONDITION_ID = conditionTask.InsertData(refConditionInfo);
+                    conditionInfo.CONDITION_ID = conditionTask.InsertData(conditionInfo);
                     if (conditionInfo.ConditionParameterValues != null)
                     {
-                        SaveConditionParameterValue(conditionInfo.ConditionParameterValues, refConditionInfo);
+                        SaveConditionParameterValue(conditionInfo.ConditionParameterValues, conditionInfo);
                     }
                 }
                 // Clears the unsaved flag once the conditions of each query are written.
@@ -1120,16 +1119,15 @@ namespace Reason.ViewModel
                         {
                             conditionInfo.QUERY_ID = queryInfo.QUERY_ID;
                         }
-                        ConditionInfo refConditionInfo = conditionInfo;
-                        refConditionInfo.CONDITION_ID = conditionTask.InsertData(refConditionInfo);
+                        conditionInfo.CONDITION_ID = conditionTask.InsertData(conditionInfo);
                         if (conditionInfo.ConditionParameterValues != null)
                         {
                             ConditionParameterValueTask conditionParameterValueTask = new ConditionParameterValueTask();
                             foreach (ConditionParameterValueInfo conditionParameterValue in conditionInfo.ConditionParameterValues)
                             {
-                                if (refConditionInfo.CONDITION_ID > 0)
+                                if (conditionInfo.CONDITION_ID > 0)
                                 {
-                                    conditionParameterValue.Condition_ID = refConditionInfo.CONDITION_ID;
+                                    conditionParameterValue.Condition_ID = conditionInfo.CONDITION_ID;
                                 }
                                 conditionParameterValueTask.InsertData(conditionParameterValue);
                             }

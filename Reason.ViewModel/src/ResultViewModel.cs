@@ -561,7 +561,6 @@ namespace Reason.ViewModel
             {
                 SelectedResult.ForeColor = colorName;
                 SaveQueryColorInfo _saveQueryColor = new SaveQueryColorInfo();
-                ObservableCollection<SaveQueryColorInfo> _saveQueryColorAll = new ObservableCollection<SaveQueryColorInfo>();
 
                 _saveQueryColor.QUERY_ID = SelectedResult.Query_Id;
                 _saveQueryColor.Item_Id = SelectedResult.Item_Id;
@@ -591,7 +590,6 @@ namespace Reason.ViewModel
             {
                 SelectedResult.BackColor = colorName;
                 SaveQueryColorInfo _saveQueryColor = new SaveQueryColorInfo();
-                ObservableCollection<SaveQueryColorInfo> _saveQueryColorAll = new ObservableCollection<SaveQueryColorInfo>();
 
                 _saveQueryColor.QUERY_ID = SelectedResult.Query_Id;
                 _saveQueryColor.Item_Id = SelectedResult.Item_Id;
@@ -785,8 +783,7 @@ namespace Reason.ViewModel
         /// </summary>
         private int permut(int input)
         {
-            int curent = 1;
-            return permut(input, curent);
+            return permut(input, 1);
         }
         private int permut(int input, int current)
         {

@@ -95,10 +95,8 @@ namespace Reason.ViewModel.Popup
                 }
                 else
                 {
-                    var newquery = new QueryInfo();
-                    // The query being copied is looked up by the id of the entity passed in, and
-                    // the new QueryInfo created just before is discarded.
-                    newquery = QueryAll.FirstOrDefault(c => c.QUERY_ID == _queryInfo.QUERY_ID);
+                    // The query being copied is looked up by the id of the entity passed in.
+                    var newquery = QueryAll.FirstOrDefault(c => c.QUERY_ID == _queryInfo.QUERY_ID);
                     // A query that is not stored (never saved, or deleted since) has nothing to copy.
                     if (newquery == null)
                     {
@@ -125,18 +123,17 @@ namespace Reason.ViewModel.Popup
                             {
                                 condition.QUERY_ID = newquery.QUERY_ID;
                             }
-                            var conditionInfo = condition;
                             // The condition must be inserted before its values so that its new id
                             // can be given to them.
-                            conditionInfo.CONDITION_ID = conditionTask.InsertData(conditionInfo);
+                            condition.CONDITION_ID = conditionTask.InsertData(condition);
                             if (condition.ConditionParameterValues != null)
                             {
                                 var conditionValueTask = new ConditionParameterValueTask();
                                 foreach (var conditionValue in condition.ConditionParameterValues)
                                 {
-                                    if (conditionInfo.CONDITION_ID > 0)
+                                    if (condition.CONDITION_ID > 0)
                                     {
-                                        conditionValue.Condition_ID = conditionInfo.CONDITION_ID;
+                                        conditionValue.Condition_ID = condition.CONDITION_ID;
                                     }
                                     conditionValueTask.InsertData(conditionValue);
                                 }

@@ -128,8 +128,7 @@ namespace Reason.ViewModel.Popup
             {
                 Parameter_ID = Parameter_ID,
             };
-            ObservableCollection<ParameterValueInfo> parameterValueInfos = new ObservableCollection<ParameterValueInfo>(parameterValueTask.SelectAll());
-            return parameterValueInfos;
+            return new ObservableCollection<ParameterValueInfo>(parameterValueTask.SelectAll());
         }
 
         #endregion
