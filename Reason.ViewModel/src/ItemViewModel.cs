@@ -1261,16 +1261,16 @@ namespace Reason.ViewModel
         private void PreviousNextEnable()
         {
 
-            int Num = Items.IndexOf(SelectedItem);
+            int selectedIndex = Items.IndexOf(SelectedItem);
 
             // An index of -1, when the selection is not in the list, falls into the last branch
             // and enables both buttons.
-            if (Num == 0)//first Item
+            if (selectedIndex == 0)//first Item
             {
                 IsEnabledPreviousButton = false;
                 IsEnabledNextButton = true;
             }
-            else if (Num == Items.Count - 1) //last Item
+            else if (selectedIndex == Items.Count - 1) //last Item
             {
                 IsEnabledNextButton = false;
                 IsEnabledPreviousButton = true;

@@ -384,8 +384,8 @@ namespace Reason.ViewModel
             if (!string.IsNullOrEmpty(ApplicationConfiguration.LastDatasetPath))
             {
                 CurrentDataset = ApplicationConfiguration.LastDatasetPath;
-                DatasetSchemaTask arTask = new DatasetSchemaTask();
-                arTask.CheckOpenDataset();
+                DatasetSchemaTask datasetSchemaTask = new DatasetSchemaTask();
+                datasetSchemaTask.CheckOpenDataset();
             }
         }
 
@@ -990,11 +990,11 @@ namespace Reason.ViewModel
                     // recomputed once after all changes.
                     if (ToolbarItems.Any(q => q.ToolbarName == toolbar.ToolbarName))
                     {
-                        var tooitem = ToolbarItems.FirstOrDefault(q => q.ToolbarName == toolbar.ToolbarName);
-                        if (tooitem != null)
+                        var toolbarItem = ToolbarItems.FirstOrDefault(q => q.ToolbarName == toolbar.ToolbarName);
+                        if (toolbarItem != null)
                         {
-                            tooitem.IsEnabled = toolbar.IsEnabled;
-                            tooitem.IsVisible = toolbar.IsVisible;
+                            toolbarItem.IsEnabled = toolbar.IsEnabled;
+                            toolbarItem.IsVisible = toolbar.IsVisible;
                         }
                     }
                 }

@@ -138,18 +138,18 @@ namespace Reason.ViewModel
                 // Reflection reads the attribute placed on the enum member whose name matches
                 // menuName, so the caption, tooltip and shortcut live in the enum declaration
                 // rather than here.
-                var cus = menuName.GetType().GetField(menuName.ToString()).GetCustomAttributes(typeof(MenuDisplayAttribute), true) as MenuDisplayAttribute[];
+                var attributes = menuName.GetType().GetField(menuName.ToString()).GetCustomAttributes(typeof(MenuDisplayAttribute), true) as MenuDisplayAttribute[];
                 // A member without MenuDisplayAttribute is drawn as a disabled line of
                 // underscores, which is how separators come out of the enum.
-                if (cus != null && cus.Count() > 0)
+                if (attributes != null && attributes.Count() > 0)
                 {
-                    _menuHeading = cus[0].Name;
-                    _tooltip = cus[0].Tooltip;
-                    _keyboardShortcut = cus[0].KeyboardShortcut;
+                    _menuHeading = attributes[0].Name;
+                    _tooltip = attributes[0].Tooltip;
+                    _keyboardShortcut = attributes[0].KeyboardShortcut;
                     // Entries that carry the attribute always start enabled; only their visibility
                     // comes from the attribute.
                     IsEnabled = true;
-                    IsVisible = cus[0].IsVisible;
+                    IsVisible = attributes[0].IsVisible;
                 }
                 else
                 {

@@ -388,13 +388,13 @@ namespace Reason.ViewModel
                 // With manual saving turned off, pending changes are saved without asking.
                 if (ApplicationConfiguration.ManualSaving)
                 {
-                    var r = MessageBox.Show("Changes have been made.\n\nSave changes?", "Save Changes", MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
-                    if (r == MessageBoxResult.Yes)
+                    var result = MessageBox.Show("Changes have been made.\n\nSave changes?", "Save Changes", MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
+                    if (result == MessageBoxResult.Yes)
                     {
                         bolRetVal = SaveData();
                         IsChange = !bolRetVal;
                     }
-                    else if (r == MessageBoxResult.Cancel)
+                    else if (result == MessageBoxResult.Cancel)
                     {
                         return false;
                     }

@@ -516,12 +516,12 @@ namespace Reason.ViewModel
                 // LoadQuery reads Queries and SelectedQuery, so it runs after LoadQueries.
                 LoadQuery();
 
-                List<ToolbarItemViewModel> _tins = new List<ToolbarItemViewModel>();
+                List<ToolbarItemViewModel> toolbarItems = new List<ToolbarItemViewModel>();
                 ExecuteChildViewModelEvent(new ChildViewModelAction()
                 {
                     ActionType = ActionType.UpdateMenuAndToolbarItem,
                     MenuItems = null,
-                    ToolbarItems = _tins
+                    ToolbarItems = toolbarItems
                 });
 
             }
@@ -571,8 +571,8 @@ namespace Reason.ViewModel
                 objSaveQueryColorTask.Query_ID = SelectedResult.Query_Id;
                 objSaveQueryColorTask.Item_Id = SelectedResult.Item_Id;
                 objSaveQueryColorTask.Parameter_Id = SelectedResult.Parameter_ID;
-                var v = new ObservableCollection<SaveQueryColorInfo>(objSaveQueryColorTask.SelectAll());
-                if (v.Count > 0)
+                var storedColors = new ObservableCollection<SaveQueryColorInfo>(objSaveQueryColorTask.SelectAll());
+                if (storedColors.Count > 0)
                 {
                     objSaveQueryColorTask.DeleteData(string.Format(" WHERE Query_ID={0} and Item_Id={1} and Parameter_Id={2}", SelectedResult.Query_Id, SelectedResult.Item_Id, SelectedResult.Parameter_ID));
                 }
@@ -600,8 +600,8 @@ namespace Reason.ViewModel
                 objSaveQueryColorTask.Query_ID = SelectedResult.Query_Id;
                 objSaveQueryColorTask.Item_Id = SelectedResult.Item_Id;
                 objSaveQueryColorTask.Parameter_Id = SelectedResult.Parameter_ID;
-                var v = new ObservableCollection<SaveQueryColorInfo>(objSaveQueryColorTask.SelectAll());
-                if (v.Count > 0)
+                var storedColors = new ObservableCollection<SaveQueryColorInfo>(objSaveQueryColorTask.SelectAll());
+                if (storedColors.Count > 0)
                 {
                     objSaveQueryColorTask.DeleteData(string.Format(" WHERE Query_ID={0} and Item_Id={1} and Parameter_Id={2}", SelectedResult.Query_Id, SelectedResult.Item_Id, SelectedResult.Parameter_ID));
                 }
@@ -1493,19 +1493,19 @@ namespace Reason.ViewModel
             {
                 string _freezeColumnName = e.Parameter.ToString();
                 int _columnIndex = -1;
-                bool flag = false;
+                bool isFreezable = false;
                 foreach (DataColumn column in MainDataSource.Columns)
                 {
                     _columnIndex = _columnIndex + 1;
                     if (_columnIndex > 1 && _columnIndex < DisplayDataView.Table.Columns.Count - 1
                         && column.Caption.Equals(e.Parameter.ToString(), StringComparison.OrdinalIgnoreCase))
                     {
-                        flag = true;
+                        isFreezable = true;
                         break;
                     }
                 }
 
-                if (flag)
+                if (isFreezable)
                 {
                     if (FreezeColumns.Any(q => q == _freezeColumnName))
                     {

@@ -126,11 +126,11 @@ namespace Reason.ViewModel
                 ToolbarName = toolbarName;
                 // The enum member's ToolbarDisplayAttribute supplies the tooltip and image. A
                 // member without it is treated as a splitter.
-                ToolbarDisplayAttribute[] list = toolbarName.GetType().GetField(toolbarName.ToString()).GetCustomAttributes(typeof(ToolbarDisplayAttribute), true) as ToolbarDisplayAttribute[];
-                if (list != null && list.Count() > 0)
+                ToolbarDisplayAttribute[] attributes = toolbarName.GetType().GetField(toolbarName.ToString()).GetCustomAttributes(typeof(ToolbarDisplayAttribute), true) as ToolbarDisplayAttribute[];
+                if (attributes != null && attributes.Count() > 0)
                 {
-                    Tooltip = list[0].Tooltip;
-                    ImagePath = string.Format("pack://application:,,,/Reason;component/{0}", list[0].ImagePath);
+                    Tooltip = attributes[0].Tooltip;
+                    ImagePath = string.Format("pack://application:,,,/Reason;component/{0}", attributes[0].ImagePath);
                     IsEnabled = true;
                     // IsVisible must be set while _isSplitter is still false, or the setter would
                     // ignore it.
