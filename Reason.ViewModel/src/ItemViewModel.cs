@@ -953,8 +953,8 @@ namespace Reason.ViewModel
             LinkItemTask taskLink = new LinkItemTask();
             AllLinkItems = taskLink.SelectAll();
 
-            ItemTask ptask = new ItemTask();
-            IEnumerable<ItemInfoWrapperViewModel> itemsAll = ptask.SelectAll().Select(q => new ItemInfoWrapperViewModel(q));
+            ItemTask itemTask = new ItemTask();
+            IEnumerable<ItemInfoWrapperViewModel> itemsAll = itemTask.SelectAll().Select(q => new ItemInfoWrapperViewModel(q));
 
             foreach (LinkItemInfo item in AllLinkItems)
             {

@@ -143,7 +143,7 @@ namespace Reason.ViewModel
             if (_selectedItem != null && _selectedItem.ITEM_ID > 0)
             {
                 // Clone copies the schema only, so the rows are added again in the new order.
-                DataTable sourceTable = _mainDataSource.Clone();
+                DataTable reorderedTable = _mainDataSource.Clone();
 
                 foreach (DataRow row in _mainDataSource.Rows)
                 {
@@ -151,13 +151,13 @@ namespace Reason.ViewModel
                     // several rows.
                     if (row["Item_ID"] is ParameterValueInfo && (row["Item_ID"] as ParameterValueInfo).Item_Id == _selectedItem.ITEM_ID)
                     {
-                        DataRow NewRow = sourceTable.NewRow();
+                        DataRow NewRow = reorderedTable.NewRow();
                         foreach (DataColumn column in _mainDataSource.Columns)
                         {
                             NewRow[column.Caption] = row[column.Caption];
                         }
 
-                        sourceTable.Rows.Add(NewRow);
+                        reorderedTable.Rows.Add(NewRow);
                     }
                 }
 
@@ -167,19 +167,19 @@ namespace Reason.ViewModel
                     // ParameterValueInfo match neither pass and are dropped.
                     if (row["Item_ID"] is ParameterValueInfo && (row["Item_ID"] as ParameterValueInfo).Item_Id != _selectedItem.ITEM_ID)
                     {
-                        DataRow NewRow = sourceTable.NewRow();
+                        DataRow NewRow = reorderedTable.NewRow();
                         foreach (DataColumn column in _mainDataSource.Columns)
                         {
                             NewRow[column.Caption] = row[column.Caption];
                         }
 
-                        sourceTable.Rows.Add(NewRow);
+                        reorderedTable.Rows.Add(NewRow);
                     }
                 }
 
                 // The reordered table replaces the source, so later reorders start from this
                 // order.
-                _mainDataSource = sourceTable;
+                _mainDataSource = reorderedTable;
 
                 GetDisplayDataView();
             }

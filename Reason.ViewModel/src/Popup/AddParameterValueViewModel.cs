@@ -19,13 +19,13 @@ namespace Reason.ViewModel.Popup
     {
         #region Property
 
-        private ParameterValueInfo _itemInfo { get; set; }
+        private ParameterValueInfo _parameterValueInfo { get; set; }
         public string Value
         {
-            get => _itemInfo.Value;
+            get => _parameterValueInfo.Value;
             set
             {
-                _itemInfo.Value = value;
+                _parameterValueInfo.Value = value;
                 RaisePropertyChanged(() => Value);
             }
         }
@@ -43,19 +43,19 @@ namespace Reason.ViewModel.Popup
             {
                 // With no entity passed in, a blank info is used, so Parameter_ID keeps its
                 // default.
-                _itemInfo = Entity as ParameterValueInfo;
-                if (_itemInfo == null)
+                _parameterValueInfo = Entity as ParameterValueInfo;
+                if (_parameterValueInfo == null)
                 {
-                    _itemInfo = new ParameterValueInfo();
+                    _parameterValueInfo = new ParameterValueInfo();
                 }
-                var parameterValueTask = new ParameterValueTask() { Parameter_ID = _itemInfo.Parameter_ID };
+                var parameterValueTask = new ParameterValueTask() { Parameter_ID = _parameterValueInfo.Parameter_ID };
                 List<ParameterValueInfo> allValues= parameterValueTask.SelectAll();
                 // With "New Value1" and "New Value2" already present the proposal is "New Value3";
                 // gaps are filled, so if only "New Value2" exists the proposal is "New Value1".
                 Value = "New Value" + newValueNumber(allValues,0).ToString();
                 // DefaultIfEmpty makes the first value of a parameter get SortOrder 1; for
                 // existing orders 1, 2 and 5 the new order is 6.
-                _itemInfo.SortOrder = allValues.Select(x => x.SortOrder).DefaultIfEmpty(0).Max() + 1;
+                _parameterValueInfo.SortOrder = allValues.Select(x => x.SortOrder).DefaultIfEmpty(0).Max() + 1;
                 CommandSetting();
             }
             catch (Exception ex)
@@ -96,7 +96,7 @@ namespace Reason.ViewModel.Popup
             // also when it was built here for want of an entity.
             if (!string.IsNullOrWhiteSpace(Value))
             {
-                SavePopupValue(_itemInfo);
+                SavePopupValue(_parameterValueInfo);
             }
         }
 

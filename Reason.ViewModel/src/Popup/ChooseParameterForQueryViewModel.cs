@@ -261,11 +261,11 @@ namespace Reason.ViewModel.Popup
             {
                 // The loop only reads LeftPanel, so it can be cleared afterwards without breaking
                 // the enumeration.
-                foreach (var removeItem in LeftPanel)
+                foreach (var addItem in LeftPanel)
                 {
                     // Each one chosen goes after those already chosen, so no two share a position.
-                    removeItem.SORT_ORDER = ((RightPanel.Any()) ? RightPanel.Max(f => f.SORT_ORDER) : 0) + 1;
-                    RightPanel.Add(removeItem);
+                    addItem.SORT_ORDER = ((RightPanel.Any()) ? RightPanel.Max(f => f.SORT_ORDER) : 0) + 1;
+                    RightPanel.Add(addItem);
                 }
 
                 LeftPanel.Clear();

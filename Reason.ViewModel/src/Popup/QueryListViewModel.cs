@@ -216,11 +216,11 @@ namespace Reason.ViewModel.Popup
         public void ShowQueryFirstItem()
         {
             List<int> headerList = new List<int>();
-            var cleanupTask = new ResultViewTask()
+            var resultViewTask = new ResultViewTask()
             {
                 Query_ID = SelectedQuery.QUERY_ID
             };
-            System.Data.DataTable dt = cleanupTask.GetQueryResult(headerList);
+            System.Data.DataTable dt = resultViewTask.GetQueryResult(headerList);
             if (dt != null && dt.Rows.Count > 0)
             {
                 var item = dt.Rows[0][0] as ParameterValueInfo;
