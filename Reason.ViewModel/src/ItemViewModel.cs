@@ -1074,7 +1074,7 @@ namespace Reason.ViewModel
 
 
 
-                parameters.ChangeItemValuesEvent += new ParameterInfoWrapperViewModel.ChangeItemValuesHandle(_viewmmodel_ChangeItemValuesEvent);
+                parameters.ChangeItemValuesEvent += new ParameterInfoWrapperViewModel.ChangeItemValuesHandle(parameters_ChangeItemValuesEvent);
 
 
                 params_items_values.Add(parameters);
@@ -1089,7 +1089,7 @@ namespace Reason.ViewModel
             IsChange = true;
         }
 
-        void _viewmmodel_ChangeItemValuesEvent()
+        void parameters_ChangeItemValuesEvent()
         {
             SelectedItem.IsChange = true;
 

@@ -43,7 +43,7 @@ namespace Reason.ViewModel
                     // IsCheckedEvent.
                     if (displayValue.ViewFieldType == Common.Enums.ViewFieldType.Checkbox)
                     {
-                        displayValue.IsCheckedEvent += _displayValue_IsCheckedEvent;
+                        displayValue.IsCheckedEvent += displayValue_IsCheckedEvent;
                     }
 
                     // Must use the same renaming as the header loop above, or the ItemID column
@@ -67,7 +67,7 @@ namespace Reason.ViewModel
         /// <summary>
         /// Relays a cell's tick with its item ID to this view model's listeners.
         /// </summary>
-        private void _displayValue_IsCheckedEvent(long item_Id, bool isChecked)
+        private void displayValue_IsCheckedEvent(long item_Id, bool isChecked)
         {
             IsCheckedEvent?.Invoke(item_Id, isChecked);
         }

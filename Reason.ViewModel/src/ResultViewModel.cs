@@ -507,7 +507,7 @@ namespace Reason.ViewModel
             {
                 IsVisibleMessage = false;
                 IsVisibleGrid = false;
-                LoadQueryResult();
+                LoadMenuItems();
                 LoadToolbarItems();
 
                 LoadViewTypes();
@@ -534,7 +534,7 @@ namespace Reason.ViewModel
         }
 
 
-        private void LoadQueryResult()
+        private void LoadMenuItems()
         {
             _menuItems = new List<MenuItemViewModel>();
             _menuItems.Add(new MenuItemViewModel(MenuName.QueryResult_EditItem, false));
@@ -1188,7 +1188,7 @@ namespace Reason.ViewModel
         void StartCommand_Executed(object sender, DelegateCommandExecutedEventArgs e)
         {
 
-            DotTheProcess();
+            StartTimedWalk();
         }
 
         /// <summary>
@@ -1197,7 +1197,7 @@ namespace Reason.ViewModel
         /// A TempCNumber of 1 or more means stepping through the saved list, where the end is
         /// TempCNumber == NoOfPermutation.
         /// </summary>
-        private void DotTheProcess()
+        private void StartTimedWalk()
         {
             if (CurrentNumber == NoOfPermutation && TempCNumber == 0)
             {
@@ -1314,7 +1314,7 @@ namespace Reason.ViewModel
                 _isTimeChange = false;
                 _isStartCheck = false;
                 _timer.Stop();
-                DotTheProcess();
+                StartTimedWalk();
             }
         }
 
