@@ -55,7 +55,7 @@ namespace Reason.ViewModel
         /// <summary>
         /// Static, so every instance of this view model shares this index.
         /// </summary>
-        static int ItemCount;
+        static int ItemIndex;
         bool _isEnabledPreviousButton;
         bool _isEnabledNextButton;
         bool _isEnableEditButton;
@@ -1481,13 +1481,13 @@ namespace Reason.ViewModel
                 IsDuplicate = false;
             }
 
-            // Once the previous entry is selected, ItemCount still holds the index before the
+            // Once the previous entry is selected, ItemIndex still holds the index before the
             // move; an index of 1 means the first entry is now shown and Previous is disabled.
-            ItemCount = Items.IndexOf(SelectedItem);
+            ItemIndex = Items.IndexOf(SelectedItem);
 
-            if (ItemCount > 0)
+            if (ItemIndex > 0)
             {
-                SelectedItem = Items[ItemCount - 1];
+                SelectedItem = Items[ItemIndex - 1];
 
                 // As in Next, an item without a name is shown by its id.
                 SelectedTempItemName = SelectedItem.ITEM_Name ?? SelectedItem.ITEM_ID.ToString();
@@ -1496,7 +1496,7 @@ namespace Reason.ViewModel
 
 
 
-            if (ItemCount - 1 == 0)
+            if (ItemIndex - 1 == 0)
             {
                 IsEnabledPreviousButton = false;
             }
@@ -1523,12 +1523,12 @@ namespace Reason.ViewModel
             }
 
 
-            ItemCount = Items.IndexOf(SelectedItem);
+            ItemIndex = Items.IndexOf(SelectedItem);
             // At the last entry the selection stays put; reaching the second-to-last index means
             // the move lands on the last entry, so Next is disabled.
-            if (ItemCount + 1 != Items.Count)
+            if (ItemIndex + 1 != Items.Count)
             {
-                SelectedItem = Items[ItemCount + 1];
+                SelectedItem = Items[ItemIndex + 1];
                 if (SelectedItem.ITEM_Name != null)
                 {
                     SelectedTempItemName = SelectedItem.ITEM_Name;
@@ -1542,7 +1542,7 @@ namespace Reason.ViewModel
                 }
             }
 
-            if (ItemCount + 1 == Items.Count - 1)
+            if (ItemIndex + 1 == Items.Count - 1)
             {
                 IsEnabledNextButton = false;
 
@@ -1667,22 +1667,22 @@ namespace Reason.ViewModel
 
             CloseControl();
 
-            ItemCount = Items.IndexOf(SelectedItem);
+            ItemIndex = Items.IndexOf(SelectedItem);
 
             // Steps through the remaining entries one second apart; the sleep blocks the calling
-            // thread, and ItemCount is not advanced inside the loop, so every pass selects the
+            // thread, and ItemIndex is not advanced inside the loop, so every pass selects the
             // same next entry.
             for (var i = 0; i < Items.Count; i++)
             {
-                if (ItemCount + 1 != Items.Count)
+                if (ItemIndex + 1 != Items.Count)
                 {
-                    SelectedItem = Items[ItemCount + 1];
+                    SelectedItem = Items[ItemIndex + 1];
 
                     SelectedTempItemName = SelectedItem.ITEM_Name.ToString();
                     SelectedItemName = SelectedItem.ITEM_Name.ToString();
                 }
 
-                if (ItemCount + 1 == Items.Count - 1)
+                if (ItemIndex + 1 == Items.Count - 1)
                 {
                     IsEnabledNextButton = false;
 

@@ -4,7 +4,7 @@ namespace Reason.ViewModel.BaseModel
 {
     public static class PopupViewModelFactory
     {
-        const string _viewModelAssemblyName = "Reason.ViewModel.Popup";
+        const string _viewModelNamespace = "Reason.ViewModel.Popup";
 
         /// <summary>
         /// Creates a popup view model by class name inside the Reason.ViewModel.Popup namespace. A
@@ -19,7 +19,7 @@ namespace Reason.ViewModel.BaseModel
             // Type.GetType without an assembly-qualified name searches only this assembly and
             // mscorlib; an unknown name gives null, so CreateInstance throws instead of returning
             // null.
-            BaseModelClass objViewModel = (BaseModelClass)Activator.CreateInstance(Type.GetType(string.Format("{0}.{1}", _viewModelAssemblyName, viewModel)));
+            BaseModelClass objViewModel = (BaseModelClass)Activator.CreateInstance(Type.GetType(string.Format("{0}.{1}", _viewModelNamespace, viewModel)));
             if (objViewModel != null)
             {
                 return objViewModel;

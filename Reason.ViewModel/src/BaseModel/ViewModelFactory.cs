@@ -4,7 +4,7 @@ namespace Reason.ViewModel.BaseModel
 {
     public static class ViewModelFactory
     {
-        private const string _viewModelAssemblyName = "Reason.ViewModel";
+        private const string _viewModelNamespace = "Reason.ViewModel";
 
         /// <summary>
         /// The name is resolved as "Reason.ViewModel.&lt;name&gt;", so it must include any
@@ -19,7 +19,7 @@ namespace Reason.ViewModel.BaseModel
 
             // An unknown name makes Type.GetType return null, and CreateInstance then throws
             // instead of this method returning null.
-            var viewModelObject = (BaseModelClass)Activator.CreateInstance(Type.GetType(string.Format("{0}.{1}", _viewModelAssemblyName, viewModel)));
+            var viewModelObject = (BaseModelClass)Activator.CreateInstance(Type.GetType(string.Format("{0}.{1}", _viewModelNamespace, viewModel)));
 
             if (viewModelObject != null)
             {
