@@ -268,10 +268,10 @@ namespace Reason.ViewModel
             {
                 if (_selectedItem != null && !string.IsNullOrWhiteSpace(_selectedItem.Note))
                 {
-                    string SoundLocation = @System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "NoteAttached.wav");
+                    string SoundLocation = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "NoteAttached.wav");
                     if (System.IO.File.Exists(SoundLocation))
                     {
-                        SoundPlayer simpleSound = new SoundPlayer(@SoundLocation);
+                        SoundPlayer simpleSound = new SoundPlayer(SoundLocation);
                         simpleSound.Play();
                     }
                 }

@@ -137,8 +137,7 @@ namespace Reason.ViewModel
         public void DisplayItemOnTop(BaseEntity entity)
         {
 
-            ItemInfo _selectedItem;
-            _selectedItem = entity as ItemInfo;
+            ItemInfo _selectedItem = entity as ItemInfo;
 
             if (_selectedItem != null && _selectedItem.ITEM_ID > 0)
             {
