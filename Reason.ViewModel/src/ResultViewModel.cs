@@ -238,15 +238,15 @@ namespace Reason.ViewModel
                     if (_selectedSavedQueryResult != null)
                     {
                         // In Saved view, CurrentNumber is the ordering number stored with the
-                        // save. TempCNumber is its 1-based place in the saved list. The display
+                        // save. SavedPosition is its 1-based place in the saved list. The display
                         // shows place/count, e.g. "2/5" for the second of five saves.
                         if (SelectedViewTypes == ViewType.Saved)
                         {
                             CurrentNumber = Convert.ToInt32(_selectedSavedQueryResult.PermutationNumber);
-                            TempCNumber = SavedQueryResult.IndexOf(_selectedSavedQueryResult) + 1;
+                            SavedPosition = SavedQueryResult.IndexOf(_selectedSavedQueryResult) + 1;
                             PermutationCalculation();
                             SetSelectedPermutation();
-                            PermutationDisplay = string.Format("{0}/{1}", TempCNumber, NoOfPermutation);
+                            PermutationDisplay = string.Format("{0}/{1}", SavedPosition, NoOfPermutation);
                         }
                         else
                         {
@@ -404,13 +404,13 @@ namespace Reason.ViewModel
             }
         }
 
-        int _tempCNumber;
-        public int TempCNumber
+        int _savedPosition;
+        public int SavedPosition
         {
-            get { return _tempCNumber; }
+            get { return _savedPosition; }
             set
             {
-                _tempCNumber = value;
+                _savedPosition = value;
                 CheckButtonNavigation();
             }
         }
@@ -664,7 +664,7 @@ namespace Reason.ViewModel
 
             if (DisplayDataView.Count > 0)
             {
-                TempCNumber = 0;
+                SavedPosition = 0;
                 // Three columns of the table are left out of the count. A table of 7 columns gives
                 // permut(4) = 24 orderings.
                 NoOfPermutation = permut(DisplayDataView.Table.Columns.Count - 3);
@@ -711,11 +711,11 @@ namespace Reason.ViewModel
                 if (SavedQueryResult.Count > 0)
                 {
                     NoOfPermutation = SavedQueryResult.Count;
-                    TempCNumber = 1;
+                    SavedPosition = 1;
                     CurrentNumber = Convert.ToInt32(SavedQueryResult.FirstOrDefault().PermutationNumber);
                     PermutationCalculation();
                     SetSelectedPermutation();
-                    PermutationDisplay = string.Format("{0}/{1}", TempCNumber, NoOfPermutation);
+                    PermutationDisplay = string.Format("{0}/{1}", SavedPosition, NoOfPermutation);
                 }
                 else
                 {
@@ -728,7 +728,7 @@ namespace Reason.ViewModel
             }
             else
             {
-                TempCNumber = 0;
+                SavedPosition = 0;
                 // NoOfPermutation is kept from before when the view has no columns.
                 if (DisplayDataView != null && DisplayDataView.Table != null && DisplayDataView.Table.Columns.Count > 0)
                 {
@@ -909,9 +909,9 @@ namespace Reason.ViewModel
                 IsEnableNextButton = true;
                 IsEnableSavedQueryResult = true;
 
-                // Same position rule as the timer: CurrentNumber is used when TempCNumber is 0,
-                // otherwise TempCNumber.
-                if (TempCNumber == 0)
+                // Same position rule as the timer: CurrentNumber is used when SavedPosition is 0,
+                // otherwise SavedPosition.
+                if (SavedPosition == 0)
                 {
                     if (CurrentNumber > 1)
                     {
@@ -926,7 +926,7 @@ namespace Reason.ViewModel
                 }
                 else
                 {
-                    if (TempCNumber > 1)
+                    if (SavedPosition > 1)
                     {
                         IsEnableResetButton = true;
                         IsEnablePreviousButton = true;
@@ -938,7 +938,7 @@ namespace Reason.ViewModel
                     }
                 }
 
-                if (TempCNumber == 0)
+                if (SavedPosition == 0)
                 {
                     if (CurrentNumber == NoOfPermutation)
                     {
@@ -953,7 +953,7 @@ namespace Reason.ViewModel
                 }
                 else
                 {
-                    if (TempCNumber == NoOfPermutation)
+                    if (SavedPosition == NoOfPermutation)
                     {
                         IsEnableNextEndButton = false;
                         IsEnableNextButton = false;
@@ -978,7 +978,7 @@ namespace Reason.ViewModel
                 IsEnableAddToSaveButton = false;
                 IsEnableRemoveFromSaveButton = false;
 
-                if (TempCNumber == 0)
+                if (SavedPosition == 0)
                 {
                     if (CurrentNumber > 1)
                     {
@@ -991,7 +991,7 @@ namespace Reason.ViewModel
                 }
                 else
                 {
-                    if (TempCNumber > 1)
+                    if (SavedPosition > 1)
                     {
                         IsEnableResetButton = true;
                     }
@@ -1001,7 +1001,7 @@ namespace Reason.ViewModel
                     }
                 }
 
-                if (TempCNumber == 0)
+                if (SavedPosition == 0)
                 {
                     if (CurrentNumber == NoOfPermutation)
                     {
@@ -1014,7 +1014,7 @@ namespace Reason.ViewModel
                 }
                 else
                 {
-                    if (TempCNumber == NoOfPermutation)
+                    if (SavedPosition == NoOfPermutation)
                     {
                         IsEnableNextEndButton = false;
                     }
@@ -1193,18 +1193,18 @@ namespace Reason.ViewModel
 
         /// <summary>
         /// Starts the timed walk through orderings, unless the walk is already at its last step.
-        /// TempCNumber 0 means All stepping, where the end is CurrentNumber == NoOfPermutation.
-        /// A TempCNumber of 1 or more means stepping through the saved list, where the end is
-        /// TempCNumber == NoOfPermutation.
+        /// SavedPosition 0 means All stepping, where the end is CurrentNumber == NoOfPermutation.
+        /// A SavedPosition of 1 or more means stepping through the saved list, where the end is
+        /// SavedPosition == NoOfPermutation.
         /// </summary>
         private void StartTimedWalk()
         {
-            if (CurrentNumber == NoOfPermutation && TempCNumber == 0)
+            if (CurrentNumber == NoOfPermutation && SavedPosition == 0)
             {
                 _isStartCheck = false;
                 return;
             }
-            else if (TempCNumber == NoOfPermutation && TempCNumber >= 1)
+            else if (SavedPosition == NoOfPermutation && SavedPosition >= 1)
             {
                 _isStartCheck = false;
                 return;
@@ -1266,11 +1266,11 @@ namespace Reason.ViewModel
         {
             if (SelectedViewTypes == ViewType.Saved)
             {
-                if (SavedQueryResult.Count > TempCNumber)
+                if (SavedQueryResult.Count > SavedPosition)
                 {
-                    TempCNumber += 1;
-                    CurrentNumber = Convert.ToInt32(SavedQueryResult.ElementAt(TempCNumber - 1).PermutationNumber);
-                    PermutationDisplay = string.Format("{0}/{1}", TempCNumber, NoOfPermutation);
+                    SavedPosition += 1;
+                    CurrentNumber = Convert.ToInt32(SavedQueryResult.ElementAt(SavedPosition - 1).PermutationNumber);
+                    PermutationDisplay = string.Format("{0}/{1}", SavedPosition, NoOfPermutation);
                 }
             }
             else
@@ -1288,7 +1288,7 @@ namespace Reason.ViewModel
             IsEnableRemoveFromSaveButton = false;
             IsEnableSavedQueryResult = false;
 
-            if (TempCNumber == 0)
+            if (SavedPosition == 0)
             {
                 if (!_isStartCheck || CurrentNumber == NoOfPermutation)
                 {
@@ -1299,7 +1299,7 @@ namespace Reason.ViewModel
             }
             else
             {
-                if (!_isStartCheck || TempCNumber == NoOfPermutation)
+                if (!_isStartCheck || SavedPosition == NoOfPermutation)
                 {
                     _isStartCheck = false;
                     CheckButtonNavigation();
@@ -1331,7 +1331,7 @@ namespace Reason.ViewModel
         }
 
         /// <summary>
-        /// In Saved view the step back needs TempCNumber &gt; 1, so the saved list index stays at
+        /// In Saved view the step back needs SavedPosition &gt; 1, so the saved list index stays at
         /// 0 or above. In All view there is no lower bound here; it relies on the Previous
         /// button being disabled at 1.
         /// </summary>
@@ -1339,11 +1339,11 @@ namespace Reason.ViewModel
         {
             if (SelectedViewTypes == ViewType.Saved)
             {
-                if (SavedQueryResult.Count >= TempCNumber && TempCNumber > 1)
+                if (SavedQueryResult.Count >= SavedPosition && SavedPosition > 1)
                 {
-                    TempCNumber -= 1;
-                    CurrentNumber = Convert.ToInt32(SavedQueryResult.ElementAt(TempCNumber - 1).PermutationNumber);
-                    PermutationDisplay = string.Format("{0}/{1}", TempCNumber, NoOfPermutation);
+                    SavedPosition -= 1;
+                    CurrentNumber = Convert.ToInt32(SavedQueryResult.ElementAt(SavedPosition - 1).PermutationNumber);
+                    PermutationDisplay = string.Format("{0}/{1}", SavedPosition, NoOfPermutation);
                 }
             }
             else
@@ -1358,11 +1358,11 @@ namespace Reason.ViewModel
         {
             if (SelectedViewTypes == ViewType.Saved)
             {
-                if (SavedQueryResult.Count > TempCNumber)
+                if (SavedQueryResult.Count > SavedPosition)
                 {
-                    TempCNumber += 1;
-                    CurrentNumber = Convert.ToInt32(SavedQueryResult.ElementAt(TempCNumber - 1).PermutationNumber);
-                    PermutationDisplay = string.Format("{0}/{1}", TempCNumber, NoOfPermutation);
+                    SavedPosition += 1;
+                    CurrentNumber = Convert.ToInt32(SavedQueryResult.ElementAt(SavedPosition - 1).PermutationNumber);
+                    PermutationDisplay = string.Format("{0}/{1}", SavedPosition, NoOfPermutation);
                 }
             }
             else
@@ -1379,9 +1379,9 @@ namespace Reason.ViewModel
             {
                 if (SavedQueryResult.Count > 0)
                 {
-                    TempCNumber = 1;
-                    CurrentNumber = Convert.ToInt32(SavedQueryResult.ElementAt(TempCNumber - 1).PermutationNumber);
-                    PermutationDisplay = string.Format("{0}/{1}", TempCNumber, NoOfPermutation);
+                    SavedPosition = 1;
+                    CurrentNumber = Convert.ToInt32(SavedQueryResult.ElementAt(SavedPosition - 1).PermutationNumber);
+                    PermutationDisplay = string.Format("{0}/{1}", SavedPosition, NoOfPermutation);
                 }
             }
             else
@@ -1403,9 +1403,9 @@ namespace Reason.ViewModel
             {
                 if (SavedQueryResult.Count > 0)
                 {
-                    TempCNumber = SavedQueryResult.Count;
-                    CurrentNumber = Convert.ToInt32(SavedQueryResult.ElementAt(TempCNumber - 1).PermutationNumber);
-                    PermutationDisplay = string.Format("{0}/{1}", TempCNumber, NoOfPermutation);
+                    SavedPosition = SavedQueryResult.Count;
+                    CurrentNumber = Convert.ToInt32(SavedQueryResult.ElementAt(SavedPosition - 1).PermutationNumber);
+                    PermutationDisplay = string.Format("{0}/{1}", SavedPosition, NoOfPermutation);
                 }
             }
             else
