@@ -262,7 +262,7 @@ namespace Reason.ViewModel
 
         }
 
-        private void DisplayNoteAttachedLabel()
+        private void PlayNoteAttachedSound()
         {
             if (ApplicationConfiguration.IsPlaySound)
             {
@@ -806,7 +806,7 @@ namespace Reason.ViewModel
                 {
                     // In popup mode the sound plays as soon as the refresh selects the item,
                     // before the view has finished loading.
-                    DisplayNoteAttachedLabel();
+                    PlayNoteAttachedSound();
                 }
 
             }
@@ -929,7 +929,7 @@ namespace Reason.ViewModel
             // play it.
             if ((!this.ItemPopupModeActive && !this.DataRefreshed) || (this.ItemPopupModeActive && this.DataRefreshed))
             {
-                DisplayNoteAttachedLabel();
+                PlayNoteAttachedSound();
             }
 
         }
@@ -1502,7 +1502,7 @@ namespace Reason.ViewModel
             }
             IsEnabledNextButton = true;
 
-            DisplayNoteAttachedLabel();
+            PlayNoteAttachedSound();
 
         }
 
@@ -1550,7 +1550,7 @@ namespace Reason.ViewModel
             }
             IsEnabledPreviousButton = true;
 
-            DisplayNoteAttachedLabel();
+            PlayNoteAttachedSound();
 
         }
 
