@@ -33,7 +33,7 @@ namespace Reason.Tests
         {
             var task = new DatasetSchemaTask();
             foreach (string statement in sql)
-                task._dataAccessQueryManager(statement);
+                task.ExecuteStatement(statement);
         }
 
         public void Dispose() => Directory.Delete(Folder, true);

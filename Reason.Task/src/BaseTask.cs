@@ -73,7 +73,7 @@ namespace Reason.Task
         #endregion
 
         #region Common Method
-        public object _dataAccessQueryManager(string sqlQuery, params object[] values)
+        public object ExecuteStatement(string sqlQuery, params object[] values)
         {
             try
             {
@@ -106,7 +106,7 @@ namespace Reason.Task
         /// The reader keeps its connection open; the caller must close the reader and then
         /// _connection.
         /// </summary>
-        internal OleDbDataReader _dataAccessManager(string sqlQuery)
+        internal OleDbDataReader ExecuteReader(string sqlQuery)
         {
             OleDbCommand _dbCommand = GetDatabaseConnection(sqlQuery);
             return _dbCommand.ExecuteReader();
@@ -157,7 +157,7 @@ namespace Reason.Task
 
             try
             {
-                using (OleDbDataReader _dr = _dataAccessManager(SelectQuery))
+                using (OleDbDataReader _dr = ExecuteReader(SelectQuery))
                 {
                     while (_dr.Read())
                     {
@@ -186,7 +186,7 @@ namespace Reason.Task
                 {
                     // Returns the identity from the insert; an empty insert query returns 0
                     // without touching the database.
-                    return (long)System.Convert.ToInt64(_dataAccessQueryManager(_insertQuery));
+                    return (long)System.Convert.ToInt64(ExecuteStatement(_insertQuery));
                 }
                 return 0;
             }
@@ -208,7 +208,7 @@ namespace Reason.Task
 
                 if (!string.IsNullOrWhiteSpace(_updateQuery))
                 {
-                    _dataAccessQueryManager(_updateQuery);
+                    ExecuteStatement(_updateQuery);
                 }
             }
             finally
@@ -228,7 +228,7 @@ namespace Reason.Task
 
                 if (!string.IsNullOrWhiteSpace(_DeleteQuery))
                 {
-                    _dataAccessQueryManager(_DeleteQuery, values);
+                    ExecuteStatement(_DeleteQuery, values);
                 }
             }
             finally
@@ -253,7 +253,7 @@ namespace Reason.Task
 
             try
             {
-                using (OleDbDataReader _dr = _dataAccessManager(this.DataMigrationQuery))
+                using (OleDbDataReader _dr = ExecuteReader(this.DataMigrationQuery))
                 {
                     while (_dr.Read())
                     {

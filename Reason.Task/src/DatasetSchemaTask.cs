@@ -57,7 +57,7 @@ namespace Reason.Task
 
             if (existingTableList.Count > 0)
             {
-                using (OleDbDataReader _dr = _dataAccessManager(_selectQuery))
+                using (OleDbDataReader _dr = ExecuteReader(_selectQuery))
                 {
                     _schema = _dr.GetSchemaTable();
                     _dr.Close();
@@ -73,7 +73,7 @@ namespace Reason.Task
                         // Adds only missing columns; it never drops or changes an existing one.
                         if (_dv.Count == 0)
                         {
-                            _dataAccessQueryManager(string.Format("ALTER TABLE {0} ADD COLUMN {1} {2};", entity.TableName, _keyValue.Key, _keyValue.Value));
+                            ExecuteStatement(string.Format("ALTER TABLE {0} ADD COLUMN {1} {2};", entity.TableName, _keyValue.Key, _keyValue.Value));
                         }
                     }
                 }
@@ -83,7 +83,7 @@ namespace Reason.Task
             // is created.
             if (_schema == null)
             {
-                _dataAccessQueryManager(entity.CreateTable());
+                ExecuteStatement(entity.CreateTable());
             }
         }
         #endregion

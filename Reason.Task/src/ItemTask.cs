@@ -227,7 +227,7 @@ namespace Reason.Task
 
             StringBuilder stringBuilder = new StringBuilder();
             string qry = $"select IDENTIFIER from item where item_id in ({safeIds})";
-            using (OleDbDataReader dr = this._dataAccessManager(qry))
+            using (OleDbDataReader dr = this.ExecuteReader(qry))
             {
                 while (dr.Read())
                 {

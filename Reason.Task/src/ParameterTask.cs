@@ -112,25 +112,25 @@ namespace Reason.Task
                     // Deleting a parameter also removes its values, item values, conditions, sort
                     // orders and query colors, so none of them are left pointing at it.
                     string sqlDelete = _updatevalue.Delete( string.Format( " Where [Parameter_ID] = {0}" , _updatevalue.Parameter_ID ) );
-                    _dataAccessQueryManager( sqlDelete );
+                    ExecuteStatement( sqlDelete );
 
                     string sqlParameterValueUpdate = string.Format( "DELETE FROM ParameterValue WHERE [Parameter_ID] = {0}" , _updatevalue.Parameter_ID );
-                    _dataAccessQueryManager( sqlParameterValueUpdate );
+                    ExecuteStatement( sqlParameterValueUpdate );
 
                     string sqlItemValueUpdate = string.Format( "DELETE FROM ItemValue WHERE [Parameter_ID] = {0}" , _updatevalue.Parameter_ID );
-                    _dataAccessQueryManager( sqlItemValueUpdate );
+                    ExecuteStatement( sqlItemValueUpdate );
 
                     string sqlConditionUpdate = string.Format( "DELETE FROM Condition WHERE [Parameter_ID] = {0}" , _updatevalue.Parameter_ID );
-                    _dataAccessQueryManager( sqlConditionUpdate );
+                    ExecuteStatement( sqlConditionUpdate );
 
                     string sqlConditionParameterValueUpdate = string.Format( "DELETE FROM ConditionParameterValue WHERE [Parameter_ID] = {0}" , _updatevalue.Parameter_ID );
-                    _dataAccessQueryManager( sqlConditionParameterValueUpdate );
+                    ExecuteStatement( sqlConditionParameterValueUpdate );
 
                     string sqlSortOrderUpdate = string.Format( "DELETE FROM SortOrder WHERE [Parameter_ID] = {0}" , _updatevalue.Parameter_ID );
-                    _dataAccessQueryManager( sqlSortOrderUpdate );
+                    ExecuteStatement( sqlSortOrderUpdate );
 
                     string sqlSaveQueryColorUpdate = string.Format( "DELETE FROM SaveQueryColor WHERE [Parameter_ID] = {0}" , _updatevalue.Parameter_ID );
-                    _dataAccessQueryManager( sqlSaveQueryColorUpdate );
+                    ExecuteStatement( sqlSaveQueryColorUpdate );
                 }
             }
             //Inserting Data 

@@ -120,21 +120,21 @@ namespace Reason.Task
                     // Items that use this value get its new text, so they stay in step with the
                     // renamed value.
                     string sqlItemValueUpdate = "Update ItemValue Set [AlphaNumeric]  = '" + ( updateData.Where( q => q.VALUE_ID == _updatevalue.VALUE_ID ).SingleOrDefault().Value ?? string.Empty ).Replace( "'" , "''" ) + "'  WHERE [VALUE_ID] = " + _updatevalue.VALUE_ID.ToString();
-                    _dataAccessQueryManager( sqlItemValueUpdate );
+                    ExecuteStatement( sqlItemValueUpdate );
                 }
                 else
                 {
                     // Deleting a value also removes the condition links and item values that point
                     // at it.
                     string sqlDelete = _updatevalue.Delete( string.Format( " Where [VALUE_ID] = {0} and [Parameter_ID] = {1}" , _updatevalue.VALUE_ID , parameter_ID ) );
-                    _dataAccessQueryManager( sqlDelete );
+                    ExecuteStatement( sqlDelete );
 
                     string sqlConditionParameterValueUpdate = "DELETE FROM ConditionParameterValue WHERE [ParameterValue_ID] = " + _updatevalue.VALUE_ID.ToString();
-                    _dataAccessQueryManager( sqlConditionParameterValueUpdate );
+                    ExecuteStatement( sqlConditionParameterValueUpdate );
 
 
                     string sqlItemValueUpdate = "DELETE FROM ItemValue WHERE [VALUE_ID] = " + _updatevalue.VALUE_ID.ToString();
-                    _dataAccessQueryManager( sqlItemValueUpdate );
+                    ExecuteStatement( sqlItemValueUpdate );
                 }
             }
             //Inserting Data 

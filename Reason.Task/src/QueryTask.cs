@@ -81,19 +81,19 @@ namespace Reason.Task
         {
             string sqlDelete = string.Format( "DELETE FROM ConditionParameterValue " + 
                 " WHERE [Condition_ID] IN (SELECT CONDITION_ID FROM Condition {0} " +  ")" , whereCondition );
-            _dataAccessQueryManager( sqlDelete );
+            ExecuteStatement( sqlDelete );
 
             string sqlConditionDelete = string.Format( "DELETE FROM Condition {0}" , whereCondition );
-            _dataAccessQueryManager( sqlConditionDelete);
+            ExecuteStatement( sqlConditionDelete);
 
             string sqlQueryDelete = string.Format( "DELETE FROM QUERY {0}" , whereCondition );
-            _dataAccessQueryManager(sqlQueryDelete);
+            ExecuteStatement(sqlQueryDelete);
 
             string sqlSortOrderDelete = string.Format("DELETE FROM SortOrder {0}" , whereCondition);
-            _dataAccessQueryManager(sqlSortOrderDelete);
+            ExecuteStatement(sqlSortOrderDelete);
 
             string sqlSaveQueryResultDelete = string.Format( "DELETE FROM SaveQueryResult {0}" , whereCondition );
-            _dataAccessQueryManager(sqlSaveQueryResultDelete);
+            ExecuteStatement(sqlSaveQueryResultDelete);
 
         }
 

@@ -143,7 +143,7 @@ namespace Reason.Task
             }
 
             #endregion
-            using (OleDbDataReader dr = _dataAccessManager(string.Format(query.ToString(), Query_ID)))
+            using (OleDbDataReader dr = ExecuteReader(string.Format(query.ToString(), Query_ID)))
             {
                 #region Loadling Data
                 while (dr.Read())

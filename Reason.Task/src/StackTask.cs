@@ -89,7 +89,7 @@ namespace Reason.Task
             query.Append( "          , ItemParameterValue.ITEM_Name " );
             query.Append( ") AS DATA" );
 
-            using( var dr = _dataAccessManager( query.ToString() ) )
+            using( var dr = ExecuteReader( query.ToString() ) )
             {
                 while( dr.Read() )
                 {
