@@ -77,7 +77,7 @@ namespace Reason.Task
         {
             try
             {
-                OleDbCommand _dbCommand = GetDatabaseConnection(sqlQuery);
+                OleDbCommand _dbCommand = GetDatabaseCommand(sqlQuery);
                 _dbCommand.CommandTimeout = 30;
                 // Values for the ? placeholders of the query, in their order.
                 foreach (object value in values)
@@ -108,7 +108,7 @@ namespace Reason.Task
         /// </summary>
         internal OleDbDataReader ExecuteReader(string sqlQuery)
         {
-            OleDbCommand _dbCommand = GetDatabaseConnection(sqlQuery);
+            OleDbCommand _dbCommand = GetDatabaseCommand(sqlQuery);
             return _dbCommand.ExecuteReader();
         }
 
@@ -133,7 +133,7 @@ namespace Reason.Task
             }
         }
 
-        OleDbCommand GetDatabaseConnection(string sqlQuery)
+        OleDbCommand GetDatabaseCommand(string sqlQuery)
         {
             OleDbConnection con = DBConnection();
             OleDbCommand _dbCommand = (new OleDbCommand(sqlQuery, con) { CommandTimeout = 30 });
