@@ -33,7 +33,7 @@ namespace Reason.Task
         {
             // The factory builds an entity of the same type only to get its TableName for
             // SelectQuery and Delete.
-            _taskEntity = (EntityType)ModelFactory.CreateObject(typeof(EntityType).FullName);
+            TaskEntity = (EntityType)ModelFactory.CreateObject(typeof(EntityType).FullName);
         }
 
         #region Private Method
@@ -47,7 +47,7 @@ namespace Reason.Task
             }
         }
 
-        BaseEntity _taskEntity { get; set; }
+        BaseEntity TaskEntity { get; set; }
         #endregion
 
         #region Virtual Property
@@ -67,7 +67,7 @@ namespace Reason.Task
         {
             get
             {
-                return string.Format("SELECT * FROM {0}", _taskEntity.TableName);
+                return string.Format("SELECT * FROM {0}", TaskEntity.TableName);
             }
         }
         #endregion
@@ -224,7 +224,7 @@ namespace Reason.Task
         {
             try
             {
-                string _DeleteQuery = _taskEntity.Delete(whereCondition);
+                string _DeleteQuery = TaskEntity.Delete(whereCondition);
 
                 if (!string.IsNullOrWhiteSpace(_DeleteQuery))
                 {
