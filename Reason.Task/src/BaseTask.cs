@@ -108,8 +108,7 @@ namespace Reason.Task
         /// </summary>
         internal OleDbDataReader ExecuteReader(string sqlQuery)
         {
-            OleDbCommand _dbCommand = GetDatabaseCommand(sqlQuery);
-            return _dbCommand.ExecuteReader();
+            return GetDatabaseCommand(sqlQuery).ExecuteReader();
         }
 
         internal DataTable GetExistingTableList()
@@ -118,8 +117,7 @@ namespace Reason.Task
             {
                 using (OleDbConnection con = DBConnection())
                 {
-                    var schema = con.GetSchema("tables");
-                    return schema;
+                    return con.GetSchema("tables");
                 }
             }
             finally
@@ -136,9 +134,7 @@ namespace Reason.Task
         OleDbCommand GetDatabaseCommand(string sqlQuery)
         {
             OleDbConnection con = DBConnection();
-            OleDbCommand _dbCommand = (new OleDbCommand(sqlQuery, con) { CommandTimeout = 30 });
-
-            return _dbCommand;
+            return new OleDbCommand(sqlQuery, con) { CommandTimeout = 30 };
         }
         internal OleDbConnection DBConnection()
         {
@@ -186,7 +182,7 @@ namespace Reason.Task
                 {
                     // Returns the identity from the insert; an empty insert query returns 0
                     // without touching the database.
-                    return (long)System.Convert.ToInt64(ExecuteStatement(_insertQuery));
+                    return System.Convert.ToInt64(ExecuteStatement(_insertQuery));
                 }
                 return 0;
             }
