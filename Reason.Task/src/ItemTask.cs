@@ -146,7 +146,7 @@ namespace Reason.Task
 
             // A missing colour falls back to black text on a white background.
             itemInfo.MARKER1_ForeColor = marker1ForeColor.ToObjectString("#000000");
-            itemInfo.MARKER1_BackColor = marker1BackColor.ToObjectString("#FFFFFF"); ;
+            itemInfo.MARKER1_BackColor = marker1BackColor.ToObjectString("#FFFFFF");
             itemInfo.MARKER2_ForeColor = marker2ForeColor.ToObjectString("#000000");
             itemInfo.MARKER2_BackColor = marker2BackColor.ToObjectString("#FFFFFF");
             itemInfo.MARKER3_ForeColor = marker3ForeColor.ToObjectString("#000000");

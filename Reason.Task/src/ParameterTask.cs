@@ -49,7 +49,7 @@ namespace Reason.Task
             ParameterInfo obj = new ParameterInfo();
             Byte defaultValue = 0;
             obj.Parameter_ID = Int64.Parse( dr[ "Parameter_ID" ].ToString() );
-            obj.Name = dr[ "Name" ].ToString(); ;
+            obj.Name = dr[ "Name" ].ToString();
             obj.ParameterType_ID = ( ParameterType )Int64.Parse( dr[ "ParameterType_ID" ].ToString() );
             // A NULL precision becomes 0.
             obj.PRESCISION = dr[ "PRESCISION" ] != DBNull.Value ? Byte.Parse( dr[ "PRESCISION" ].ToString() ) : defaultValue;

@@ -96,7 +96,7 @@ namespace Reason.Task
                     DataRow row = stackResultView.NewRow();
                     long itemId = long.Parse( dr[ "ITEM_ID" ].ToString() );
                     string itemName = dr[ "ITEM_Name" ].ToObjectString();
-                    int linkCount = 0; ;
+                    int linkCount = 0;
 
                     // A missing or unparsable link count leaves linkCount at 0.
                     int.TryParse( dr[ "LinkCount" ].ToObjectString( 0 ), out linkCount );
