@@ -46,14 +46,14 @@ namespace Reason.Task
 
         protected override ParameterInfo FillEntityDetails( OleDbDataReader dr )
         {
-            ParameterInfo obj = new ParameterInfo();
+            ParameterInfo parameterInfo = new ParameterInfo();
             Byte defaultValue = 0;
-            obj.Parameter_ID = Int64.Parse( dr[ "Parameter_ID" ].ToString() );
-            obj.Name = dr[ "Name" ].ToString();
-            obj.ParameterType_ID = ( ParameterType )Int64.Parse( dr[ "ParameterType_ID" ].ToString() );
+            parameterInfo.Parameter_ID = Int64.Parse( dr[ "Parameter_ID" ].ToString() );
+            parameterInfo.Name = dr[ "Name" ].ToString();
+            parameterInfo.ParameterType_ID = ( ParameterType )Int64.Parse( dr[ "ParameterType_ID" ].ToString() );
             // A NULL precision becomes 0.
-            obj.PRESCISION = dr[ "PRESCISION" ] != DBNull.Value ? Byte.Parse( dr[ "PRESCISION" ].ToString() ) : defaultValue;
-            obj.SORTORDER = Int32.Parse( dr[ "SORTORDER" ].ToString() );
+            parameterInfo.PRESCISION = dr[ "PRESCISION" ] != DBNull.Value ? Byte.Parse( dr[ "PRESCISION" ].ToString() ) : defaultValue;
+            parameterInfo.SORTORDER = Int32.Parse( dr[ "SORTORDER" ].ToString() );
             string foreColor = "";
             string backColor = "";
             // Migrated colors are raw values and go through ToHexConvertor. Current rows already
@@ -69,9 +69,9 @@ namespace Reason.Task
                 backColor = dr["BackColor"].ToObjectString("");
             }
             // Empty colors fall back to black text on a white background.
-            obj.ForeColor = foreColor.ToObjectString("#000000");
-            obj.BackColor = backColor.ToObjectString("#FFFFFF");
-            return obj;
+            parameterInfo.ForeColor = foreColor.ToObjectString("#000000");
+            parameterInfo.BackColor = backColor.ToObjectString("#FFFFFF");
+            return parameterInfo;
         }
         /// <summary>
         /// Returns the first name that appears more than once, or "" when every name is unique.
