@@ -334,9 +334,8 @@ namespace Reason.Task
 
         List<SortOrderInfo> AddDataColumns(DataTable _resultView, StringBuilder _itemParameterValue, List<int> parameterColumns)
         {
-            // Despite its name, this is true when the caller already supplied columns, and only
-            // then is the list left untouched.
-            bool no_parameter = parameterColumns.Any();
+            // True when the caller already supplied columns; only then is the list left untouched.
+            bool hasParameterColumns = parameterColumns.Any();
             List<SortOrderInfo> sortOrders = new SortOrderTask() { QUERY_ID = Query_ID }.SelectAll();
             int index = -1;
             // index tracks the grid position of the last added column, so the first parameter
@@ -357,7 +356,7 @@ namespace Reason.Task
                 // Grid columns take the order of sortOrders, which must match the Parameter{id}
                 // aliases read back in GetQueryResult.
                 _resultView.Columns.Add(new DataColumn(sort.PARAMETER_Name, typeof(ParameterValueInfo)));
-                if (!no_parameter)
+                if (!hasParameterColumns)
                     parameterColumns.Add(++index);
             }
             // Item_Id is added after the parameters, so it is the last grid column.
