@@ -375,10 +375,10 @@ namespace Reason.Task
                 // ParameterN column would not exist in the query.
                 foreach (ConditionInfo condition in conditions.Where(_condition => sortOrders.Any(q => q.PARAMETER_ID == _condition.PARAMETER_ID)))
                 {
-                    switch ((ParameterType)condition.ParameterType)
+                    switch (condition.ParameterType)
                     {
                         case ParameterType.Alphanumeric:
-                            if ((OperationType)condition.OperationType == OperationType.Alphanumeric_NONE
+                            if (condition.OperationType == OperationType.Alphanumeric_NONE
                                 && condition.ConditionParameterValues.Any())
                             {
                                 // The Like operation is run as an exact IN match; single quotes
@@ -389,7 +389,7 @@ namespace Reason.Task
 
                             break;
                         case ParameterType.Number:
-                            switch ((OperationType)condition.OperationType)
+                            switch (condition.OperationType)
                             {
                                 case OperationType.Number_GREATER:
                                 case OperationType.Number_GREATER_OR_EQUAL:
@@ -406,7 +406,7 @@ namespace Reason.Task
                             }
                             break;
                         case ParameterType.Date:
-                            switch ((OperationType)condition.OperationType)
+                            switch (condition.OperationType)
                             {
                                 case OperationType.Date_AFTER:
                                 case OperationType.Date_ON_AND_AFTER:
