@@ -54,16 +54,16 @@ namespace Reason.Task
 
             // FORMULA_ID is the key that decides whether a row already exists, so these ids must
             // stay fixed once shipped.
-            dataCollection.Add(new FormulaInfo() { FORMULA_ID = 1, Name = "None", ParameterType_ID = (long)Enums.ParameterType.Alphanumeric, SQLFunction = "" });
-            dataCollection.Add(new FormulaInfo() { FORMULA_ID = 2, Name = "None", ParameterType_ID = (long)Enums.ParameterType.Number, SQLFunction = "" });
-            dataCollection.Add(new FormulaInfo() { FORMULA_ID = 3, Name = "None", ParameterType_ID = (long)Enums.ParameterType.Date, SQLFunction = "" });
+            dataCollection.Add(new FormulaInfo() { FORMULA_ID = (long)Enums.Formula.String_None, Name = "None", ParameterType_ID = (long)Enums.ParameterType.Alphanumeric, SQLFunction = "" });
+            dataCollection.Add(new FormulaInfo() { FORMULA_ID = (long)Enums.Formula.Number_None, Name = "None", ParameterType_ID = (long)Enums.ParameterType.Number, SQLFunction = "" });
+            dataCollection.Add(new FormulaInfo() { FORMULA_ID = (long)Enums.Formula.Date_None, Name = "None", ParameterType_ID = (long)Enums.ParameterType.Date, SQLFunction = "" });
             // SQLFunction holds the SQL aggregate name used for this formula; the "None" rows
             // leave it empty.
-            dataCollection.Add(new FormulaInfo() { FORMULA_ID = 4, Name = "SUM", ParameterType_ID = (long)Enums.ParameterType.Number, SQLFunction = "Sum" });
-            dataCollection.Add(new FormulaInfo() { FORMULA_ID = 5, Name = "AVERAGE", ParameterType_ID = (long)Enums.ParameterType.Number, SQLFunction = "Avg" });
-            dataCollection.Add(new FormulaInfo() { FORMULA_ID = 6, Name = "DEVIATION", ParameterType_ID = (long)Enums.ParameterType.Number, SQLFunction = "StDev" });
-            dataCollection.Add(new FormulaInfo() { FORMULA_ID = 7, Name = "MIN", ParameterType_ID = (long)Enums.ParameterType.Number, SQLFunction = "Min" });
-            dataCollection.Add(new FormulaInfo() { FORMULA_ID = 8, Name = "MAX", ParameterType_ID = (long)Enums.ParameterType.Number, SQLFunction = "Max" });
+            dataCollection.Add(new FormulaInfo() { FORMULA_ID = (long)Enums.Formula.Number_Sum, Name = "SUM", ParameterType_ID = (long)Enums.ParameterType.Number, SQLFunction = "Sum" });
+            dataCollection.Add(new FormulaInfo() { FORMULA_ID = (long)Enums.Formula.Number_AVERAGE, Name = "AVERAGE", ParameterType_ID = (long)Enums.ParameterType.Number, SQLFunction = "Avg" });
+            dataCollection.Add(new FormulaInfo() { FORMULA_ID = (long)Enums.Formula.Number_DEVIATION, Name = "DEVIATION", ParameterType_ID = (long)Enums.ParameterType.Number, SQLFunction = "StDev" });
+            dataCollection.Add(new FormulaInfo() { FORMULA_ID = (long)Enums.Formula.Number_MIN, Name = "MIN", ParameterType_ID = (long)Enums.ParameterType.Number, SQLFunction = "Min" });
+            dataCollection.Add(new FormulaInfo() { FORMULA_ID = (long)Enums.Formula.Number_MAX, Name = "MAX", ParameterType_ID = (long)Enums.ParameterType.Number, SQLFunction = "Max" });
 
             // The lookup runs against the list read once above, so duplicate ids within
             // dataCollection would both be inserted.

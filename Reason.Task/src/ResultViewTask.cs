@@ -208,9 +208,9 @@ namespace Reason.Task
             #region Creating a Data for Formula
             // FORMULA_ID values 4 to 8 are summary formulas (sum, average, deviation, min, max);
             // the summary row is added only when at least one is present.
-            if (conditions.Any(q => q.FORMULA_ID >= 4 && q.FORMULA_ID <= 8))
+            if (conditions.Any(q => q.FORMULA_ID >= (long)Formula.Number_Sum && q.FORMULA_ID <= (long)Formula.Number_MAX))
             {
-                IEnumerable<ConditionInfo> _conditionFormulas = conditions.Where(q => q.FORMULA_ID >= 4 && q.FORMULA_ID <= 8);
+                IEnumerable<ConditionInfo> _conditionFormulas = conditions.Where(q => q.FORMULA_ID >= (long)Formula.Number_Sum && q.FORMULA_ID <= (long)Formula.Number_MAX);
                 DataRow _dataRow = _resultView.NewRow();
 
                 _dataRow["Select"] = new ParameterValueInfo()
@@ -278,21 +278,21 @@ namespace Reason.Task
                             {
                                 _valueOfItem = 0;
                                 #region Sum
-                                if (formula.FORMULA_ID == 4)//Sum
+                                if (formula.FORMULA_ID == (long)Formula.Number_Sum)
                                 {
                                     _parameterValue.Value = string.Format("Sum : {0}", values.Sum());
                                 }
                                 #endregion
 
                                 #region Average
-                                else if (formula.FORMULA_ID == 5)//Average
+                                else if (formula.FORMULA_ID == (long)Formula.Number_AVERAGE)
                                 {
                                     _parameterValue.Value = string.Format("Average : {0}", values.DefaultIfEmpty().Average());
                                 }
                                 #endregion
 
                                 #region Deviation
-                                else if (formula.FORMULA_ID == 6)//Deviation
+                                else if (formula.FORMULA_ID == (long)Formula.Number_DEVIATION)
                                 {
                                     double avg = values.DefaultIfEmpty().Average();
                                     double sum = values.Sum(d => Math.Pow(d - avg, 2));
@@ -305,14 +305,14 @@ namespace Reason.Task
                                 #endregion
 
                                 #region Min
-                                else if (formula.FORMULA_ID == 7)//Min
+                                else if (formula.FORMULA_ID == (long)Formula.Number_MIN)
                                 {
                                     _parameterValue.Value = string.Format("Min : {0}", values.DefaultIfEmpty().Min());
                                 }
                                 #endregion
 
                                 #region Max
-                                else if (formula.FORMULA_ID == 8)//Max
+                                else if (formula.FORMULA_ID == (long)Formula.Number_MAX)
                                 {
                                     _parameterValue.Value = string.Format("Max : {0}", values.DefaultIfEmpty().Max());
                                 }
