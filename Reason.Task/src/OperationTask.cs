@@ -81,18 +81,18 @@ namespace Reason.Task
             }
         }
 
-        private OperationInfo GetOperationInfo(OperationType conditionType, ParameterType parameterType, string opration)
+        private OperationInfo GetOperationInfo(OperationType operationType, ParameterType parameterType, string opration)
         {
             // The display name drops the type prefix and turns underscores into spaces, for
             // example Date_ON_AND_BEFORE becomes "ON AND BEFORE".
-            string name = conditionType.ToString()
+            string name = operationType.ToString()
                 .Replace("Alphanumeric_", "")
                 .Replace("Number_", "")
                 .Replace("Date_", "")
                 .Replace("_", " ");
             // The enum value becomes the row id, so renumbering OperationType members changes
             // which rows count as already present.
-            return new OperationInfo { OPERATION_ID = (int)conditionType, Name = name, ParameterType_ID = (int)parameterType, Opration = opration };
+            return new OperationInfo { OPERATION_ID = (int)operationType, Name = name, ParameterType_ID = (int)parameterType, Opration = opration };
         }
     }
 }
