@@ -79,10 +79,10 @@ namespace Reason.Task
         /// </summary>
         public string ValidateDuplicate( List<ParameterInfo> parametersValues )
         {
-            var result = parametersValues.GroupBy( db => db.Name ).Select( g => new
+            var result = parametersValues.GroupBy( parameter => parameter.Name ).Select( g => new
             {
                 Name = g.Key ,
-                TotalCount = parametersValues.Where( infoResult2 => infoResult2.Name == g.Key ).Count()
+                TotalCount = parametersValues.Where( parameter => parameter.Name == g.Key ).Count()
             } ).Where( x => x.TotalCount > 1 );
 
             return result.Count() > 0 ? result.FirstOrDefault().Name : "";

@@ -79,10 +79,10 @@ namespace Reason.Task
         /// </summary>
         public string ValidateDuplicate( List<ParameterValueInfo> parametersValues )
         {
-            var result = parametersValues.GroupBy( db => db.Value ).Select( g => new
+            var result = parametersValues.GroupBy( parameterValue => parameterValue.Value ).Select( g => new
             {
                 Name = g.Key ,
-                TotalCount = parametersValues.Where( infoResult2 => infoResult2.Value == g.Key ).Count()
+                TotalCount = parametersValues.Where( parameterValue => parameterValue.Value == g.Key ).Count()
             } ).Where( x => x.TotalCount > 1 );
 
             return result.Count() > 0 ? result.FirstOrDefault().Name : "";
@@ -102,7 +102,7 @@ namespace Reason.Task
                 // With sorting on, the values are renumbered 1, 2, 3... in alphabetical order,
                 // e.g. B,A,C become A=1, B=2, C=3. With sorting off, every value gets 0.
                 parametersValues = parametersValues.OrderBy( x => x.Value )
-                .Select( ( player , index ) => new ParameterValueInfo { VALUE_ID = player.VALUE_ID , Value = player.Value , Parameter_ID = player.Parameter_ID , SortOrder = ++index } ).ToList();
+                .Select( ( parameterValue , index ) => new ParameterValueInfo { VALUE_ID = parameterValue.VALUE_ID , Value = parameterValue.Value , Parameter_ID = parameterValue.Parameter_ID , SortOrder = ++index } ).ToList();
             }
             else
             {
