@@ -3,7 +3,7 @@ using System;
 using System.Configuration;
 using System.Data.OleDb;
 using System.IO;
-using _settingModel = Reason.Model.SettingInfo;
+using Reason.Model;
 
 namespace Reason.Task
 {
@@ -11,15 +11,15 @@ namespace Reason.Task
     /// Maps settings rows to SettingInfo and keeps the preferences in an app.config-style file,
     /// which it creates, loads with defaults and saves.
     /// </summary>
-    public class SettingTask : BaseTask<_settingModel>
+    public class SettingTask : BaseTask<SettingInfo>
     {
         /// <summary>
         /// Each flag column has to hold text that Convert.ToBoolean accepts ("True"/"False"); any
         /// other text throws.
         /// </summary>
-        protected override _settingModel FillEntityDetails( OleDbDataReader dr )
+        protected override SettingInfo FillEntityDetails( OleDbDataReader dr )
         {
-            return new _settingModel
+            return new SettingInfo
             {
                 ManualSaving = Convert.ToBoolean( dr[ "ManualSaving" ].ToString() ) ,
                 LoadLastDataset = Convert.ToBoolean( dr[ "LoadLastDataset" ].ToString() ) ,
