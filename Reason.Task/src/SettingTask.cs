@@ -85,13 +85,13 @@ namespace Reason.Task
         {
             // A key that is missing from the file falls back to true, so a new or partial file
             // acts like the defaults.
-            ApplicationConfiguration.ManualSaving = SetBooleanSavedOrDefaultValue( "ManualSaving" , true );
-            ApplicationConfiguration.LoadLastDataset = SetBooleanSavedOrDefaultValue( "LoadLastDataset" , true );
-            ApplicationConfiguration.IsPlaySound = SetBooleanSavedOrDefaultValue( "IsPlaySound" , true );
-            ApplicationConfiguration.ShowSplashScreen = SetBooleanSavedOrDefaultValue( "ShowSplashScreen" , true );
-            ApplicationConfiguration.ShowLinksColumn = SetBooleanSavedOrDefaultValue( "ShowLinksColumn" , true );
+            ApplicationConfiguration.ManualSaving = GetBooleanSavedOrDefaultValue( "ManualSaving" , true );
+            ApplicationConfiguration.LoadLastDataset = GetBooleanSavedOrDefaultValue( "LoadLastDataset" , true );
+            ApplicationConfiguration.IsPlaySound = GetBooleanSavedOrDefaultValue( "IsPlaySound" , true );
+            ApplicationConfiguration.ShowSplashScreen = GetBooleanSavedOrDefaultValue( "ShowSplashScreen" , true );
+            ApplicationConfiguration.ShowLinksColumn = GetBooleanSavedOrDefaultValue( "ShowLinksColumn" , true );
             // When no path is saved, the sample dataset becomes the starting dataset.
-            ApplicationConfiguration.LastDatasetPath = SetStringSavedOrDefaultValue( "LastDatasetPath" , ApplicationConfiguration.SampleDatasetPath );
+            ApplicationConfiguration.LastDatasetPath = GetStringSavedOrDefaultValue( "LastDatasetPath" , ApplicationConfiguration.SampleDatasetPath );
 
             // A missing or moved dataset file is replaced by the sample path, and the change is
             // saved at once so the next start does not hit it again.
@@ -102,7 +102,7 @@ namespace Reason.Task
             }
         }
 
-        private bool SetBooleanSavedOrDefaultValue( string key , bool defaultValue )
+        private bool GetBooleanSavedOrDefaultValue( string key , bool defaultValue )
         {
             KeyValueConfigurationElement dKey = ApplicationConfiguration.ReasonConfig.AppSettings.Settings[ key ];
             if ( dKey == null )
@@ -114,7 +114,7 @@ namespace Reason.Task
             return Convert.ToBoolean( dKey.Value );
         }
 
-        private string SetStringSavedOrDefaultValue( string key , string defaultValue )
+        private string GetStringSavedOrDefaultValue( string key , string defaultValue )
         {
             KeyValueConfigurationElement dKey = ApplicationConfiguration.ReasonConfig.AppSettings.Settings[ key ];
             if ( dKey == null )
