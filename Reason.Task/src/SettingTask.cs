@@ -104,24 +104,24 @@ namespace Reason.Task
 
         private bool GetBooleanSavedOrDefaultValue( string key , bool defaultValue )
         {
-            KeyValueConfigurationElement dKey = ApplicationConfiguration.ReasonConfig.AppSettings.Settings[ key ];
-            if ( dKey == null )
+            KeyValueConfigurationElement setting = ApplicationConfiguration.ReasonConfig.AppSettings.Settings[ key ];
+            if ( setting == null )
             {
                 return defaultValue;
             }
             // A stored value that is not "True" or "False" (any case) makes Convert.ToBoolean
             // throw, and loading fails.
-            return Convert.ToBoolean( dKey.Value );
+            return Convert.ToBoolean( setting.Value );
         }
 
         private string GetStringSavedOrDefaultValue( string key , string defaultValue )
         {
-            KeyValueConfigurationElement dKey = ApplicationConfiguration.ReasonConfig.AppSettings.Settings[ key ];
-            if ( dKey == null )
+            KeyValueConfigurationElement setting = ApplicationConfiguration.ReasonConfig.AppSettings.Settings[ key ];
+            if ( setting == null )
             {
                 return defaultValue;
             }
-            return Convert.ToString( dKey.Value );
+            return Convert.ToString( setting.Value );
         }
 
         public void SaveApplicationConfiguration()
