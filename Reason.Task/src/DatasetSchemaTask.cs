@@ -165,7 +165,7 @@ namespace Reason.Task
             {
                 // Any failure is logged, leaves a blank dataset in place of a half-migrated one,
                 // and is thrown on so that the caller tells the user.
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 File.Copy(ApplicationConfiguration.BlankDatasetPath, ApplicationConfiguration.LastDatasetPath, true);
                 throw;
             }

@@ -176,7 +176,7 @@ namespace Reason.Task
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
             }
 
             itemInfo.Description = desc;

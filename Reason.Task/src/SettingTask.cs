@@ -121,7 +121,7 @@ namespace Reason.Task
             {
                 return defaultValue;
             }
-            return Convert.ToString( setting.Value );
+            return setting.Value;
         }
 
         public void SaveApplicationConfiguration()
