@@ -58,7 +58,7 @@ FROM ((
             this.DatasetName = Reason.Common.ApplicationConfiguration.MigrationDatasetPath;
             System.Data.DataTable _ExistingTables = GetExistingTableList();
 
-            _ExistingTables.DefaultView.RowFilter = string.Format("Table_Name='Deleted_Items'");
+            _ExistingTables.DefaultView.RowFilter = "Table_Name='Deleted_Items'";
             if (_ExistingTables.DefaultView.Count > 0)
             {
                 var _deletedItems = DataMigrationData();

@@ -23,7 +23,7 @@ namespace Reason.Task
                 // Zero or a negative value means no filter, so every formula row is returned.
                 if (ParameterType_ID > 0)
                 {
-                    basicQry = string.Format($"{basicQry} WHERE ParameterType_ID={ParameterType_ID}");
+                    basicQry = $"{basicQry} WHERE ParameterType_ID={ParameterType_ID}";
                 }
 
                 return basicQry;

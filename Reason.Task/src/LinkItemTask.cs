@@ -21,7 +21,7 @@ namespace Reason.Task
                 // Zero means no filter, so links for all items are returned.
                 if (ITEM_ID > 0)
                 {
-                    basicQry = string.Format($"{basicQry} WHERE ITEM_ID={ITEM_ID}");
+                    basicQry = $"{basicQry} WHERE ITEM_ID={ITEM_ID}";
                 }
 
                 return basicQry;

@@ -22,7 +22,7 @@ namespace Reason.Task
                 string basicQry = base.SelectQuery;
                 if (ParameterType_ID > 0)
                 {
-                    basicQry = string.Format($"{basicQry} WHERE ParameterType_ID={ParameterType_ID}");
+                    basicQry = $"{basicQry} WHERE ParameterType_ID={ParameterType_ID}";
                 }
 
                 return basicQry;
