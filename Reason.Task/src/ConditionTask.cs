@@ -146,7 +146,7 @@ FROM (((
             _entityDetail.Opration = dr["Opration"].ToString();
             // The condition query does not name FORMULA_ID, so this relies on Condition.*
             // containing that column.
-            long FORMULA_ID = dr["FORMULA_ID"].ToString() != "" ? long.Parse(dr["FORMULA_ID"].ToString()) : 0;
+            long formulaId = dr["FORMULA_ID"].ToString() != "" ? long.Parse(dr["FORMULA_ID"].ToString()) : 0;
 
             if (!this._isDataMigration)
             {
@@ -233,7 +233,7 @@ FROM (((
 
             // SelectedFormula stays null when FORMULA_ID is 0 or not in the list for this
             // parameter type.
-            _entityDetail.SelectedFormula = _entityDetail.Formula.FirstOrDefault(q => q.FORMULA_ID == FORMULA_ID);
+            _entityDetail.SelectedFormula = _entityDetail.Formula.FirstOrDefault(q => q.FORMULA_ID == formulaId);
             return _entityDetail;
         }
 
