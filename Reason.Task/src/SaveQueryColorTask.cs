@@ -82,13 +82,13 @@ FROM ((Colors
 		internal void MigrateData()
 		{
 			IsDataMigration = true;
-			List<SaveQueryColorInfo> serQueryColors = DataMigrationData();
-			if (serQueryColors != null && serQueryColors.Count > 0)
+			List<SaveQueryColorInfo> queryColors = DataMigrationData();
+			if (queryColors != null && queryColors.Count > 0)
 			{
 				// Inserts go to the last opened dataset, while lookups rely on the name filters
 				// set just below.
 				DatasetName = ApplicationConfiguration.LastDatasetPath;
-				foreach (SaveQueryColorInfo q in serQueryColors)
+				foreach (SaveQueryColorInfo q in queryColors)
 				{
 					QueryTask queryTask = new QueryTask(true);
 					ItemTask itemTask = new ItemTask();

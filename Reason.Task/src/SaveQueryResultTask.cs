@@ -51,11 +51,11 @@ FROM Combo
         /// </summary>
         internal void MigrateData()
         {
-            List<SaveQueryResultInfo> serQueryResults = DataMigrationData();
-            if (serQueryResults != null && serQueryResults.Count > 0)
+            List<SaveQueryResultInfo> queryResults = DataMigrationData();
+            if (queryResults != null && queryResults.Count > 0)
             {
                 DatasetName = ApplicationConfiguration.LastDatasetPath;
-                foreach (SaveQueryResultInfo q in serQueryResults)
+                foreach (SaveQueryResultInfo q in queryResults)
                 {
                     QueryTask queryTask = new QueryTask(true);
                     queryTask.Name = q.QUERY_NAME;
