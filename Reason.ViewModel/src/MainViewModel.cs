@@ -27,7 +27,7 @@ namespace Reason.ViewModel
 
         private IList<AssociateMenu> _associateMenus { get; set; }
         public IList<HelpInfo> helpURLs { get; set; }
-        public ToolbarName _toolbarName { get; set; }
+        private ToolbarName _toolbarName { get; set; }
         public Boolean IsDemoPeriodExpired { get; set; }
 
         public BaseChildViewModel ChildViewControl { get; set; }

@@ -24,7 +24,7 @@ namespace Reason.ViewModel
 
         private ParameterInfo _selectedParameter;
 
-        public ObservableCollection<ParameterValueInfo> _SelectParameterParameterValues;
+        private ObservableCollection<ParameterValueInfo> _SelectParameterParameterValues;
 
         private ParameterValueInfo _selectedParameterValue;
 
@@ -35,7 +35,7 @@ namespace Reason.ViewModel
         private long newValueCount;
         private ObservableCollection<ParameterInfo> _parameters;
 
-        public bool _issorting;
+        private bool _issorting;
 
         public ParameterValueViewModel()
         {

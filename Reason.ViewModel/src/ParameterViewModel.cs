@@ -24,7 +24,7 @@ namespace Reason.ViewModel
         private bool _isEnableUpButton = false;
         private bool _isEnableDownButton = false;
         private bool _isEnableDeleteButton = false;
-        public ObservableCollection<ParameterInfoWrapperViewModel> _parameters;
+        private ObservableCollection<ParameterInfoWrapperViewModel> _parameters;
         private ParameterInfoWrapperViewModel _selectedParameter;
         private int _selectedIndex;
         public ParameterViewModel()
@@ -534,7 +534,7 @@ namespace Reason.ViewModel
     /// </summary>
     public class QueryInfoWrapperViewModel : BaseChildViewModel
     {
-        public Reason.Model.QueryInfo _queryInfo { get; set; }
+        private Reason.Model.QueryInfo _queryInfo { get; set; }
         private ObservableCollection<ConditionInfo> _condtion = new ObservableCollection<ConditionInfo>();
 
         public QueryInfoWrapperViewModel(QueryInfo objQueryInfo)

@@ -186,7 +186,7 @@ namespace Reason.ViewModel
             }
         }
 
-        public ObservableCollection<QueryInfo> _queries;
+        private ObservableCollection<QueryInfo> _queries;
         public ObservableCollection<QueryInfo> Queries
         {
             get

@@ -32,7 +32,7 @@ namespace Reason.ViewModel
         #endregion
 
         #region public properties
-        public int _noOfPermutation { get; set; }
+        private int _noOfPermutation { get; set; }
 
         public DelegateCommand StartCommand { get; set; }
         public DelegateCommand StopCommand { get; set; }
