@@ -46,7 +46,7 @@ namespace Reason.View
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("The installation of Reason is not valid. Please install Reason again.", "Reason");
             }
 
@@ -81,7 +81,7 @@ namespace Reason.View
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
             }
             base.OnExit(e);
         }

@@ -1258,7 +1258,7 @@ namespace Reason.View
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 SavePDFFile(pdf);
             }
 

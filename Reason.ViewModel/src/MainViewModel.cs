@@ -154,7 +154,7 @@ namespace Reason.ViewModel
             {
                 // Any startup failure is logged and reported, and the view model is left as far as
                 // it got.
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in load data");
             }
         }
@@ -610,7 +610,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 // Navigation errors are logged and shown without rethrowing, so menu and toolbar
                 // state may be half applied.
                 MessageBox.Show("An unexpected error happened while navigating to a new window.");
@@ -905,7 +905,7 @@ namespace Reason.ViewModel
                 }
                 catch (Exception ex)
                 {
-                    ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                    ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                     MessageBox.Show("File can not be copied");
                     // Restores the previous path if the copy or the open fails. OpenFile also
                     // restores it when its own load fails.
@@ -942,7 +942,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
 
                 MessageBox.Show("The selected file could not be loaded.", Path.GetFileName(filePath));
                 // On any failure, the file that was open before stays the last dataset: in
@@ -1011,7 +1011,7 @@ namespace Reason.ViewModel
             }
             else
             {
-                ExceptionLogManager.Instance.LogInformation(string.Format("Sample database could not be found - looking here: {0}", sampleFile), Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogInformation(string.Format("Sample database could not be found - looking here: {0}", sampleFile), GetType().FullName);
                 MessageBox.Show(string.Format("The sample database is missing and the application may not function properly.  Please install Reason again or email Norbenor at {0} for assistance.", "support@vendor.example"), "Reason", MessageBoxButtons.OK);
                 // An empty path is stored when the sample is missing, so later opens of the demo
                 // fail inside OpenFile's error handling.
@@ -1027,7 +1027,7 @@ namespace Reason.ViewModel
             }
             else
             {
-                ExceptionLogManager.Instance.LogInformation(string.Format("Blank database could not be found - looking here: {0}", blankDataset), Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogInformation(string.Format("Blank database could not be found - looking here: {0}", blankDataset), GetType().FullName);
                 MessageBox.Show(string.Format("The blank database is missing and the application may not function properly.  Please install Reason again email Norbenor at {0} for assistance.", "support@vendor.example"), "Reason", MessageBoxButtons.OK);
                 ApplicationConfiguration.BlankDatasetPath = string.Empty;
             }
@@ -1122,7 +1122,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("There was an expected error during the application startup.");
             }
         }

@@ -174,7 +174,7 @@ namespace Reason.ViewModel
             }
             catch (Exception _exception)
             {
-                ExceptionLogManager.Instance.LogError(_exception, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(_exception, this.GetType().FullName);
                 System.Windows.Forms.MessageBox.Show("Error in load data");
             }
         }
@@ -222,7 +222,7 @@ namespace Reason.ViewModel
             }
             catch (Exception _exception)
             {
-                ExceptionLogManager.Instance.LogError(_exception, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(_exception, this.GetType().FullName);
                 System.Windows.Forms.MessageBox.Show("An unexpected error happened while creating menu items.");
             }
         }
@@ -241,7 +241,7 @@ namespace Reason.ViewModel
             }
             catch (Exception _exception)
             {
-                ExceptionLogManager.Instance.LogError(_exception, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(_exception, this.GetType().FullName);
                 System.Windows.Forms.MessageBox.Show("Error in load data");
             }
         }

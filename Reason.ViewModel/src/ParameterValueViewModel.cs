@@ -221,7 +221,7 @@ namespace Reason.ViewModel
             catch (Exception _exception)
             {
 
-                ExceptionLogManager.Instance.LogError(_exception, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(_exception, this.GetType().FullName);
                 System.Windows.Forms.MessageBox.Show("An unexpected error happened while deleting a Parameter Value.");
 
             }
@@ -249,7 +249,7 @@ namespace Reason.ViewModel
             catch (Exception _exception)
             {
 
-                ExceptionLogManager.Instance.LogError(_exception, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(_exception, this.GetType().FullName);
                 System.Windows.Forms.MessageBox.Show("An unexpected error happened while adding a Parameter Value.");
 
             }
@@ -279,7 +279,7 @@ namespace Reason.ViewModel
             catch (Exception _exception)
             {
 
-                ExceptionLogManager.Instance.LogError(_exception, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(_exception, this.GetType().FullName);
                 System.Windows.Forms.MessageBox.Show("An unexpected error happened while duplicating a Parameter Value.");
 
             }
@@ -314,7 +314,7 @@ namespace Reason.ViewModel
             catch (Exception _exception)
             {
 
-                ExceptionLogManager.Instance.LogError(_exception, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(_exception, this.GetType().FullName);
                 System.Windows.Forms.MessageBox.Show("An unexpected error happened while closing the Parameter Value window.");
 
             }
@@ -343,7 +343,7 @@ namespace Reason.ViewModel
             catch (Exception _exception)
             {
 
-                ExceptionLogManager.Instance.LogError(_exception, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(_exception, this.GetType().FullName);
                 System.Windows.Forms.MessageBox.Show("An unexpected error happened while navigating to the Parameter Items information.");
 
             }
@@ -458,7 +458,7 @@ namespace Reason.ViewModel
             catch (Exception _exception)
             {
 
-                ExceptionLogManager.Instance.LogError(_exception, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(_exception, this.GetType().FullName);
                 System.Windows.Forms.MessageBox.Show("An unexpected error happened while loading the Parameter Value information.");
 
             }
@@ -517,7 +517,7 @@ namespace Reason.ViewModel
             }
             catch (Exception _exception)
             {
-                ExceptionLogManager.Instance.LogError(_exception, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(_exception, this.GetType().FullName);
                 System.Windows.Forms.MessageBox.Show("An unexpected error happened while saving the Parameter Value information.");
             }
             // A failed save returns false, so closing stops and the changes are kept.

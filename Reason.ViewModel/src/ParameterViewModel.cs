@@ -115,7 +115,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while loading the Parameter information.");
             }
         }
@@ -129,7 +129,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while setting the text color.");
             }
         }
@@ -143,7 +143,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while closing the background color..");
             }
         }
@@ -195,7 +195,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while saving the Parameter information.");
             }
             // A failed save returns false, so callers stay on the screen with the edits kept.
@@ -341,7 +341,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while adding a new Parameter.");
             }
         }
@@ -393,7 +393,7 @@ namespace Reason.ViewModel
             catch (Exception ex)
             {
 
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while deleting a Parameter.");
             }
         }
@@ -414,7 +414,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while moving a Parameter.");
             }
 
@@ -435,7 +435,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while moving a Parameter.");
             }
 
@@ -475,7 +475,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while navigating to the Values screen.");
             }
         }
@@ -509,7 +509,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while closing the Parameter information.");
             }
         }

@@ -373,7 +373,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while loading the Query window.");
             }
         }
@@ -446,7 +446,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while saving a Query.");
                 // SaveCondition may have cleared it before the step that failed.
                 IsChange = true;
@@ -464,7 +464,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while creating a new Query.");
             }
         }
@@ -477,7 +477,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while deleting a Query.");
             }
         }
@@ -499,7 +499,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while navigating away from the Query window.");
             }
         }
@@ -521,7 +521,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while navigating away from the Query window (Table).");
             }
         }
@@ -541,7 +541,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while navigating away from the Query window (Stack).");
             }
         }
@@ -564,7 +564,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while navigating away from the Query window (Table Stack).");
             }
         }
@@ -583,7 +583,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while closing the Query window.");
             }
         }
@@ -630,7 +630,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while opening a Query option window (Value).");
             }
         }
@@ -651,7 +651,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while opening a Query option window (Parameter).");
             }
         }
@@ -669,7 +669,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("Error in save data");
             }
         }
@@ -682,7 +682,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while sorting the Query window (Up).");
             }
         }
@@ -695,7 +695,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while sorting the Query window (Down).");
             }
         }
@@ -785,7 +785,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while filtering the Query window.");
             }
         }
@@ -874,7 +874,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while saving the Query conditions.");
                 throw;
             }
@@ -898,7 +898,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while saving the Query conditions parameters.");
                 throw;
             }
@@ -926,7 +926,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while saving the Query sort order.");
                 throw;
             }
@@ -993,7 +993,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("An unexpected error happened while deleting a Query.");
             }
         }
@@ -1030,7 +1030,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while creating a new Query.");
             }
         }
@@ -1164,7 +1164,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while using the Save As Query option.");
             }
         }

@@ -527,7 +527,7 @@ namespace Reason.ViewModel
             }
             catch (Exception e)
             {
-                ExceptionLogManager.Instance.LogError(e, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(e, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while preparing the query results.");
             }
 
@@ -1478,7 +1478,7 @@ namespace Reason.ViewModel
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while using the stack command for the query.");
             }
         }

@@ -83,7 +83,7 @@ namespace Reason.ViewModel
             }
             catch (Exception exception)
             {
-                ExceptionLogManager.Instance.LogError(exception, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(exception, this.GetType().FullName);
                 MessageBox.Show("Error in load data");
             }
         }
@@ -122,7 +122,7 @@ namespace Reason.ViewModel
             }
             catch (Exception exception)
             {
-                Common.ExceptionLogManager.Instance.LogError(exception, Convert.ToString(this.GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(exception, this.GetType().FullName);
                 MessageBox.Show("Error in query view");
             }
         }

@@ -147,7 +147,7 @@ namespace Reason.ViewModel
             }
             catch (Exception exception)
             {
-                Common.ExceptionLogManager.Instance.LogError(exception, Convert.ToString(this.GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(exception, this.GetType().FullName);
                 MessageBox.Show("Error in load data");
             }
         }
@@ -166,7 +166,7 @@ namespace Reason.ViewModel
             }
             catch (Exception exception)
             {
-                Common.ExceptionLogManager.Instance.LogError(exception, Convert.ToString(this.GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(exception, this.GetType().FullName);
                 MessageBox.Show("Error in load data");
             }
         }

@@ -87,7 +87,7 @@ namespace Reason.Report
                 }
                 catch (Exception ex)
                 {
-                    ExceptionLogManager.Instance.LogError(ex, Convert.ToString(this.GetType().FullName));
+                    ExceptionLogManager.Instance.LogError(ex, this.GetType().FullName);
                     View.MainView.SavePDFFile(pdf);
                 }
             }

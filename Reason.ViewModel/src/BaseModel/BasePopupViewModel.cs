@@ -57,7 +57,7 @@ namespace Reason.ViewModel.BaseModel
             }
             catch (Exception exception)
             {
-                ExceptionLogManager.Instance.LogError(exception, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(exception, this.GetType().FullName);
                 MessageBox.Show("An unexpected error happened while saving data from a popup window.");
             }
         }
@@ -83,7 +83,7 @@ namespace Reason.ViewModel.BaseModel
             }
             catch (Exception exception)
             {
-                ExceptionLogManager.Instance.LogError(exception, Convert.ToString(this.GetType().FullName));                
+                ExceptionLogManager.Instance.LogError(exception, this.GetType().FullName);                
             }
         }
         #endregion Poup General Event
@@ -113,7 +113,7 @@ namespace Reason.ViewModel.BaseModel
             }
             catch (Exception exception)
             {
-                ExceptionLogManager.Instance.LogError(exception, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(exception, this.GetType().FullName);
                 MessageBox.Show("Error in save data");
             }
         }

@@ -61,7 +61,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in load data");
             }
         }
@@ -114,7 +114,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in save permutation");
             }
         }
@@ -127,7 +127,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in cancel command");
             }
         }

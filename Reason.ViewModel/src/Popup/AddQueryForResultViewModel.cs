@@ -58,7 +58,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in load data");
             }
         }
@@ -158,7 +158,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in save query");
             }
         }
@@ -171,7 +171,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in cancel popup");
             }
         }

@@ -96,7 +96,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("An unexpected error happened while opening the window.");
             }
         }
@@ -193,7 +193,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("An unexpected error happened while saving the changes.");
             }
         }      
@@ -215,7 +215,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("An unexpected error happened while closing the window.");
             }
         }
@@ -245,7 +245,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("An unexpected error happened while removing an item.");
             }
         }
@@ -274,7 +274,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("An unexpected error happened while adding an item.");
             }
         }
@@ -301,7 +301,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("An unexpected error happened while removing an item.");
             }
         }
@@ -327,7 +327,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("An unexpected error happened while adding an item.");
             }
         }

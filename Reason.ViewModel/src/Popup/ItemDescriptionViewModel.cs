@@ -69,7 +69,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in load data");
 
             }
@@ -91,7 +91,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in save description");
             }
 
@@ -112,7 +112,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in close popup");
             }
 

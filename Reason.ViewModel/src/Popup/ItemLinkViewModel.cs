@@ -55,7 +55,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                Common.ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in load data");
             }
         }
@@ -135,7 +135,7 @@ namespace Reason.ViewModel.Popup
             catch (Exception ex)
             {
 
-                Common.ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in ok command");
             }
         }
@@ -148,7 +148,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                Common.ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in cancel command");
             }
         }
@@ -167,7 +167,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                Common.ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in remove all");
             }
         }
@@ -185,7 +185,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                Common.ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in add all");
             }
         }
@@ -203,7 +203,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                Common.ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in remove");
             }
         }
@@ -221,7 +221,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                Common.ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in add command");
             }
         }

@@ -56,7 +56,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                Common.ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("An unexpected error happened while loading the Note information.");
             }
         }
@@ -72,7 +72,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                Common.ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("An unexpected error happened while saving the Note information.");
             }
 
@@ -96,7 +96,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                Common.ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("An unexpected error happened while closing the Note window.");
             }
         }

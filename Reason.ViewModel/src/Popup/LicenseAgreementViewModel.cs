@@ -32,7 +32,7 @@ namespace Reason.ViewModel.Popup
             catch (Exception ex)
 
             {
-                Common.ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in load data");
             }
 
@@ -58,7 +58,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                Common.ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in cancel command");
             }
         }

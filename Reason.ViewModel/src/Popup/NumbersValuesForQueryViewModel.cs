@@ -106,7 +106,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                Common.ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in load data");
             }
         }
@@ -195,7 +195,7 @@ namespace Reason.ViewModel.Popup
             catch (Exception ex)
             {
 
-                Common.ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in ok command");
             }
         }
@@ -211,7 +211,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                Common.ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in cancel command");
             }
         }

@@ -26,7 +26,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                Common.ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("Error in load data");
             }
         }
@@ -79,7 +79,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                Common.ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("An unexpected error happened while saving the options.");
             }
 
@@ -96,7 +96,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception ex)
             {
-                Common.ExceptionLogManager.Instance.LogError(ex, Convert.ToString(GetType().FullName));
+                Common.ExceptionLogManager.Instance.LogError(ex, GetType().FullName);
                 MessageBox.Show("An unexpected error happened while closing the options window.");
             }
         }

@@ -84,7 +84,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception exp)
             {
-                ExceptionLogManager.Instance.LogError(exp, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(exp, this.GetType().FullName);
                 MessageBox.Show("Error in load data");
             }
         }
@@ -183,7 +183,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception exp)
             {
-                ExceptionLogManager.Instance.LogError(exp, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(exp, this.GetType().FullName);
                 MessageBox.Show("Error in ok command");
             }
         }
@@ -196,7 +196,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception exp)
             {
-                ExceptionLogManager.Instance.LogError(exp, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(exp, this.GetType().FullName);
                 MessageBox.Show("Error in cancel command");
             }
         }
@@ -215,7 +215,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception exp)
             {
-                ExceptionLogManager.Instance.LogError(exp, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(exp, this.GetType().FullName);
                 MessageBox.Show("Error in remove all");
             }
         }
@@ -234,7 +234,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception exp)
             {
-                ExceptionLogManager.Instance.LogError(exp, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(exp, this.GetType().FullName);
                 MessageBox.Show("Error in add all");
             }
         }
@@ -252,7 +252,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception exp)
             {
-                ExceptionLogManager.Instance.LogError(exp, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(exp, this.GetType().FullName);
                 MessageBox.Show("Error in remove command");
             }
         }
@@ -270,7 +270,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception exp)
             {
-                ExceptionLogManager.Instance.LogError(exp, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(exp, this.GetType().FullName);
                 MessageBox.Show("Error in add command");
             }
         }

@@ -117,7 +117,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception exp)
             {
-                ExceptionLogManager.Instance.LogError(exp, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(exp, this.GetType().FullName);
                 System.Windows.Forms.MessageBox.Show("Error in load data");
             }
         }
@@ -172,7 +172,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception exp)
             {
-                ExceptionLogManager.Instance.LogError(exp, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(exp, this.GetType().FullName);
                 System.Windows.Forms.MessageBox.Show("Error in delete query");
             }
         }

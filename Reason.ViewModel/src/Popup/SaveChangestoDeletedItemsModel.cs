@@ -44,7 +44,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception exp)
             {
-                ExceptionLogManager.Instance.LogError(exp, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(exp, this.GetType().FullName);
                 MessageBox.Show("Error in load data");
             }
         }
@@ -83,7 +83,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception exp)
             {
-                ExceptionLogManager.Instance.LogError(exp, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(exp, this.GetType().FullName);
                 MessageBox.Show("Error in save data");
             }
 
@@ -105,7 +105,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception exp)
             {
-                ExceptionLogManager.Instance.LogError(exp, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(exp, this.GetType().FullName);
                 MessageBox.Show("Error in save data");
             }
         }
@@ -124,7 +124,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception exp)
             {
-                ExceptionLogManager.Instance.LogError(exp, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(exp, this.GetType().FullName);
                 MessageBox.Show("Error in discard data");
             }
         }
@@ -138,7 +138,7 @@ namespace Reason.ViewModel.Popup
             }
             catch (Exception exp)
             {
-                ExceptionLogManager.Instance.LogError(exp, Convert.ToString(this.GetType().FullName));
+                ExceptionLogManager.Instance.LogError(exp, this.GetType().FullName);
                 MessageBox.Show("Error in cancel command");
             }
         }
